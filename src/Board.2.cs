@@ -1,0 +1,803 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+
+public partial class Board : MonoBehaviour
+{
+	public IEnumerator StartGameCoroutine()
+	{
+		// Collects the fruit items that may be turned into pre-picked power-ups. Breakers,
+		// tutorial help points and the help-magic cell are excluded so that scripted hints keep
+		// their item.
+		List<Item> list = GetListItem();
+		List<Item> itemCanChange = new List<Item>();
+		foreach (Item item in list)
+		{
+			if (!(item == null) && !(item.node == null) && item.IsFruit())
+			{
+				if (item.IsBreaker())
+				{
+					continue;
+				}
+				if (LevelLoader.Instance.helpPointsList != null && LevelLoader.Instance.helpPointsList.Count > 0 && LevelLoader.Instance.helpPointsList.Contains(new Vector2(item.node.i, item.node.j)))
+				{
+					continue;
+				}
+				if (!string.IsNullOrEmpty(LevelLoader.Instance.helpMagic) && LevelLoader.Instance.helpMagicPoint == new Vector2(item.node.i, item.node.j))
+				{
+					continue;
+				}
+				itemCanChange.Add(item);
+			}
+		}
+		// Each entry is one pre-game power-up. 0 gives a row or column breaker, 1 a bomb, 2 a
+		// rainbow. Each one consumes a distinct random item, and the loop stops early when no
+		// candidates remain. In that case the remaining picks are neither applied nor deducted.
+		List<int> magicSelectList = GameDataManager.Instance.tempData.magicSelectList;
+		if (magicSelectList.Count > 0)
+		{
+			for (int i = 0; i < GameDataManager.Instance.tempData.magicSelectList.Count; i++)
+			{
+				if (itemCanChange.Count <= 0)
+				{
+					break;
+				}
+				int index = UnityEngine.Random.Range(0, itemCanChange.Count);
+				Item item = itemCanChange[index];
+				// A coin flip between horizontal and vertical. The value is only read for the
+				// col/row power-up.
+				int index2 = UnityEngine.Random.Range(0, 2);
+				if (magicSelectList[i] == 0)
+				{
+					AndroidSDKManager.Instance.Use("prop_pre_colrow");
+					AudioManager.Instance.PlaySoundCreate();
+					item.Next = ((index2 != 0) ? ItemType.Hor : ItemType.Ver);
+					GameDataManager.Instance.GameBeforeItemColRowBreaker--;
+				}
+				else if (1 == magicSelectList[i])
+				{
+					AndroidSDKManager.Instance.Use("prop_pre_bomb");
+					item.Next = ItemType.Cookie1BombBreaker;
+					GameDataManager.Instance.GameBeforeItemBombBreaker--;
+				}
+				else if (2 == magicSelectList[i])
+				{
+					AndroidSDKManager.Instance.Use("prop_pre_same");
+					item.Next = ItemType.CookieRainbow;
+					GameDataManager.Instance.GameBeforeItemRainbow--;
+				}
+				// Destroying the item with Next set makes it turn into that power-up in place. It
+				// is removed from the candidates so that the next pick cannot land on the same
+				// cell.
+				item.Destroy(false, true);
+				itemCanChange.Remove(item);
+			}
+			// A short pause lets the transformations settle before matching runs. When nothing was
+			// picked, matching starts immediately.
+			yield return Yielders.GetWaitForSeconds(0.2f);
+		}
+		FindMatches();
+	}
+
+	public void StartNewbieHelp()
+	{
+		inNewbieHelp = true;
+		newbieHelpUI.Show();
+	}
+
+	/// <summary>
+	/// Called once per tick in timed levels. TimeLeft never drops below zero, and failure is raised
+	/// only once because stopTimer blocks any later ticks.
+	/// </summary>
+	public void TimeModeTimer()
+	{
+		if (!stopTimer)
+		{
+			if (TimeLeft > 0)
+			{
+				TimeLeft--;
+			}
+			if (TimeLeft <= 0)
+			{
+				stopTimer = true;
+				state = GameState.GameFailed;
+				outofmoveUI.ShowNoMoreTime();
+			}
+			topUI.UpdateTime(TimeLeft);
+		}
+	}
+
+	/// <summary>
+	/// Hammer booster. The raycast mask blocks input for the whole sequence, from the swing to 0.5s
+	/// after the hit. The mask is hidden only at the end, so the coroutine must run to completion.
+	/// </summary>
+	public IEnumerator OnMagicHammer(Item item)
+	{
+		AndroidSDKManager.Instance.Use("prop_hammer");
+		AudioManager.Instance.PlaySound("Sound/sound_magic_hammer");
+		UIManager.Instance.ShowPanel(UIType.RaycastMask);
+		Node node = item.node;
+		GameObject effectHammer = (GameObject)UnityEngine.Object.Instantiate(ResMgr.GetInstance().LoadAssetSync("Prefabs/Anim/hammer"));
+		effectHammer.transform.position = item.node.transform.position + fMagicHammerPosOffset;
+		// Waits for the hammer animation to reach its impact frame before the item is affected.
+		yield return Yielders.GetWaitForSeconds(0.65f);
+		UnityEngine.Object.Destroy(effectHammer, 1f);
+		// The shake is skipped while the item is already tweening, to avoid two competing scale
+		// tweens on it.
+		if (node.item != null && !DOTween.IsTweening(node.item, false))
+		{
+			node.item.transform.DOShakeScale(0.3f, 1f, 10, 90f, true);
+		}
+		GameObject effect = (GameObject)UnityEngine.Object.Instantiate(ResMgr.GetInstance().LoadAssetSync("Effects/Common/effect_chuizi_daji"));
+		effect.gameObject.SetActive(true);
+		effect.transform.position = node.transform.position;
+		UnityEngine.Object.Destroy(effect, 5f);
+		AudioManager.Instance.PlaySoundSwitch();
+		canRoadMove = true;
+		// How the hit resolves depends on what is in the cell. Monsters are destroyed outright,
+		// factories and firefly boxes take a single hit, and a bare rainbow fires on its own.
+		// Anything else is destroyed normally.
+		if (node.item != null)
+		{
+			if (node.item.IsMonster())
+			{
+				node.item.Destroy(true, true);
+			}
+			else if (node.item.IsFactory() || node.item.IsFireflyBox())
+			{
+				node.item.OnHit();
+			}
+			else if (node.item.IsRainbowBreaker() && !node.item.HasUpperLayer())
+			{
+				RainbowWithNothing(node.item);
+			}
+			else
+			{
+				node.item.Destroy(false, true);
+			}
+		}
+		// Matching is delayed slightly so the destroy calls above take effect first.
+		Invoke("FindMatches", 0.03f);
+		boosterUI.BoostUsed();
+		GameDataManager.Instance.SingleBoosterCount--;
+		boosterUI.RefreshView();
+		yield return Yielders.GetWaitForSeconds(0.5f);
+		UIManager.Instance.HidePanel(UIType.RaycastMask);
+	}
+
+	/// <summary>
+	/// Bomb booster. The explosion effect is placed on the item if one is present, otherwise on the
+	/// empty cell. The booster is spent either way.
+	/// </summary>
+	public IEnumerator OnMagicBomb(Item item)
+	{
+		AndroidSDKManager.Instance.Use("prop_bomb");
+		AudioManager.Instance.PlaySound("Sound/sound_magic_bomb_fly");
+		UIManager.Instance.ShowPanel(UIType.RaycastMask);
+		Node node = item.node;
+		GameObject bomb = (GameObject)UnityEngine.Object.Instantiate(ResMgr.GetInstance().LoadAssetSync("Prefabs/Anim/bomb"));
+		bomb.transform.position = node.item.node.transform.position;
+		yield return Yielders.GetWaitForSeconds(0.85f);
+		UnityEngine.Object.Destroy(bomb, 1f);
+		AudioManager.Instance.PlaySoundSwitch();
+		if (node != null)
+		{
+			GameObject effectBomb = (GameObject)UnityEngine.Object.Instantiate(ResMgr.GetInstance().LoadAssetSync("Effects/Common/effect_bomb_explode"));
+			UnityEngine.Object.Destroy(effectBomb, 5f);
+			if (node.item != null)
+			{
+				effectBomb.transform.position = node.item.transform.position;
+				AudioManager.Instance.PlaySound("Sound/sound_tool_bomb1");
+				node.item.BombDestory();
+			}
+			else
+			{
+				effectBomb.transform.position = node.transform.position;
+			}
+		}
+		boosterUI.BoostUsed();
+		GameDataManager.Instance.BombBoosterCount--;
+		boosterUI.RefreshView();
+		yield return Yielders.GetWaitForSeconds(0.5f);
+		UIManager.Instance.HidePanel(UIType.RaycastMask);
+	}
+
+	/// <summary>
+	/// Same-colour booster. It clears every item that shares the tapped item's colour.
+	/// </summary>
+	public IEnumerator OnMagicSame(Item item)
+	{
+		AudioManager.Instance.PlaySoundSwitch();
+		AudioManager.Instance.PlaySound("Sound/sound_magic_same");
+		UIManager.Instance.ShowPanel(UIType.RaycastMask);
+		Node node = item.node;
+		GameObject bomb = (GameObject)UnityEngine.Object.Instantiate(ResMgr.GetInstance().LoadAssetSync("Prefabs/Anim/magicSame"));
+		bomb.transform.position = node.item.node.transform.position;
+		yield return Yielders.GetWaitForSeconds(0.85f);
+		if (node != null)
+		{
+			node.item.DestroyItemSameColor(item.color, item);
+		}
+		boosterUI.BoostUsed();
+		GameDataManager.Instance.SameBoosterCount--;
+		boosterUI.RefreshView();
+		yield return Yielders.GetWaitForSeconds(0.5f);
+		UIManager.Instance.HidePanel(UIType.RaycastMask);
+	}
+
+	public void FixedUpdate()
+	{
+		if (Input.GetKeyDown(KeyCode.Space))
+		{
+			OnMagicChargeComplete();
+		}
+	}
+
+	/// <summary>
+	/// inShakeScale guards against stacking punch tweens. The scale is reset to one on completion
+	/// so no drift is left behind.
+	/// </summary>
+	private void ShakeItemScale(Item item)
+	{
+		if (!item.inShakeScale)
+		{
+			item.inShakeScale = true;
+			item.transform.DOPunchScale(new Vector3(-0.2f, -0.2f, -0.2f), 0.35f).OnComplete(delegate
+			{
+				item.transform.localScale = Vector3.one;
+				item.inShakeScale = false;
+			});
+		}
+	}
+
+	/// <summary>
+	/// Shares the inShakeScale flag with ShakeItemScale, so only one of the two shakes can run on
+	/// an item at a time. The start position is restored when the shake ends.
+	/// </summary>
+	private void ShakeItemPosition(Item item)
+	{
+		if (!item.inShakeScale)
+		{
+			item.inShakeScale = true;
+			Vector3 orignPos = item.transform.position;
+			item.transform.DOShakePosition(itemShakePosition.duration, itemShakePosition.strength, itemShakePosition.vibrato, itemShakePosition.randomness, itemShakePosition.snapping).OnComplete(delegate
+			{
+				item.transform.position = orignPos;
+				item.inShakeScale = false;
+			});
+		}
+	}
+
+	private void GenerateBoard()
+	{
+		int row = LevelLoader.Instance.row;
+		int column = LevelLoader.Instance.column;
+		for (int i = 0; i < row; i++)
+		{
+			for (int j = 0; j < column; j++)
+			{
+				int index = i * column + j;
+				GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/PlayScene/Node"), base.transform) as GameObject;
+				gameObject.transform.localPosition = NodeLocalPosition(i, j);
+				// Node index is row-major: index = i * column + j, so at column 9 the node at (2,
+				// 3) is "Node 21" and sits at nodes[21].
+				gameObject.name = "Node " + index;
+				gameObject.GetComponent<Node>().board = this;
+				gameObject.GetComponent<Node>().i = i;
+				gameObject.GetComponent<Node>().j = j;
+				nodes.Add(gameObject.GetComponent<Node>());
+				GameObject gameObject2 = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/PlayScene/NodeBlurMask"), gameObject.transform) as GameObject;
+				gameObject2.transform.localPosition = Vector3.zero;
+				gameObject2.transform.Find("Sprite").GetComponent<SpriteRenderer>().sortingOrder = 2;
+				gameObject.GetComponent<Node>().goBlur = gameObject2;
+			}
+		}
+		// Layer order matters. Bars, jelly and footcloth exist before roads, so a road can strip
+		// jelly from its cells. Bears check jelly and CanStoreItem on cells already built. Oil is
+		// placed after items because it is only put under certain item kinds.
+		GenerateTileLayer();
+		GenerateTileBoard();
+		GenerateBar();
+		GenerateJellyLayer();
+		GenerateFootclothLayer();
+		GenerateRoadLayer();
+		GenerateBearLayer();
+		GenerateItemLayer();
+		GenerateOilLayer();
+		GenerateLockLayer();
+		GenerateMapExitSprite();
+	}
+
+	private void GenerateMapExitSprite()
+	{
+		LevelLoader instance = LevelLoader.Instance;
+		// Exit markers are only needed in levels that have a Cat target.
+		if (LevelLoader.Instance.gameTargetData.Find((GameTarget a) => a.type == TargetType.Cat) == null)
+		{
+			return;
+		}
+		// Without explicit exit data, every storable cell on the last row gets a marker.
+		if (Util.IsNullOrEmpty(instance.mapExitData))
+		{
+			for (int i = 0; i < instance.column; i++)
+			{
+				Node node = GetNode(instance.row - 1, i);
+				if (!node.CanStoreItem())
+				{
+					continue;
+				}
+				GameObject gameObject = ResourceManager.CreateSprite("Textures/map/map_exit", node.transform, 5);
+				// The marker sits 0.7 units below the cell centre and bobs up 0.1 units while
+				// fading between full opacity and 0.7 in an endless loop.
+				Vector3 vector = -Vector3.up * 0.7f;
+				gameObject.transform.localPosition = vector;
+				gameObject.transform.DOLocalMove(vector + Vector3.up * 0.1f, 0.8f).SetEase(Ease.OutSine).SetLoops(-1, LoopType.Yoyo);
+				gameObject.GetComponent<SpriteRenderer>().DOFade(0.7f, 0.8f).SetLoops(-1, LoopType.Yoyo);
+				if (instance.mapExitData == null || this.LevelLoader.mapExitData.Count <= 0)
+				{
+					map_exit_symbols.Add(gameObject);
+				}
+				else if (instance.mapExitData.Contains(new Vector2(node.i, node.j)))
+				{
+					map_exit_symbols.Add(gameObject);
+				}
+				else
+				{
+					UnityEngine.Object.Destroy(gameObject);
+				}
+			}
+			return;
+		}
+		for (int j = 0; j < instance.mapExitData.Count; j++)
+		{
+			Node node2 = GetNode((int)instance.mapExitData[j].x, (int)instance.mapExitData[j].y);
+			if (!node2.CanStoreItem())
+			{
+				continue;
+			}
+			GameObject gameObject2 = ResourceManager.CreateSprite("Textures/map/map_exit", node2.transform, 5);
+			Vector3 vector2 = -Vector3.up * 0.7f;
+			gameObject2.transform.localPosition = vector2;
+			gameObject2.transform.DOLocalMove(vector2 + Vector3.up * 0.1f, 0.8f).SetEase(Ease.OutSine).SetLoops(-1, LoopType.Yoyo);
+			gameObject2.GetComponent<SpriteRenderer>().DOFade(0.7f, 0.8f).SetLoops(-1, LoopType.Yoyo);
+			if (instance.mapExitData == null || this.LevelLoader.mapExitData.Count <= 0)
+			{
+				map_exit_symbols.Add(gameObject2);
+			}
+			else if (instance.mapExitData.Contains(new Vector2(node2.i, node2.j)))
+			{
+				map_exit_symbols.Add(gameObject2);
+			}
+			else
+			{
+				UnityEngine.Object.Destroy(gameObject2);
+			}
+		}
+	}
+
+	private void GenerateRoadLayer()
+	{
+		// Each road is a closed loop of cells. The neighbours of the first and last cells wrap
+		// around to the other end of the list.
+		List<List<Vector2>> list = LevelLoader.Instance.roadData;
+		if (list == null || list.Count <= 0)
+		{
+			return;
+		}
+		for (int i = 0; i < list.Count; i++)
+		{
+			List<Vector2> list2 = list[i];
+			List<Node> list3 = new List<Node>();
+			try
+			{
+				for (int j = 0; j < list2.Count; j++)
+				{
+					int num = (int)list2[j].x;
+					int num2 = (int)list2[j].y;
+					Node node = GetNode(num, num2);
+					list3.Add(node);
+					// Road cells cannot carry jelly, so any jelly already generated on them is
+					// removed.
+					if ((bool)node.jelly)
+					{
+						UnityEngine.Object.Destroy(node.jelly.gameObject);
+						node.jelly = null;
+					}
+					Node node2 = null;
+					Node node3 = null;
+					node2 = ((j != 0) ? GetNode((int)list2[j - 1].x, (int)list2[j - 1].y) : GetNode((int)list2[list2.Count - 1].x, (int)list2[list2.Count - 1].y));
+					node3 = ((j != list2.Count - 1) ? GetNode((int)list2[j + 1].x, (int)list2[j + 1].y) : GetNode((int)list2[0].x, (int)list2[0].y));
+					GameObject gameObject = null;
+					// The previous and next cells are in the same column, so this is a straight
+					// piece. It is rotated 90° or 270° depending on the direction of travel.
+					if (node.j == node2.j && node.j == node3.j)
+					{
+						gameObject = ResourceManager.CreateSprite("Textures/map/map_road_bar", node.transform, 2);
+						if (node3.i < node2.i)
+						{
+							gameObject.transform.Rotate(Vector3.forward, 270f);
+						}
+						else
+						{
+							gameObject.transform.Rotate(Vector3.forward, 90f);
+						}
+					}
+					else if (node.i == node2.i && node.i == node3.i)
+					{
+						gameObject = ResourceManager.CreateSprite("Textures/map/map_road_bar", node.transform, 2);
+						if (node3.j > node2.j)
+						{
+							gameObject.transform.Rotate(Vector3.forward, 180f);
+						}
+					}
+					else if (node.j == node2.j && node.i == node3.i)
+					{
+						gameObject = ResourceManager.CreateSprite("Textures/map/map_road_angle", node.transform, 2);
+						if (node2.i > node.i)
+						{
+							if (node.j < node3.j)
+							{
+								gameObject.transform.Rotate(Vector3.forward, 180f);
+							}
+							else
+							{
+								gameObject.transform.Rotate(Vector3.forward, 90f);
+							}
+						}
+						else if (node.j < node3.j)
+						{
+							gameObject.transform.Rotate(Vector3.forward, 270f);
+						}
+					}
+					else if (node.i == node2.i && node.j == node3.j)
+					{
+						gameObject = ResourceManager.CreateSprite("Textures/map/map_road_angle", node.transform, 2);
+						if (node3.i > node.i)
+						{
+							if (node2.j > node.j)
+							{
+								gameObject.transform.Rotate(Vector3.forward, 180f);
+							}
+							else
+							{
+								gameObject.transform.Rotate(Vector3.forward, 90f);
+							}
+						}
+						else if (node3.i < node.i && node2.j > node.j)
+						{
+							gameObject.transform.Rotate(Vector3.forward, 270f);
+						}
+					}
+					else if (j == 0)
+					{
+						gameObject = ResourceManager.CreateSprite("Textures/map/map_road_bar", node.transform, 2);
+						if (node3.j == node.j)
+						{
+							gameObject.transform.Rotate(Vector3.forward, 90f);
+						}
+						else if (node3.j > node.j)
+						{
+							gameObject.transform.Rotate(Vector3.forward, 180f);
+						}
+					}
+					else if (j == list2.Count - 1)
+					{
+						gameObject = ResourceManager.CreateSprite("Textures/map/map_road_bar", node.transform, 2);
+						if (node3.j == node.j)
+						{
+							gameObject.transform.Rotate(Vector3.forward, 90f);
+						}
+						else if (node2.j < node.j)
+						{
+							gameObject.transform.Rotate(Vector3.forward, 180f);
+						}
+					}
+					if (gameObject != null)
+					{
+						gameObject.transform.localPosition = Vector3.zero;
+					}
+				}
+				roads.Add(list3);
+			}
+			catch (Exception)
+			{
+				// The error is logged and then rethrown, so bad road data stops board generation.
+				Debug.LogError("生成道路错误！");
+				throw;
+			}
+		}
+	}
+
+	private void GenerateFootclothLayer()
+	{
+		List<int> footclothValue = LevelLoader.Instance.footclothValue;
+		List<GameTarget> gameTargetData = LevelLoader.Instance.gameTargetData;
+		// Footcloth is only generated when the level actually has a Footcloth target.
+		// footclothValue is indexed in the same row-major order as nodes.
+		if (gameTargetData.Find((GameTarget a) => a.type == TargetType.Footcloth) == null)
+		{
+			return;
+		}
+		for (int i = 0; i < footclothValue.Count; i++)
+		{
+			if (footclothValue[i] == 0)
+			{
+				continue;
+			}
+			Node node = nodes[i];
+			if (!node.CanStoreItem())
+			{
+				continue;
+			}
+			GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Items/footcloth"), node.transform) as GameObject;
+			gameObject.transform.localPosition = Vector3.zero;
+			gameObject.GetComponent<SpriteRenderer>().sortingOrder = 1;
+			node.footcloth = gameObject.AddComponent<Footcloth>();
+		}
+	}
+
+	private void GenerateBar()
+	{
+		List<List<Vector2>> barData = LevelLoader.Instance.barData;
+		if (barData == null || barData.Count == 0)
+		{
+			return;
+		}
+		GameObject original = Resources.Load("Prefabs/PlayScene/map_bar_d0") as GameObject;
+		GameObject original2 = Resources.Load("Prefabs/PlayScene/map_bar_d1") as GameObject;
+		for (int i = 0; i < barData.Count; i++)
+		{
+			// Each bar entry is a pair of adjacent cells. The bar is drawn at the midpoint between
+			// them and marks the facing sides of both cells.
+			Vector2 vector = barData[i][0];
+			Vector2 vector2 = barData[i][1];
+			Node node = GetNode((int)vector.x, (int)vector.y);
+			Node node2 = GetNode((int)vector2.x, (int)vector2.y);
+			Vector3 position = node.cacheTransform.position + (node2.cacheTransform.position - node.cacheTransform.position) / 2f;
+			position.z = 0f;
+			GameObject gameObject = null;
+			if (!node.CanStoreItem() || !node2.CanStoreItem())
+			{
+				continue;
+			}
+			// Same x means a horizontal neighbour, so the cells get left and right bars. Otherwise
+			// they are vertical neighbours and get top and bottom bars.
+			if (vector.x == vector2.x)
+			{
+				gameObject = UnityEngine.Object.Instantiate(original, position, Quaternion.identity, base.transform);
+				if (vector.y < vector2.y)
+				{
+					node.rightBar = true;
+					node2.leftBar = true;
+				}
+				else
+				{
+					node.leftBar = true;
+					node2.rightBar = true;
+				}
+			}
+			else
+			{
+				gameObject = UnityEngine.Object.Instantiate(original2, position, Quaternion.identity, base.transform);
+				if (vector.x < vector2.x)
+				{
+					node.bottomBar = true;
+					node2.topBar = true;
+				}
+				else
+				{
+					node.topBar = true;
+					node2.bottomBar = true;
+				}
+			}
+			if (gameObject != null)
+			{
+				gameObject.GetComponent<SpriteRenderer>().sortingOrder = 3;
+				Vector3 localPosition = gameObject.transform.localPosition;
+				localPosition.z = 0f;
+				gameObject.transform.localPosition = localPosition;
+			}
+		}
+	}
+
+	private void GenerateBearLayer()
+	{
+		List<TargetBearData> list = LevelLoader.Instance.bearLayerData;
+		if (list == null || list.Count <= 0)
+		{
+			return;
+		}
+		for (int i = 0; i < Row; i++)
+		{
+			for (int j = 0; j < Column; j++)
+			{
+				int num = NodeOrder(i, j);
+				if (num >= list.Count)
+				{
+					return;
+				}
+				Vector2 zero = Vector2.zero;
+				GameObject gameObject = null;
+				try
+				{
+					// Letters give the bear's footprint as (rows, cols). For example, "b" covers 2
+					// rows by 4 cols and "i" covers 4 rows by 2 cols. "0" to "2" and unknown types
+					// produce no bear.
+					switch (list[num].type.ToLower())
+					{
+					default:
+						continue;
+					case "0":
+					case "1":
+					case "2":
+						break;
+					case "a":
+						zero = new Vector2(1f, 2f);
+						break;
+					case "b":
+						zero = new Vector2(2f, 4f);
+						break;
+					case "c":
+						zero = new Vector2(3f, 6f);
+						break;
+					case "d":
+						zero = new Vector2(4f, 8f);
+						break;
+					case "h":
+						zero = new Vector2(2f, 1f);
+						break;
+					case "i":
+						zero = new Vector2(4f, 2f);
+						break;
+					case "j":
+						zero = new Vector2(6f, 3f);
+						break;
+					case "k":
+						zero = new Vector2(8f, 4f);
+						break;
+					}
+				}
+				catch (Exception)
+				{
+					throw;
+				}
+				if (!(zero != Vector2.zero))
+				{
+					continue;
+				}
+				list[num].nodes = new List<Node>();
+				bool flag = false;
+				// The bear covers cells upward in i, from row i down to row i-k, and rightward in
+				// j. If any of those cells falls off the board, the whole footprint is cleared.
+				for (int k = 0; k < zero.x; k++)
+				{
+					if (flag)
+					{
+						break;
+					}
+					for (int l = 0; l < zero.y; l++)
+					{
+						Node node = GetNode(i - k, j + l);
+						if (node != null && (node.jelly != null || !node.CanStoreItem()))
+						{
+							list[num].nodes.Add(GetNode(i - k, j + l));
+							continue;
+						}
+						if (node == null)
+						{
+							list[num].nodes.Clear();
+							flag = true;
+							break;
+						}
+					}
+				}
+				System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex("^[A-Za-z]$");
+				// A lettered bear that got no cells, or that covers a cell unable to hold items,
+				// is dropped. The Bear target count is reduced by one to match.
+				if ((Util.IsNullOrEmpty(list[num].nodes) || list[num].nodes.Find((Node a) => !a.CanStoreItem()) != null) && regex.IsMatch(list[num].type))
+				{
+					list[num].type = "0";
+					GameTarget gameTarget = LevelLoader.Instance.gameTargetData.Find((GameTarget a) => a.type == TargetType.Bear);
+					gameTarget.amount--;
+				}
+				else
+				{
+					gameObject = UnityEngine.Object.Instantiate(
+						(GameObject)ResMgr.GetInstance().LoadAssetSync(
+							"Prefabs/JellyBear/jellybear"), 
+						base.transform);
+
+					// The sprite is authored wide. A tall footprint has its axes swapped through
+					// scaling and is then rotated 90°.
+					if (zero.x < zero.y)
+					{
+						gameObject.transform.localScale = new Vector3(bearScale.x * zero.x, bearScale.y * zero.y, 1f);
+						gameObject.transform.Rotate(Vector3.forward, 90f);
+					}
+					else
+					{
+						gameObject.transform.localScale = new Vector3(bearScale.x * zero.y, bearScale.y * zero.x, 1f);
+					}
+					// Centres the bear over its footprint. For a 2×4 bear the offset is (1.5, 0.5)
+					// node sizes from the anchor cell.
+					gameObject.transform.position = Vector3.forward * 9f + GetNode(i, j).transform.position + new Vector3(zero.y / 2f * nodeSize - 0.5f * nodeSize, zero.x / 2f * nodeSize - 0.5f * nodeSize, 0f);
+					if (gameObject != null && (bool)gameObject.GetComponent<SpriteRenderer>())
+					{
+						SpriteRenderer component = gameObject.GetComponent<SpriteRenderer>();
+						component.sortingLayerName = "Default";
+						component.sortingOrder = 1;
+					}
+					list[num].bearGameObject = gameObject;
+				}
+			}
+		}
+	}
+
+	private void GenerateOilLayer()
+	{
+		if (LevelLoader.Instance.oilLayerData == null || LevelLoader.Instance.oilLayerData.Count <= 0)
+		{
+			return;
+		}
+		for (int i = 0; i < Row; i++)
+		{
+			for (int j = 0; j < Column; j++)
+			{
+				int num = NodeOrder(i, j);
+				TileType tileType = LevelLoader.Instance.tileLayerData[num];
+				if (LevelLoader.Instance.tileLayerData[num] == TileType.None || tileType == TileType.PassThrough)
+				{
+					continue;
+				}
+				Node node = GetNode(i, j);
+				// Oil is only placed under bombs, cookies, breakers and butterflies. Other cells
+				// skip it even when oil data is present.
+				if (!(node.item != null) || (!node.item.IsTimebomb() && !node.item.IsCookie() && !node.item.IsBombBreaker() && !node.item.IsColOrRowBreaker() && !node.item.IsButterfly() && !node.item.IsRainbowBreaker()))
+				{
+					continue;
+				}
+				GameObject gameObject = null;
+				switch (LevelLoader.Instance.oilLayerData[num])
+				{
+				case OilType.Oil1:
+					gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Items/Oil1")) as GameObject;
+					break;
+				case OilType.Oil2:
+					gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Items/Oil2")) as GameObject;
+					break;
+				}
+				if (gameObject != null)
+				{
+					gameObject.transform.SetParent(nodes[num].transform);
+					gameObject.name = "Oil";
+					gameObject.transform.localPosition = Vector3.zero;
+					node.oil = gameObject.GetComponent<Oil>();
+					gameObject.GetComponent<Oil>().type = LevelLoader.Instance.oilLayerData[num];
+					if (gameObject != null && (bool)gameObject.GetComponent<SpriteRenderer>())
+					{
+						SpriteRenderer component = gameObject.GetComponent<SpriteRenderer>();
+						component.sortingLayerName = "Default";
+						component.sortingOrder = 10;
+					}
+				}
+			}
+		}
+		// With AutoOilTarget set, the Oil target is rebuilt so that its amount equals the oil
+		// actually placed. If no oil was placed, the target is removed and not re-added.
+		if (!LevelLoader.Instance.AutoOilTarget)
+		{
+			return;
+		}
+		GameTarget item = LevelLoader.Instance.gameTargetData.Find((GameTarget a) => a.type == TargetType.Oil);
+		LevelLoader.Instance.gameTargetData.Remove(item);
+		List<Node> list = nodes.FindAll((Node a) => a.oil != null);
+		if (!Util.IsNullOrEmpty(list))
+		{
+			int amount = 0;
+			amount = list.Count;
+			LevelLoader.Instance.gameTargetData.Add(new GameTarget(TargetType.Oil, -1, amount, "Prefabs/Items/Oil1"));
+		}
+	}
+}

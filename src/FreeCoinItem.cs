@@ -1,0 +1,27 @@
+using UnityEngine;
+using DG.Tweening;
+
+/// <summary>
+/// A pickup that grants coins once per GetFreeCoin call while AddCoin is true.
+/// </summary>
+public class FreeCoinItem : MonoBehaviour
+{
+    public bool AddCoin = true;
+
+    public void Start()
+    {
+    }
+
+    public void GetFreeCoin()
+    {
+        if (!AddCoin)
+        {
+            return;
+        }
+
+        GameDataManager.Instance.CoinCount += 30;
+        // The object lives 6 s longer; AddCoin is never cleared here, so further calls in that
+        // time add 30 more each.
+        Destroy(gameObject, 6f);
+    }
+}
