@@ -1,0 +1,7 @@
+public enum BoosterType
+{
+    None = 0,
+    SingleDestroy,
+    BombDestroy,
+    SameDestroy
+}

@@ -1,0 +1,10 @@
+public enum BreakerEffect
+{
+    None = 0,
+    Row,
+    Column,
+    Cross,
+    BigRow,
+    BigColumn,
+    BigCross
+}

@@ -1,0 +1,6 @@
+public enum FindDirection
+{
+    None = 0,
+    Row,
+    Colum
+}

@@ -1,0 +1,6 @@
+public enum JellyType
+{
+    None = 0,
+    Jelly1,
+    Jelly2
+}

@@ -1,0 +1,6 @@
+public enum LockType
+{
+    None = 0,
+    Lock1,
+    Lock2
+}

@@ -1,0 +1,6 @@
+public enum OilType
+{
+    None = 0,
+    Oil1,
+    Oil2
+}

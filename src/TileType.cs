@@ -1,0 +1,7 @@
+public enum TileType
+{
+    None = 0,
+    LightTile,
+    DarkTile,
+    PassThrough
+}

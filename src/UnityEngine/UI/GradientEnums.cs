@@ -1,0 +1,15 @@
+namespace UnityEngine.UI
+{
+    public enum GradientType
+    {
+        Horizontal,
+        Vertical
+    }
+
+    public enum Blend
+    {
+        Overwrite,
+        Add,
+        Multiply
+    }
+}
