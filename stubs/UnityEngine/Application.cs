@@ -1,0 +1,103 @@
+// Stand-in for the Unity engine: Application, Screen, Debug and LayerMask.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+
+    public static class Application
+    {
+        internal static bool quitRequested;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static string dataPath => Engine.RootPath;
+        public static string persistentDataPath => System.IO.Path.GetDirectoryName(Engine.PrefsPath);
+        public static void Quit() => quitRequested = true;
+    }
+
+    public static class Screen
+    {
+        public static int width => 720;
+        public static int height => 1280;
+    }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public interface ILogger
+    {
+        bool logEnabled { get; set; }
+    }
+
+    public static class Debug
+    {
+        sealed class Logger : ILogger
+        {
+            public bool logEnabled { get; set; } = true;
+        }
+
+        public static ILogger unityLogger { get; } = new Logger();
+
+        public static void Log(object message)
+        {
+            if (Engine.Verbose && unityLogger.logEnabled)
+            {
+                Console.Out.WriteLine(message);
+            }
+        }
+
+        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+
+        public static void LogWarning(object message)
+        {
+            if (unityLogger.logEnabled)
+            {
+                Console.Error.WriteLine("Warning: " + message);
+            }
+        }
+
+        public static void LogError(object message)
+        {
+            if (unityLogger.logEnabled)
+            {
+                Console.Error.WriteLine("Error: " + message);
+            }
+        }
+
+        public static void LogException(Exception exception)
+        {
+            if (unityLogger.logEnabled)
+            {
+                ReportException(exception);
+            }
+        }
+
+        // What the engine itself catches (in messages, callbacks, coroutines) is always shown.
+        internal static void ReportException(Exception e) => Console.Error.WriteLine("Exception: " + e);
+
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+    }
+
+    public static class LayerMask
+    {
+        static readonly Dictionary<string, int> layers = new Dictionary<string, int>
+        {
+            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }, { "FX", 8 }
+        };
+
+        public static int NameToLayer(string layerName) => layerName != null && layers.TryGetValue(layerName, out int l) ? l : -1;
+        public static string LayerToName(int layer)
+        {
+            foreach (var kv in layers)
+            {
+                if (kv.Value == layer)
+                {
+                    return kv.Key;
+                }
+            }
+            return "";
+        }
+    }
+}

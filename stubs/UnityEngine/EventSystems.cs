@@ -1,0 +1,109 @@
+// Stand-in for the Unity engine: UnityEngine.EventSystems (EventSystem, pointer events and handlers).
+using System;
+
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive() => isActiveAndEnabled;
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem; }
+        internal EventSystem currentInputModule;
+        public bool used { get; private set; }
+        public void Use() => used = true;
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public int pointerId { get; set; } = -1;
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public bool dragging { get; set; }
+        public int clickCount { get; set; }
+        public GameObject pointerPress { get; set; }
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        // The first enabled EventSystem on an active object.
+        public static EventSystem current
+        {
+            get
+            {
+                foreach (GameObject go in Engine.ActiveObjects())
+                {
+                    EventSystem es = go.GetComponent<EventSystem>();
+                    if (es != null && es.enabled)
+                    {
+                        return es;
+                    }
+                }
+                return null;
+            }
+        }
+
+        // Driver hook: true while the start (or a test) presses or drags a UI object.
+        public static bool PointerOverUI { get; set; }
+
+        internal static void ResetPointer() => PointerOverUI = false;
+
+        public bool IsPointerOverGameObject() => PointerOverUI;
+        public bool IsPointerOverGameObject(int pointerId) => PointerOverUI;
+
+        // Driver helpers: send one pointer event to the first object, from go up to its root,
+        // that has an active handler for it (every such component on it gets it), as the engine
+        // does. Exceptions in handlers are logged. Returns the object that handled the event.
+        public static GameObject SendPointerDown(GameObject go, PointerEventData data) => Send<IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown(d));
+        public static GameObject SendPointerUp(GameObject go, PointerEventData data) => Send<IPointerUpHandler>(go, data, (h, d) => h.OnPointerUp(d));
+        public static GameObject SendPointerClick(GameObject go, PointerEventData data) => Send<IPointerClickHandler>(go, data, (h, d) => h.OnPointerClick(d));
+        public static GameObject SendPointerEnter(GameObject go, PointerEventData data) => Send<IPointerEnterHandler>(go, data, (h, d) => h.OnPointerEnter(d));
+        public static GameObject SendPointerExit(GameObject go, PointerEventData data) => Send<IPointerExitHandler>(go, data, (h, d) => h.OnPointerExit(d));
+        public static GameObject SendBeginDrag(GameObject go, PointerEventData data) => Send<IBeginDragHandler>(go, data, (h, d) => h.OnBeginDrag(d));
+        public static GameObject SendDrag(GameObject go, PointerEventData data) => Send<IDragHandler>(go, data, (h, d) => h.OnDrag(d));
+        public static GameObject SendEndDrag(GameObject go, PointerEventData data) => Send<IEndDragHandler>(go, data, (h, d) => h.OnEndDrag(d));
+
+        static GameObject Send<T>(GameObject go, PointerEventData data, Action<T, PointerEventData> send) where T : IEventSystemHandler
+        {
+            for (Transform t = go == null ? null : go.transform; t != null; t = t.parent)
+            {
+                bool handled = false;
+                foreach (T h in t.gameObject.GetComponents<T>())
+                {
+                    if (h is Behaviour b && !b.isActiveAndEnabled)
+                    {
+                        continue;
+                    }
+                    handled = true;
+                    try
+                    {
+                        send(h, data);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.ReportException(e);
+                    }
+                }
+                if (handled)
+                {
+                    return t.gameObject;
+                }
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,78 @@
+// Stand-in for the Unity engine: renderers, Animator, ParticleSystem, CanvasGroup and AudioSource as plain state.
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public bool flipX { get; set; }
+        public bool flipY { get; set; }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class Animator : Behaviour
+    {
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1;
+        // The last state played or cross-faded to, and the last trigger set (for display).
+        public string LastState { get; private set; }
+        public string LastTrigger { get; private set; }
+
+        public void Play(string stateName) => LastState = stateName;
+        public void Play(string stateName, int layer) => LastState = stateName;
+        public void Play(string stateName, int layer, float normalizedTime) => LastState = stateName;
+        public void CrossFade(string stateName, float transitionDuration) => LastState = stateName;
+        public void SetTrigger(string name) => LastTrigger = name;
+        public void SetBool(string name, bool value) { }
+        public void StopPlayback() { }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public struct MainModule
+        {
+            internal ParticleSystem system;
+            public bool loop { get { return system.looping; } set { system.looping = value; } }
+        }
+
+        internal bool looping = true;
+        public bool isPlaying { get; private set; }
+        public MainModule main => new MainModule { system = this };
+
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+    }
+
+    public sealed class CanvasGroup : Component
+    {
+        public float alpha { get; set; } = 1;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+    }
+
+    // Nothing is heard: there is no sound device. What plays is kept as state.
+    public sealed class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public float volume { get; set; } = 1;
+        public bool playOnAwake { get; set; } = true;
+        public bool isPlaying { get; private set; }
+        public AudioClip lastOneShot { get; private set; }
+
+        public void Play() => isPlaying = clip != null;
+        public void Stop() => isPlaying = false;
+        public void Pause() => isPlaying = false;
+        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
+        public void PlayOneShot(AudioClip clip, float volumeScale) => lastOneShot = clip;
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for the Unity engine: Time on a simulated clock (one fixed step per frame).
+namespace UnityEngine
+{
+    public static class Time
+    {
+        internal const float frameStep = 1f / 60f;
+        static float scale = 1;
+
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime => frameStep;
+        public static float realtimeSinceStartup => unscaledTime;
+        public static float fixedDeltaTime => frameStep;
+        public static int frameCount => Engine.frame;
+
+        public static float timeScale
+        {
+            get { return scale; }
+            set { scale = value < 0 ? 0 : value; }
+        }
+
+        internal static void BeginFrame()
+        {
+            deltaTime = frameStep * scale;
+            time += deltaTime;
+            unscaledTime += frameStep;
+        }
+
+        internal static void Reset()
+        {
+            time = deltaTime = unscaledTime = 0;
+            scale = 1;
+        }
+    }
+}
