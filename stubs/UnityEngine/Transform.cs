@@ -166,6 +166,13 @@ namespace UnityEngine
             }
         }
 
+        // Raw attach for building trees (clones, prefabs): no world-position or activation work.
+        internal void Attach(Transform p)
+        {
+            parentT = p;
+            p.children.Add(this);
+        }
+
         internal void Detach()
         {
             parentT?.children.Remove(this);
