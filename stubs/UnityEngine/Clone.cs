@@ -148,7 +148,7 @@ namespace UnityEngine
                 result = list;
                 return true;
             }
-            if (type.IsSerializable && !(v is Delegate) && !(type.Namespace ?? "").StartsWith("System"))
+            if (type.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate) && !(type.Namespace ?? "").StartsWith("System"))
             {
                 object copy = RuntimeHelpers.GetUninitializedObject(type);
                 map[v] = copy;

@@ -16,6 +16,14 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, false) { }
 
+        public GameObject(string name, params Type[] components) : this(name, false)
+        {
+            foreach (Type t in components)
+            {
+                AddComponent(t);
+            }
+        }
+
         internal GameObject(string name, bool rect)
         {
             this.name = name;

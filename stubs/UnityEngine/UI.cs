@@ -19,9 +19,11 @@ namespace UnityEngine.UI
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
         float fill = 1;
+        // Under its serialized name, as "type" names the component in a prefab file.
+        [SerializeField] Type m_Type;
 
         public Sprite sprite { get; set; }
-        public Type type { get; set; }
+        public Type type { get { return m_Type; } set { m_Type = value; } }
         public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
         public bool fillClockwise { get; set; } = true;
         public int fillOrigin { get; set; }
