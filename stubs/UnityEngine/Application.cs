@@ -57,23 +57,12 @@ namespace UnityEngine
             }
         }
 
-        public static void LogError(object message)
-        {
-            if (unityLogger.logEnabled)
-            {
-                Console.Error.WriteLine("Error: " + message);
-            }
-        }
+        // Errors and exceptions are shown even when the game turned logging off: here they are
+        // the only sign of a fault.
+        public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
 
-        public static void LogException(Exception exception)
-        {
-            if (unityLogger.logEnabled)
-            {
-                ReportException(exception);
-            }
-        }
+        public static void LogException(Exception exception) => ReportException(exception);
 
-        // What the engine itself catches (in messages, callbacks, coroutines) is always shown.
         internal static void ReportException(Exception e) => Console.Error.WriteLine("Exception: " + e);
 
         public static void DrawLine(Vector3 start, Vector3 end) { }
