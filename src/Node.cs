@@ -487,7 +487,7 @@ public class Node : MonoBehaviour
                 break;
 
             case ItemType.Chocolate1Layer:
-                goItem = Instantiate(Resources.Load("Textures/sumbol/chocolate1")) as GameObject;
+                goItem = Instantiate(Resources.Load("Textures/symbol/chocolate1")) as GameObject;
                 break;
             case ItemType.Chocolate2Layer:
                 goItem = Instantiate(Resources.Load("Textures/symbol/chocolate2")) as GameObject;

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Jelly : MonoBehaviour
+{
+    public JellyType type;
+    public Node node;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Lock : MonoBehaviour
+{
+    public LockType type;
+}

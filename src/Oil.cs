@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Oil : MonoBehaviour
+{
+    public OilType type;
+}
