@@ -35,6 +35,11 @@ public class ParticleManager : MonoBehaviour
             {
                 go = queue.Dequeue();
             }
+            // Some callers turn the effect they get; a reused one starts unturned again.
+            if (go != null)
+            {
+                go.transform.localRotation = Quaternion.identity;
+            }
         }
         if (go == null)
         {
