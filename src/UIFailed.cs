@@ -48,7 +48,6 @@ public class UIFailed : MonoBehaviour
         contentGo.transform.DOScale (1 * Vector3.one, 1).SetEase (Ease.OutQuint).onComplete = ()=>
         {
             btnQuit.gameObject.SetActive(true);
-            btnReplay.gameObject.SetActive(true);
         };
     }
 }
