@@ -52,7 +52,7 @@ public class UILevelInfo : BaseUIPanel
 
             GameDataManager.Instance.lastPlayedLevelNumber = int.Parse(textLevelNum.text);
 
-            SpineManager.Instance.RecircleAllUsingSpineObject();
+            SpriteSpineManager.Instance.RecircleAllUsingSpineObject();
 
             SceneManager.LoadScene("Play");
 

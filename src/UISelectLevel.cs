@@ -123,7 +123,7 @@ public class UISelectLevel : MonoBehaviour
 		// levels is showing, it goes back to the group pager.
 		if (!smallLevelGroupGo.activeSelf)
 		{
-			SpineManager.Instance.RecircleAllUsingSpineObject();
+			SpriteSpineManager.Instance.RecircleAllUsingSpineObject();
 			SceneManager.sceneLoaded += OnSceneLoaded;
 			SceneManager.LoadScene("Splash");
 		}
@@ -234,7 +234,7 @@ public class UISelectLevel : MonoBehaviour
 			// The same fallback to entry 0 as the group titles, so the skin for each group stays
 			// in line with its name.
 			string spineSkeletonName = bigLevelInfos.Count > i ? bigLevelInfos[i].SpineSkinName : bigLevelInfos[0].SpineSkinName;
-			GameObject spineObject = SpineManager.Instance.GetSpine("Prefabs/SpineAnim/SpineImageGroup", spineSkeletonName, "animation");
+			GameObject spineObject = SpriteSpineManager.Instance.GetSpine("Prefabs/SpineAnim/SpineImageGroup", spineSkeletonName, "animation");
 			spineObject.transform.SetParent(spinePoint);
 			spineObject.transform.localPosition = Vector3.zero;
 			spineObject.transform.localScale = Vector3.one;

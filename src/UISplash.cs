@@ -315,7 +315,7 @@ public class UISplash : MonoBehaviour
         {
 
 			string spineSkeletonName = "button_group" + (j + 1);
-            GameObject spineObject4 = SpineManager.Instance.GetSpine("Prefabs/SpineAnim/SpineImageGroup", spineSkeletonName, "animation");
+            GameObject spineObject4 = SpriteSpineManager.Instance.GetSpine("Prefabs/SpineAnim/SpineImageGroup", spineSkeletonName, "animation");
             if (spineObject4.GetComponent<SpinePoolObject>() == null)
             {
                 spineObject4.AddComponent<SpinePoolObject>();
