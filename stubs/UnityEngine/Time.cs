@@ -5,10 +5,11 @@ namespace UnityEngine
     {
         internal const float frameStep = 1f / 60f;
         static float scale = 1;
+        static double scaledClock, clock;
 
-        public static float time { get; private set; }
+        public static float time => (float)scaledClock;
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
+        public static float unscaledTime => (float)clock;
         public static float unscaledDeltaTime => frameStep;
         public static float realtimeSinceStartup => unscaledTime;
         public static float fixedDeltaTime => frameStep;
@@ -23,13 +24,14 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             deltaTime = frameStep * scale;
-            time += deltaTime;
-            unscaledTime += frameStep;
+            scaledClock += (double)frameStep * scale;
+            clock += frameStep;
         }
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = 0;
+            scaledClock = clock = 0;
+            deltaTime = 0;
             scale = 1;
         }
     }
