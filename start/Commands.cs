@@ -276,6 +276,11 @@ public class Commands
         {
             sb.Append(" anim=").Append(anim.LastState);
         }
+        Spine.Unity.SkeletonAnimation spine = go.GetComponent<Spine.Unity.SkeletonAnimation>();
+        if (spine != null && spine.AnimationName != null)
+        {
+            sb.Append(" spine=").Append(spine.AnimationName);
+        }
         CanvasGroup group = go.GetComponent<CanvasGroup>();
         if (group != null)
         {
