@@ -1,6 +1,7 @@
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 using System.Collections.Generic;
@@ -269,8 +270,8 @@ public class UISplash : MonoBehaviour
             AndroidSDKManager.Instance.Call("onBackPressed");
         }
         // Any click or touch after loading ends starts the game, and the start button is not
-        // needed for this.
-        if (Input.GetMouseButtonDown(0) || Input.touchCount > 0)
+        // needed for this; one on a button (music, sound, the quit dialog) is left to the button.
+        if ((Input.GetMouseButtonDown(0) || Input.touchCount > 0) && !EventSystem.current.IsPointerOverGameObject())
         {
             if (GameDataManager.Instance.loadedResources)
             {
