@@ -46,13 +46,13 @@ public class ResMgr
     }
 
     /// <summary>
-    /// Answers at once: Success with the asset, or Failure when the path holds none. With cache
+    /// Answers at once: Success with the asset, or Failure when the path holds none. With keep
     /// false the asset is loaded without being kept.
     /// </summary>
-    public void LoadAsset(string path, ILoadListeners listener, Type type, bool cache)
+    public void LoadAsset(string path, ILoadListeners listener, Type type, bool keep)
     {
         UnityEngine.Object asset;
-        if (cache)
+        if (keep)
         {
             asset = LoadAssetSync(path, type);
         }
