@@ -69,6 +69,7 @@ public class Tile : MonoBehaviour
     private void AddPiece(string path, Vector3 localPosition)
     {
         GameObject go = Instantiate(Resources.Load(path), transform) as GameObject;
+        go.name = path.Substring(Configure.TileBar.Length).Replace('/', '_');
         go.transform.localPosition = localPosition;
     }
 }

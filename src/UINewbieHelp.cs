@@ -105,7 +105,7 @@ public class UINewbieHelp : MonoBehaviour
 
     private void OpenCell(Node node)
     {
-        if (node == null)
+        if (node == null || node.transform.Find("HelpLight") != null)
         {
             return;
         }
