@@ -70,7 +70,8 @@ public static class PlayScene
         Rect("Text", time.transform, typeof(Text));
         GameObject coin = Rect("Coin", top.transform, typeof(CanvasGroup));
         coin.transform.localPosition = new Vector3(160, -80);
-        coin.GetComponent<CanvasGroup>().alpha = 0;
+        ui.coinCanvasGroup = coin.GetComponent<CanvasGroup>();
+        ui.coinCanvasGroup.alpha = 0;
         ui.coinUITransform = Rect("Image", coin.transform, typeof(Image)).transform;
         ui.textCoin = Rect("Text", coin.transform, typeof(Text)).GetComponent<Text>();
         return ui;
