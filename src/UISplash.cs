@@ -63,6 +63,15 @@ public class UISplash : MonoBehaviour
         AudioManager AudioManagerInstance = AudioManager.Instance;
 
         btnStart.gameObject.SetActive(false);
+        // The switches start out showing the saved state, as on the pause panel.
+        if (AudioManagerInstance.BgmOff)
+        {
+            btnMusicOn.GetComponent<EXButton>().SetOffSprite();
+        }
+        if (AudioManagerInstance.SoundOff)
+        {
+            btnSoundOn.GetComponent<EXButton>().SetOffSprite();
+        }
 
         btnMusicOn.onClick.AddListener(() =>
         {
@@ -219,7 +228,7 @@ public class UISplash : MonoBehaviour
             ShowStartButton();
         }
         AudioManager.Instance.PlayBGMMenu();
-        btnStart.GetComponentInChildren<Text>().DOFade(0, 1.5f).SetEase(Ease.InOutBack).SetLoops(-1, LoopType.Yoyo);
+        btnStart.GetComponentsInChildren<Text>(true)[0].DOFade(0, 1.5f).SetEase(Ease.InOutBack).SetLoops(-1, LoopType.Yoyo);
         LoadResources();
     }
 
