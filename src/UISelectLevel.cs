@@ -258,6 +258,10 @@ public class UISelectLevel : MonoBehaviour
 			// to exist.
 			string bigLevelName = bigLevelInfos.Count > i ? bigLevelInfos[i].Name : bigLevelInfos[0].Name;
 			gBigLevel.transform.Find("Level_Title_Text").GetComponent<Text>().text = bigLevelName;
+			// Each group starts with the lock of its first level; a swipe onto it sets it again.
+			bool locked = (i * 4 * 12 + 1) > GameDataManager.Instance.LevelProgress;
+			gBigLevel.transform.Find("button_group_lock").gameObject.SetActive(locked);
+			gBigLevel.transform.Find("ImageGroup").GetComponent<Button>().interactable = !locked;
 			listBigLevelGameObjects.Add(gBigLevel);
 
 			GameObject goDot = Instantiate(levelDotGoTemplate, bigLevelDotContainer.transform);
@@ -501,6 +505,7 @@ public class UISelectLevel : MonoBehaviour
 					}
 					GameObject prefabItem = Instantiate(uiLevelItemPrefabNew, litem);
 					prefabItem.GetComponent<UILevelItem2>().Set(curLevelGroupIndex * 3 * 16 + j * 16 + i + 1);
+					prefabItem.GetComponent<EXButton>().DragCallback += OnSmallLevelGroupDrag;
 					levelItems.Add(prefabItem.GetComponent<UILevelItem2>());
 				}
 			}
