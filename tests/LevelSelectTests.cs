@@ -78,8 +78,8 @@ public class LevelSelectTests
         using (GameHarness h = new GameHarness())
         {
             ToMap(h);
-            h.Run("type Canvas/InputField 12", "click Canvas/InputField/Button");
-            Assert.Equal(12, LevelLoader.Instance.level);
+            h.Run("type Canvas/InputField 2", "click Canvas/InputField/Button");
+            Assert.Equal(2, LevelLoader.Instance.level);
             h.Run("wait 1");
             Assert.Equal("Play", SceneManager.GetActiveScene().name);
         }
