@@ -3,7 +3,8 @@ using UnityEngine.UI;
 
 // The panels that open from play, built into the Play scene and wired to the board: the boosters
 // and their buy panel, pause, win, fail, out of moves and the tutorial, with the children each
-// looks up and the Inspector fields nothing in code sets.
+// looks up and the Inspector fields nothing in code sets. The play builder calls it last, once the
+// board's top and bottom bars exist.
 public static class PlayPanels
 {
     public static void Build(GameObject board, Transform canvas)
@@ -27,6 +28,8 @@ public static class PlayPanels
         b.winUI = Win(canvas);
         booster.buyPropsUI = BuyProps(canvas, booster);
         b.pauseUI = Pause(canvas);
+        b.topUI.pauseUI = b.pauseUI;
+        b.bottomUI.pauseUI = b.pauseUI;
     }
 
     static UIBoosterItem BoosterItem(string name, Transform parent, BoosterType type, string sprite, float x)
@@ -83,8 +86,8 @@ public static class PlayPanels
         Btn("ButtonClose", content);
         Btn("ButtonHome", content);
         Btn("ButtonRetry", content);
-        Switch("ButtonMusicOn", content, "Art/UI/btn_music_on", "Art/UI/btn_music_off");
-        Switch("ButtonSoundOn", content, "Art/UI/btn_sound_on", "Art/UI/btn_sound_off");
+        Switch("ButtonMusicOn", content, "Textures/UI/music_on", "Textures/UI/music_off");
+        Switch("ButtonSoundOn", content, "Textures/UI/sound_on", "Textures/UI/sound_off");
         go.AddComponent<ExPanel>().FadePanel = true;
         return go.AddComponent<UIPause>();
     }
