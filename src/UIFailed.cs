@@ -21,7 +21,7 @@ public class UIFailed : MonoBehaviour
 
         btnQuit = transform.Find ("Content/ButtonQuit").GetComponent<Button> ();
         btnQuit.onClick.AddListener (() => {
-            Transition.LoadLevel("LevelSelect");
+            Transition.LoadLevel("LevelSelect", () => FindObjectOfType<LevelSelectSceneController>().OnFail());
         });
         // Hidden until the scale-in finishes, so a player can't quit mid-animation.
         btnQuit.gameObject.SetActive(false);
