@@ -1,0 +1,163 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// The board built from a level, and the rules play rests on, on the small levels of
+// tests/Fixtures/Play (cells numbered row by row from the top left, "Node 0" to "Node 24").
+public class BoardTests
+{
+    static int Count(string screen, string pattern) => Regex.Matches(screen, pattern, RegexOptions.Multiline).Count;
+
+    static Item ItemAt(Board board, int node) => board.nodes[node].item;
+
+    static Transform GoalItem(GameHarness h, int index) => h.Find("Canvas/Target/ItemContainer").transform.GetChild(index);
+
+    static string Goal(GameHarness h, int index) => GoalItem(h, index).Find("Text").GetComponent<UnityEngine.UI.Text>().text;
+
+    // A goal met shows its tick.
+    static bool Met(GameHarness h, int index) => GoalItem(h, index).Find("Image").gameObject.activeSelf;
+
+    [Fact]
+    public void ALevelUsingEveryLayer_PutsEachOnTheBoard_AndAClearedCellShowsItsHiddenPiece()
+    {
+        using (GameHarness h = new GameHarness())
+        {
+            // The level data tests' level that uses every key.
+            Board board = PlayTests.Start(h, 1, "", 5);
+            string screen = h.Run("show Board");
+            Assert.Equal(81, Count(screen, "^  \"Node \\d+\"$"));
+            Assert.Equal(79, Count(screen, "^    \"Item "));
+            string[] layers =
+            {
+                "Item Stone1Layer", "Item StoneOil", "Item Monster", "Item Chocolate", "Item Coconut1Layer", "Item Cat2",
+                "Item CookieRainbow", "Item Cookie1RowBreaker", "Item Cookie1ColumnBreaker", "Item Cookie4BombBreaker",
+                "Item Butterfly5", "Item Egg3", "Item MoveStaticStone3", "Item Timebomb", "num sprite=num7", "Item Factory",
+                "Item HardStone", "Item FireflyBox", "moveoil1", "footcloth(Clone)", "jellybear(Clone)", "map_bar_d0(Clone)",
+                "effect_chuansongmen(Clone)", "effect_chuansongmen1(Clone)", "map_exit", "Oil sprite=Oil1", "Oil sprite=Oil2",
+                "Lock sprite=lock1", "Lock sprite=lock2", "Jelly sprite=jelly2",
+            };
+            foreach (string layer in layers)
+            {
+                Assert.Contains(layer, screen);
+            }
+            // Ten jellies, less the one under the road, whose four cells turn at its corners.
+            Assert.Equal(8, Count(screen, "Jelly sprite=jelly1"));
+            Assert.Equal(4, Count(screen, "^ +map_road_angle"));
+            Assert.Equal("118", h.Find<UnityEngine.UI.Text>("Canvas/Top/Time/Text").text);
+
+            // The stone on row 2 hides a rainbow.
+            ItemAt(board, 11).Destroy(false, true);
+            h.Run("wait 1");
+            Assert.Equal(ItemType.CookieRainbow, ItemAt(board, 11).type);
+        }
+    }
+
+    [Fact]
+    public void FourFiveAndLShapes_MakeABreakerARainbowAndABomb_AndAMatchedBreakerClearsItsRow()
+    {
+        using (GameHarness h = new GameHarness())
+        {
+            Board board = PlayTests.Start(h, 2);
+            PlayTests.Swipe(h, 22, 17);
+            h.Run("wait 0.5");
+            Assert.Equal(ItemType.Cookie1ColumnBreaker, ItemAt(board, 22).type);
+
+            board = PlayTests.Start(h, 3);
+            PlayTests.Swipe(h, 22, 17);
+            h.Run("wait 0.5");
+            Assert.Equal(ItemType.CookieRainbow, ItemAt(board, 22).type);
+
+            board = PlayTests.Start(h, 4);
+            PlayTests.Swipe(h, 17, 18);
+            h.Run("wait 0.5");
+            Assert.Equal(ItemType.Cookie1BombBreaker, ItemAt(board, 17).type);
+
+            // The row breaker from the level's tools is swapped into a line of its colour.
+            board = PlayTests.Start(h, 5);
+            Item[] row = Enumerable.Range(20, 5).Select(n => ItemAt(board, n)).ToArray();
+            Assert.Equal(ItemType.Cookie1RowBreaker, row[3].type);
+            PlayTests.Swipe(h, 22, 23);
+            h.Run("wait 1.5");
+            Assert.All(row, item => Assert.True(item == null));
+            Assert.All(Enumerable.Range(0, 25), n => Assert.NotNull(ItemAt(board, n)));
+        }
+    }
+
+    [Fact]
+    public void ASwipeWithoutAMatch_GoesBack_WhileAMatch_DropsTheColumnsRefillsAndCountsTheGoal()
+    {
+        using (GameHarness h = new GameHarness())
+        {
+            Board board = PlayTests.Start(h, 1);
+            Item first = ItemAt(board, 0), second = ItemAt(board, 1);
+            PlayTests.Swipe(h, 0, 1);
+            h.Run("wait 1");
+            Assert.Equal((first, second, 3), (ItemAt(board, 0), ItemAt(board, 1), board.MoveLeft));
+            Assert.Equal((Vector2)board.nodes[0].transform.position, (Vector2)first.transform.position);
+
+            Item[] column = { ItemAt(board, 2), ItemAt(board, 7), ItemAt(board, 12), ItemAt(board, 17) };
+            PlayTests.Swipe(h, 22, 23);
+            h.Run("wait 1.5");
+            Assert.Equal(column, new[] { ItemAt(board, 7), ItemAt(board, 12), ItemAt(board, 17), ItemAt(board, 22) });
+            Assert.DoesNotContain(ItemAt(board, 2), column);
+            Assert.All(board.nodes, node => Assert.Equal((Vector2)node.transform.position, (Vector2)node.item.transform.position));
+            Assert.Equal(2, board.MoveLeft);
+            Assert.Equal("0", Goal(h, 0));
+        }
+    }
+
+    [Fact]
+    public void Blockers_JellyLockAndStoneClear_ABarStopsASwap_ChocolateSpreads_AndACatLeavesAtTheExit()
+    {
+        using (GameHarness h = new GameHarness())
+        {
+            // Jelly under a matched piece, a lock on one, a stone beside one.
+            Board board = PlayTests.Start(h, 6);
+            Assert.Equal(new[] { "1", "1", "1" }, new[] { Goal(h, 0), Goal(h, 1), Goal(h, 2) });
+            PlayTests.Swipe(h, 22, 23);
+            PlayTests.WaitFor(h, () => Met(h, 0) && Met(h, 1) && Met(h, 2), 4);
+            Assert.All(LevelLoader.Instance.gameTargetData, target => Assert.Equal(0, target.amount));
+            Assert.True(board.nodes[20].jelly == null && board.nodes[21].lockScript == null);
+            Assert.True(ItemAt(board, 21).IsCookie());
+
+            board = PlayTests.Start(h, 7);
+            PlayTests.Swipe(h, 22, 17);
+            h.Run("wait 1");
+            Assert.Equal(10, board.MoveLeft);
+            Assert.Single(board.GetListItem(), item => item.IsChocolate());
+
+            // The match brings the cat down to the bottom row, where it is collected; nothing
+            // broke the chocolate, so it spreads.
+            PlayTests.Swipe(h, 22, 23);
+            PlayTests.WaitFor(h, () => Met(h, 0), 3);
+            Assert.DoesNotContain(board.GetListItem(), item => item != null && item.IsCollectable());
+            Assert.Equal(2, board.GetListItem().Count(item => item != null && item.IsChocolate()));
+        }
+    }
+
+    [Fact]
+    public void EndOfMovesTimeOrATimeBomb_OpensTheOutOfMovesPanel()
+    {
+        using (GameHarness h = new GameHarness())
+        {
+            const string Word = "Canvas/PanelOutOfMove/Content/WordNoMore";
+            Board board = PlayTests.Start(h, 2);
+            PlayTests.Swipe(h, 22, 17);
+            PlayTests.WaitFor(h, () => h.Find(Word) != null, 5);
+            Assert.Equal((GameState.GameFailed, 0), (board.state, board.MoveLeft));
+            Assert.Equal("word_no_more_move", h.Find<UnityEngine.UI.Image>(Word).sprite.name);
+
+            // Two seconds of play.
+            board = PlayTests.Start(h, 9);
+            Assert.Equal(GameState.GameFailed, board.state);
+            Assert.Equal("word_no_more_time", h.Find<UnityEngine.UI.Image>(Word).sprite.name);
+
+            // The time bomb on the top left goes off at the first move.
+            board = PlayTests.Start(h, 8);
+            PlayTests.Swipe(h, 22, 23);
+            PlayTests.WaitFor(h, () => h.Find(Word) != null, 3);
+            Assert.Equal((GameState.GameFailed, 9), (board.state, board.MoveLeft));
+        }
+    }
+}
