@@ -108,18 +108,17 @@ public class BoardTests
     }
 
     [Fact]
-    public void Blockers_JellyLockAndStoneClear_ABarStopsASwap_ChocolateSpreads_AndACatLeavesAtTheExit()
+    public void Blockers_OilLockJellyAndStoneClear_ABarStopsASwap_ChocolateSpreads_AndACatLeavesAtTheExit()
     {
         using (GameHarness h = new GameHarness())
         {
-            // Jelly under a matched piece, a lock on one, a stone beside one.
+            // Oil, a lock and jelly under the three matched pieces, a stone beside them.
             Board board = PlayTests.Start(h, 6);
-            Assert.Equal(new[] { "1", "1", "1" }, new[] { Goal(h, 0), Goal(h, 1), Goal(h, 2) });
+            Assert.Equal(4, LevelLoader.Instance.gameTargetData.Count);
             PlayTests.Swipe(h, 22, 23);
-            PlayTests.WaitFor(h, () => Met(h, 0) && Met(h, 1) && Met(h, 2), 4);
+            PlayTests.WaitFor(h, () => Met(h, 0) && Met(h, 1) && Met(h, 2) && Met(h, 3), 4);
             Assert.All(LevelLoader.Instance.gameTargetData, target => Assert.Equal(0, target.amount));
-            Assert.True(board.nodes[20].jelly == null && board.nodes[21].lockScript == null);
-            Assert.True(ItemAt(board, 21).IsCookie());
+            Assert.True(board.nodes[20].oil == null && board.nodes[21].lockScript == null && board.nodes[22].jelly == null);
 
             board = PlayTests.Start(h, 7);
             PlayTests.Swipe(h, 22, 17);
@@ -130,9 +129,9 @@ public class BoardTests
             // The match brings the cat down to the bottom row, where it is collected; nothing
             // broke the chocolate, so it spreads.
             PlayTests.Swipe(h, 22, 23);
-            PlayTests.WaitFor(h, () => Met(h, 0), 3);
+            PlayTests.WaitFor(h, () => board.GetListItem().Count(item => item != null && item.IsChocolate()) == 2, 2);
+            PlayTests.WaitFor(h, () => Met(h, 0), 2);
             Assert.DoesNotContain(board.GetListItem(), item => item != null && item.IsCollectable());
-            Assert.Equal(2, board.GetListItem().Count(item => item != null && item.IsChocolate()));
         }
     }
 
