@@ -12,6 +12,12 @@ public class PlayTests
     // popup play. Levels come from tests/Fixtures/<fixtures>/Levels.
     public static Board Start(GameHarness h, int level, string fixtures = "Play", int progress = 1)
     {
+        // A level is picked on the map, never under a running board.
+        if (Object.FindObjectOfType<Board>() != null)
+        {
+            SceneManager.LoadScene("LevelSelect");
+            Engine.Step();
+        }
         string resources = Engine.ResourcesPath;
         Engine.ResourcesPath = Path.Combine(Engine.RootPath, "tests", "Fixtures", fixtures);
         try
