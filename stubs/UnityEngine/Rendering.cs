@@ -53,7 +53,8 @@ namespace UnityEngine
 
     public sealed class CanvasGroup : Component
     {
-        public float alpha { get; set; } = 1;
+        float a = 1;
+        public float alpha { get => a; set => a = Mathf.Clamp01(value); }
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
     }
