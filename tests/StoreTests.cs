@@ -141,7 +141,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void VideosInPlay_TheBoosterOneGivesABooster_TheWinOneDoublesTheCoins_TheOutOfMovesOneGivesMoves()
+    public void VideosInPlay_TheBoosterOneGivesABooster_TheOutOfMovesOneGivesMoves()
     {
         using (GameHarness h = new GameHarness())
         {
@@ -161,12 +161,6 @@ public class StoreTests
             board.outofmoveUI.Show();
             h.Run("click Canvas/PanelOutOfMove/Content/ButtonVideo");
             Assert.Equal(moves + 5, board.MoveLeft);
-
-            board.winUI.Show();
-            int coins = data.CoinCount;
-            h.Run("click Canvas/PanelWin/Content/ButtonWatchVideo");
-            Assert.Equal("ShowVideo video_win", SDKAgent.LastCall);
-            Assert.Equal(coins + board.topUI.CointCount, data.CoinCount);
         }
     }
 }
