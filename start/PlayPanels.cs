@@ -12,7 +12,7 @@ public static class PlayPanels
         Board b = board.GetComponent<Board>();
 
         GameObject boosterGo = Ui("Booster", canvas);
-        boosterGo.transform.localPosition = new Vector3(0, -560, 0);
+        boosterGo.transform.localPosition = new Vector3(0, -470, 0);
         UIBoosterItem[] items =
         {
             BoosterItem("ItemHammer", boosterGo.transform, BoosterType.SingleDestroy, "Art/UI/booster_hammer", -200),
