@@ -585,8 +585,8 @@ public partial class Board : MonoBehaviour {
 
                 //增加5步
                 if (Input.GetKeyDown (KeyCode.UpArrow)) {
-                    this.MoveLeft += 5;
                     this.topUI.IncreaseMoves (5);
+                    this.MoveLeft += 5;
                 }
             }
         }

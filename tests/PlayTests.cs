@@ -85,10 +85,11 @@ public class PlayTests
     {
         using (GameHarness h = new GameHarness())
         {
-            Board board = Start(h, 2);
-            h.Run("key UpArrow");
-            Assert.Equal(6, board.MoveLeft);
-            Assert.Equal("6", Text(h, "Canvas/Top/Moves/Text"));
+            Board board = Start(h, 5);
+            Swipe(h, 22, 23);
+            h.Run("wait 2", "key UpArrow");
+            Assert.Equal(14, board.MoveLeft);
+            Assert.Equal("14", Text(h, "Canvas/Top/Moves/Text"));
 
             Item[] before = board.GetListItem().ToArray();
             string word = h.Run("key R", "wait 1", "show Canvas/TipWord");
