@@ -24,7 +24,7 @@ public class BoardTests
         using (GameHarness h = new GameHarness())
         {
             // The level data tests' level that uses every key.
-            Board board = PlayTests.Start(h, 1, "", 5);
+            Board board = PlayLevel.Start(h, 1, "", 5);
             string screen = h.Run("show Board");
             Assert.Equal(81, Count(screen, "^  \"Node \\d+\"$"));
             Assert.Equal(79, Count(screen, "^    \"Item "));
@@ -58,26 +58,26 @@ public class BoardTests
     {
         using (GameHarness h = new GameHarness())
         {
-            Board board = PlayTests.Start(h, 2);
-            PlayTests.Swipe(h, 22, 17);
+            Board board = PlayLevel.Start(h, 2);
+            PlayLevel.Swipe(h, 22, 17);
             h.Run("wait 0.5");
             Assert.Equal(ItemType.Cookie1ColumnBreaker, ItemAt(board, 22).type);
 
-            board = PlayTests.Start(h, 3);
-            PlayTests.Swipe(h, 22, 17);
+            board = PlayLevel.Start(h, 3);
+            PlayLevel.Swipe(h, 22, 17);
             h.Run("wait 0.5");
             Assert.Equal(ItemType.CookieRainbow, ItemAt(board, 22).type);
 
-            board = PlayTests.Start(h, 4);
-            PlayTests.Swipe(h, 17, 18);
+            board = PlayLevel.Start(h, 4);
+            PlayLevel.Swipe(h, 17, 18);
             h.Run("wait 0.5");
             Assert.Equal(ItemType.Cookie1BombBreaker, ItemAt(board, 17).type);
 
             // The row breaker from the level's tools is swapped into a line of its colour.
-            board = PlayTests.Start(h, 5);
+            board = PlayLevel.Start(h, 5);
             Item[] row = Enumerable.Range(20, 5).Select(n => ItemAt(board, n)).ToArray();
             Assert.Equal(ItemType.Cookie1RowBreaker, row[3].type);
-            PlayTests.Swipe(h, 22, 23);
+            PlayLevel.Swipe(h, 22, 23);
             h.Run("wait 1.5");
             Assert.All(row, item => Assert.True(item == null));
             Assert.All(Enumerable.Range(0, 25), n => Assert.NotNull(ItemAt(board, n)));
@@ -89,15 +89,15 @@ public class BoardTests
     {
         using (GameHarness h = new GameHarness())
         {
-            Board board = PlayTests.Start(h, 1);
+            Board board = PlayLevel.Start(h, 1);
             Item first = ItemAt(board, 0), second = ItemAt(board, 1);
-            PlayTests.Swipe(h, 0, 1);
+            PlayLevel.Swipe(h, 0, 1);
             h.Run("wait 1");
             Assert.Equal((first, second, 3), (ItemAt(board, 0), ItemAt(board, 1), board.MoveLeft));
             Assert.Equal((Vector2)board.nodes[0].transform.position, (Vector2)first.transform.position);
 
             Item[] column = { ItemAt(board, 2), ItemAt(board, 7), ItemAt(board, 12), ItemAt(board, 17) };
-            PlayTests.Swipe(h, 22, 23);
+            PlayLevel.Swipe(h, 22, 23);
             h.Run("wait 1.5");
             Assert.Equal(column, new[] { ItemAt(board, 7), ItemAt(board, 12), ItemAt(board, 17), ItemAt(board, 22) });
             Assert.DoesNotContain(ItemAt(board, 2), column);
@@ -113,24 +113,24 @@ public class BoardTests
         using (GameHarness h = new GameHarness())
         {
             // Oil, a lock and jelly under the three matched pieces, a stone beside them.
-            Board board = PlayTests.Start(h, 6);
+            Board board = PlayLevel.Start(h, 6);
             Assert.Equal(4, LevelLoader.Instance.gameTargetData.Count);
-            PlayTests.Swipe(h, 22, 23);
-            PlayTests.WaitFor(h, () => Met(h, 0) && Met(h, 1) && Met(h, 2) && Met(h, 3), 4);
+            PlayLevel.Swipe(h, 22, 23);
+            PlayLevel.WaitFor(h, () => Met(h, 0) && Met(h, 1) && Met(h, 2) && Met(h, 3), 4);
             Assert.All(LevelLoader.Instance.gameTargetData, target => Assert.Equal(0, target.amount));
             Assert.True(board.nodes[20].oil == null && board.nodes[21].lockScript == null && board.nodes[22].jelly == null);
 
-            board = PlayTests.Start(h, 7);
-            PlayTests.Swipe(h, 22, 17);
+            board = PlayLevel.Start(h, 7);
+            PlayLevel.Swipe(h, 22, 17);
             h.Run("wait 1");
             Assert.Equal(10, board.MoveLeft);
             Assert.Single(board.GetListItem(), item => item.IsChocolate());
 
             // The match brings the cat down to the bottom row, where it is collected; nothing
             // broke the chocolate, so it spreads.
-            PlayTests.Swipe(h, 22, 23);
-            PlayTests.WaitFor(h, () => board.GetListItem().Count(item => item != null && item.IsChocolate()) == 2, 2);
-            PlayTests.WaitFor(h, () => Met(h, 0), 2);
+            PlayLevel.Swipe(h, 22, 23);
+            PlayLevel.WaitFor(h, () => board.GetListItem().Count(item => item != null && item.IsChocolate()) == 2, 2);
+            PlayLevel.WaitFor(h, () => Met(h, 0), 2);
             Assert.DoesNotContain(board.GetListItem(), item => item != null && item.IsCollectable());
         }
     }
@@ -141,21 +141,21 @@ public class BoardTests
         using (GameHarness h = new GameHarness())
         {
             const string Word = "Canvas/PanelOutOfMove/Content/WordNoMore";
-            Board board = PlayTests.Start(h, 2);
-            PlayTests.Swipe(h, 22, 17);
-            PlayTests.WaitFor(h, () => h.Find(Word) != null, 5);
+            Board board = PlayLevel.Start(h, 2);
+            PlayLevel.Swipe(h, 22, 17);
+            PlayLevel.WaitFor(h, () => h.Find(Word) != null, 5);
             Assert.Equal((GameState.GameFailed, 0), (board.state, board.MoveLeft));
             Assert.Equal("word_no_more_move", h.Find<UnityEngine.UI.Image>(Word).sprite.name);
 
             // Two seconds of play.
-            board = PlayTests.Start(h, 9);
+            board = PlayLevel.Start(h, 9);
             Assert.Equal(GameState.GameFailed, board.state);
             Assert.Equal("word_no_more_time", h.Find<UnityEngine.UI.Image>(Word).sprite.name);
 
             // The time bomb on the top left goes off at the first move.
-            board = PlayTests.Start(h, 8);
-            PlayTests.Swipe(h, 22, 23);
-            PlayTests.WaitFor(h, () => h.Find(Word) != null, 3);
+            board = PlayLevel.Start(h, 8);
+            PlayLevel.Swipe(h, 22, 23);
+            PlayLevel.WaitFor(h, () => h.Find(Word) != null, 3);
             Assert.Equal((GameState.GameFailed, 9), (board.state, board.MoveLeft));
         }
     }

@@ -4,9 +4,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Playing a level: the swipes, the cascade, the specials, the goals and the end of the level, on
-// small levels from tests/Fixtures/Play (a fixed 5x5 layout each; the refill comes from the seed).
-public class PlayTests
+// Starts a level in the Play scene and plays it through typed commands.
+public static class PlayLevel
 {
     // Loads a level the way the level info panel does, then the Play scene, and lets the goal
     // popup play. Levels come from tests/Fixtures/<fixtures>/Levels.
@@ -46,7 +45,12 @@ public class PlayTests
     }
 
     public static void Swipe(GameHarness h, int from, int to) => h.Run("swipe Board/\"Node " + from + "\" Board/\"Node " + to + "\"");
+}
 
+// Playing a level: the swipes, the cascade, the specials, the goals and the end of the level, on
+// small levels from tests/Fixtures/Play (a fixed 5x5 layout each; the refill comes from the seed).
+public class PlayTests
+{
     static string Text(GameHarness h, string path) => h.Find<Text>(path).text;
 
     static int Goal(GameHarness h, int index) => int.Parse(h.Find("Canvas/Target/ItemContainer").transform.GetChild(index).Find("Text").GetComponent<Text>().text);
@@ -56,22 +60,22 @@ public class PlayTests
     {
         using (GameHarness h = new GameHarness())
         {
-            Board board = Start(h, 1);
+            Board board = PlayLevel.Start(h, 1);
             Assert.Equal("3", Text(h, "Canvas/Top/Moves/Text"));
             Assert.Equal(3, Goal(h, 0));
 
             // Row 5 becomes three of the goal's colour.
-            Swipe(h, 22, 23);
+            PlayLevel.Swipe(h, 22, 23);
             h.Run("wait 1");
             Assert.Equal("2", Text(h, "Canvas/Top/Moves/Text"));
             Assert.Equal(0, LevelLoader.Instance.gameTargetData[0].amount);
 
             // Once the pieces have flown to it the goal is ticked, and the two moves left turn
             // into specials that fire, each sending a coin to the top bar.
-            WaitFor(h, () => board.state == GameState.BonusTime, 3);
+            PlayLevel.WaitFor(h, () => board.state == GameState.BonusTime, 3);
             Assert.True(h.Find("Canvas/Target/ItemContainer").transform.GetChild(0).Find("Image").gameObject.activeSelf);
             Assert.Contains("image=word_complete", h.Run("show Canvas/TipWord"));
-            WaitFor(h, () => h.Find("Canvas/PanelWin/Content/ButtonQuit") != null, 15);
+            PlayLevel.WaitFor(h, () => h.Find("Canvas/PanelWin/Content/ButtonQuit") != null, 15);
             Assert.Equal(GameState.GameWin, board.state);
             Assert.Equal(0, board.MoveLeft);
             Assert.True(board.topUI.CointCount >= 12);
@@ -85,8 +89,8 @@ public class PlayTests
     {
         using (GameHarness h = new GameHarness())
         {
-            Board board = Start(h, 5);
-            Swipe(h, 22, 23);
+            Board board = PlayLevel.Start(h, 5);
+            PlayLevel.Swipe(h, 22, 23);
             h.Run("wait 2", "key UpArrow");
             Assert.Equal(14, board.MoveLeft);
             Assert.Equal("14", Text(h, "Canvas/Top/Moves/Text"));
