@@ -246,6 +246,10 @@ public class Commands
         if (text != null)
         {
             sb.Append(" text=\"").Append(text.text.Replace("\n", "\\n")).Append('"');
+            if (text.color.a < 1)
+            {
+                sb.Append(" alpha=").Append(text.color.a.ToString("0.00", CultureInfo.InvariantCulture));
+            }
         }
         InputField input = go.GetComponent<InputField>();
         if (input != null)
