@@ -163,7 +163,7 @@ namespace UnityEngine
                 Transform t = root.transform;
                 for (int i = 1; i < segs.Count && t != null; i++)
                 {
-                    t = t.children.Find(c => c.gameObject.activeFlag && !c.destroyed && c.gameObject.name == segs[i]);
+                    t = Child(t, segs[i]);
                 }
                 if (t != null)
                 {
@@ -171,6 +171,20 @@ namespace UnityEngine
                 }
             }
             return null;
+        }
+
+        // An active child by name; "Name[N]" is the Nth (from 1) of the siblings that share a name.
+        static Transform Child(Transform t, string seg)
+        {
+            int n = 1;
+            System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(seg, @"^(.*)\[(\d+)\]$");
+            if (m.Success)
+            {
+                seg = m.Groups[1].Value;
+                n = int.Parse(m.Groups[2].Value);
+            }
+            List<Transform> found = t.children.FindAll(c => c.gameObject.activeFlag && !c.destroyed && c.gameObject.name == seg);
+            return n >= 1 && n <= found.Count ? found[n - 1] : null;
         }
 
         // Splits "A/B/\"Node 21\"" at slashes outside double quotes.
