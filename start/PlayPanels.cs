@@ -11,7 +11,7 @@ public static class PlayPanels
     {
         Board b = board.GetComponent<Board>();
 
-        GameObject boosterGo = Ui("Booster", canvas);
+        GameObject boosterGo = PlayScene.Rect("Booster", canvas);
         boosterGo.transform.localPosition = new Vector3(0, -470, 0);
         UIBoosterItem[] items =
         {
@@ -34,16 +34,16 @@ public static class PlayPanels
 
     static UIBoosterItem BoosterItem(string name, Transform parent, BoosterType type, string sprite, float x)
     {
-        GameObject go = Ui(name, parent);
+        GameObject go = PlayScene.Rect(name, parent);
         go.transform.localPosition = new Vector3(x, 0, 0);
-        Transform content = Ui("Content", go.transform).transform;
+        Transform content = PlayScene.Rect("Content", go.transform).transform;
         Button count = Btn("Button", content);
         Txt("Text", count.transform);
         Btn("ButtonBooster", content);
         Btn("ButtonBuy", content);
         Img("Image", content, sprite);
         Img("ImageLock", content, null).gameObject.SetActive(false);
-        GameObject effect = Ui("Effect", go.transform);
+        GameObject effect = PlayScene.Rect("Effect", go.transform);
         effect.AddComponent<ParticleSystem>();
         UIBoosterItem item = go.AddComponent<UIBoosterItem>();
         item.boosterType = type;
@@ -54,17 +54,17 @@ public static class PlayPanels
     static UIBuyProps BuyProps(Transform canvas, Booster booster)
     {
         GameObject go = Panel("PanelBuyProps", canvas);
-        Transform content = Ui("Content", go.transform).transform;
+        Transform content = PlayScene.Rect("Content", go.transform).transform;
         content.gameObject.AddComponent<CanvasGroup>();
         Slide(go.transform);
         Btn("ButtonClose", content);
         Btn("ButtonBuy", content);
         Btn("ButtonFree", content);
-        Transform coin = Ui("ButtonCoin", content).transform;
+        Transform coin = PlayScene.Rect("ButtonCoin", content).transform;
         Btn("Button", coin);
         Image image = Img("ImageBooster", content, "Art/UI/booster_hammer");
-        Transform price = Ui("Price", content).transform;
-        GameObject fx = Ui("FxBuy", content);
+        Transform price = PlayScene.Rect("Price", content).transform;
+        GameObject fx = PlayScene.Rect("FxBuy", content);
         UIBuyProps ui = go.AddComponent<UIBuyProps>();
         ui.fxBuy = fx.AddComponent<ParticleSystem>();
         ui.boosterUI = booster;
@@ -80,7 +80,7 @@ public static class PlayPanels
     static UIPause Pause(Transform canvas)
     {
         GameObject go = Panel("PanelPause", canvas);
-        Transform content = Ui("Content", go.transform).transform;
+        Transform content = PlayScene.Rect("Content", go.transform).transform;
         content.gameObject.AddComponent<Animator>();
         Slide(go.transform);
         Btn("ButtonClose", content);
@@ -95,11 +95,11 @@ public static class PlayPanels
     static UIWin Win(Transform canvas)
     {
         GameObject go = Panel("PanelWin", canvas);
-        Transform content = Ui("Content", go.transform).transform;
-        Transform coin = Ui("Coin", content).transform;
+        Transform content = PlayScene.Rect("Content", go.transform).transform;
+        Transform coin = PlayScene.Rect("Coin", content).transform;
         Btn("ButtonQuit", content).gameObject.AddComponent<Animator>();
         Btn("ButtonWatchVideo", content).gameObject.AddComponent<Animator>();
-        GameObject fx = Ui("FxSunShines", go.transform);
+        GameObject fx = PlayScene.Rect("FxSunShines", go.transform);
         UIWin ui = go.AddComponent<UIWin>();
         ui.fxSunShines = fx.AddComponent<ParticleSystem>();
         ui.coinText = Txt("Text", coin);
@@ -109,7 +109,7 @@ public static class PlayPanels
     static UIFailed Failed(Transform canvas)
     {
         GameObject go = Panel("PanelFailed", canvas);
-        Transform content = Ui("Content", go.transform).transform;
+        Transform content = PlayScene.Rect("Content", go.transform).transform;
         Btn("ButtonQuit", content);
         return go.AddComponent<UIFailed>();
     }
@@ -117,7 +117,7 @@ public static class PlayPanels
     static UIOutOfMove OutOfMove(Transform canvas)
     {
         GameObject go = Panel("PanelOutOfMove", canvas);
-        Transform content = Ui("Content", go.transform).transform;
+        Transform content = PlayScene.Rect("Content", go.transform).transform;
         Img("WordNoMore", content, null);
         Btn("ButtonClose", content);
         Txt("Text", Btn("ButtonBuy", content).transform);
@@ -128,8 +128,8 @@ public static class PlayPanels
     // Stays active: the board, the boosters and the items find it by type.
     static UINewbieHelp NewbieHelp(Transform canvas)
     {
-        GameObject go = Ui("PanelNewbieHelp", canvas);
-        Transform content = Ui("Content", go.transform).transform;
+        GameObject go = PlayScene.Rect("PanelNewbieHelp", canvas);
+        Transform content = PlayScene.Rect("Content", go.transform).transform;
         Img("Mask", content, null).color = new Color(0, 0, 0, 0.6f);
         Img("ImageHelp", content, null);
         Img("Hand", content, null);
@@ -139,7 +139,7 @@ public static class PlayPanels
     // A popup, hidden until shown: a full-screen backdrop Image at the root.
     static GameObject Panel(string name, Transform canvas)
     {
-        GameObject go = Ui(name, canvas);
+        GameObject go = PlayScene.Rect(name, canvas);
         go.SetActive(false);
         ((RectTransform)go.transform).sizeDelta = new Vector2(720, 1280);
         go.AddComponent<Image>().color = new Color(0, 0, 0, 0);
@@ -149,8 +149,8 @@ public static class PlayPanels
     // Where a sliding panel's content comes from (below the screen) and where it stops.
     static void Slide(Transform panel)
     {
-        Ui("StartPos", panel).transform.localPosition = new Vector3(0, -1400, 0);
-        Ui("EndPos", panel);
+        PlayScene.Rect("StartPos", panel).transform.localPosition = new Vector3(0, -1400, 0);
+        PlayScene.Rect("EndPos", panel);
         panel.Find("Content").localPosition = new Vector3(0, -1400, 0);
     }
 
@@ -164,16 +164,9 @@ public static class PlayPanels
         ex.OffSpriteSwap = new EXSpriteSwap { NormalSprite = Sprite(off), PressedSprite = Sprite(off) };
     }
 
-    static GameObject Ui(string name, Transform parent)
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent, false);
-        return go;
-    }
-
     static Image Img(string name, Transform parent, string sprite)
     {
-        Image image = Ui(name, parent).AddComponent<Image>();
+        Image image = PlayScene.Rect(name, parent).AddComponent<Image>();
         image.sprite = sprite == null ? null : Sprite(sprite);
         return image;
     }
@@ -185,7 +178,7 @@ public static class PlayPanels
 
     static Text Txt(string name, Transform parent)
     {
-        return Ui(name, parent).AddComponent<Text>();
+        return PlayScene.Rect(name, parent).AddComponent<Text>();
     }
 
     static Sprite Sprite(string path)

@@ -123,7 +123,7 @@ public static class PlayScene
         return ui;
     }
 
-    static GameObject Rect(string name, Transform parent, params Type[] components)
+    public static GameObject Rect(string name, Transform parent, params Type[] components)
     {
         GameObject go = new GameObject(name, typeof(RectTransform));
         go.layer = LayerMask.NameToLayer("UI");
