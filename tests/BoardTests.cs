@@ -11,20 +11,13 @@ public class BoardTests
 
     static Item ItemAt(Board board, int node) => board.nodes[node].item;
 
-    static Transform GoalItem(GameHarness h, int index) => h.Find("Canvas/Target/ItemContainer").transform.GetChild(index);
-
-    static string Goal(GameHarness h, int index) => GoalItem(h, index).Find("Text").GetComponent<UnityEngine.UI.Text>().text;
-
-    // A goal met shows its tick.
-    static bool Met(GameHarness h, int index) => GoalItem(h, index).Find("Image").gameObject.activeSelf;
-
     [Fact]
     public void ALevelUsingEveryLayer_PutsEachOnTheBoard_AndAClearedCellShowsItsHiddenPiece()
     {
         using (GameHarness h = new GameHarness())
         {
             // The level data tests' level that uses every key.
-            Board board = PlayLevel.Start(h, 1, "", 5);
+            Board board = PlayLevel.Start(h, 1, 5, fixtures: "");
             string screen = h.Run("show Board");
             Assert.Equal(81, Count(screen, "^  \"Node \\d+\"$"));
             Assert.Equal(79, Count(screen, "^    \"Item "));
@@ -58,23 +51,23 @@ public class BoardTests
     {
         using (GameHarness h = new GameHarness())
         {
-            Board board = PlayLevel.Start(h, 2);
+            Board board = PlayLevel.Start(h, 2, fixtures: "Play");
             PlayLevel.Swipe(h, 22, 17);
             h.Run("wait 0.5");
             Assert.Equal(ItemType.Cookie1ColumnBreaker, ItemAt(board, 22).type);
 
-            board = PlayLevel.Start(h, 3);
+            board = PlayLevel.Start(h, 3, fixtures: "Play");
             PlayLevel.Swipe(h, 22, 17);
             h.Run("wait 0.5");
             Assert.Equal(ItemType.CookieRainbow, ItemAt(board, 22).type);
 
-            board = PlayLevel.Start(h, 4);
+            board = PlayLevel.Start(h, 4, fixtures: "Play");
             PlayLevel.Swipe(h, 17, 18);
             h.Run("wait 0.5");
             Assert.Equal(ItemType.Cookie1BombBreaker, ItemAt(board, 17).type);
 
             // The row breaker from the level's tools is swapped into a line of its colour.
-            board = PlayLevel.Start(h, 5);
+            board = PlayLevel.Start(h, 5, fixtures: "Play");
             Item[] row = Enumerable.Range(20, 5).Select(n => ItemAt(board, n)).ToArray();
             Assert.Equal(ItemType.Cookie1RowBreaker, row[3].type);
             PlayLevel.Swipe(h, 22, 23);
@@ -89,7 +82,7 @@ public class BoardTests
     {
         using (GameHarness h = new GameHarness())
         {
-            Board board = PlayLevel.Start(h, 1);
+            Board board = PlayLevel.Start(h, 1, fixtures: "Play");
             Item first = ItemAt(board, 0), second = ItemAt(board, 1);
             PlayLevel.Swipe(h, 0, 1);
             h.Run("wait 1");
@@ -103,7 +96,7 @@ public class BoardTests
             Assert.DoesNotContain(ItemAt(board, 2), column);
             Assert.All(board.nodes, node => Assert.Equal((Vector2)node.transform.position, (Vector2)node.item.transform.position));
             Assert.Equal(2, board.MoveLeft);
-            Assert.Equal("0", Goal(h, 0));
+            Assert.Equal("0", PlayLevel.Goal(h, 0));
         }
     }
 
@@ -113,14 +106,14 @@ public class BoardTests
         using (GameHarness h = new GameHarness())
         {
             // Oil, a lock and jelly under the three matched pieces, a stone beside them.
-            Board board = PlayLevel.Start(h, 6);
+            Board board = PlayLevel.Start(h, 6, fixtures: "Play");
             Assert.Equal(4, LevelLoader.Instance.gameTargetData.Count);
             PlayLevel.Swipe(h, 22, 23);
-            PlayLevel.WaitFor(h, () => Met(h, 0) && Met(h, 1) && Met(h, 2) && Met(h, 3), 4);
+            PlayLevel.WaitFor(h, () => PlayLevel.Met(h, 0) && PlayLevel.Met(h, 1) && PlayLevel.Met(h, 2) && PlayLevel.Met(h, 3), 4);
             Assert.All(LevelLoader.Instance.gameTargetData, target => Assert.Equal(0, target.amount));
             Assert.True(board.nodes[20].oil == null && board.nodes[21].lockScript == null && board.nodes[22].jelly == null);
 
-            board = PlayLevel.Start(h, 7);
+            board = PlayLevel.Start(h, 7, fixtures: "Play");
             PlayLevel.Swipe(h, 22, 17);
             h.Run("wait 1");
             Assert.Equal(10, board.MoveLeft);
@@ -130,7 +123,7 @@ public class BoardTests
             // broke the chocolate, so it spreads.
             PlayLevel.Swipe(h, 22, 23);
             PlayLevel.WaitFor(h, () => board.GetListItem().Count(item => item != null && item.IsChocolate()) == 2, 2);
-            PlayLevel.WaitFor(h, () => Met(h, 0), 2);
+            PlayLevel.WaitFor(h, () => PlayLevel.Met(h, 0), 2);
             Assert.DoesNotContain(board.GetListItem(), item => item != null && item.IsCollectable());
         }
     }
@@ -141,19 +134,19 @@ public class BoardTests
         using (GameHarness h = new GameHarness())
         {
             const string Word = "Canvas/PanelOutOfMove/Content/WordNoMore";
-            Board board = PlayLevel.Start(h, 2);
+            Board board = PlayLevel.Start(h, 2, fixtures: "Play");
             PlayLevel.Swipe(h, 22, 17);
             PlayLevel.WaitFor(h, () => h.Find(Word) != null, 5);
             Assert.Equal((GameState.GameFailed, 0), (board.state, board.MoveLeft));
             Assert.Equal("word_no_more_move", h.Find<UnityEngine.UI.Image>(Word).sprite.name);
 
             // Two seconds of play.
-            board = PlayLevel.Start(h, 9);
+            board = PlayLevel.Start(h, 9, fixtures: "Play");
             Assert.Equal(GameState.GameFailed, board.state);
             Assert.Equal("word_no_more_time", h.Find<UnityEngine.UI.Image>(Word).sprite.name);
 
             // The time bomb on the top left goes off at the first move.
-            board = PlayLevel.Start(h, 8);
+            board = PlayLevel.Start(h, 8, fixtures: "Play");
             PlayLevel.Swipe(h, 22, 23);
             PlayLevel.WaitFor(h, () => h.Find(Word) != null, 3);
             Assert.Equal((GameState.GameFailed, 9), (board.state, board.MoveLeft));

@@ -13,16 +13,16 @@ public class BoosterTests
     {
         using GameHarness game = new GameHarness();
         GameDataManager.Instance.SingleBoosterCount = 1;
-        Board board = PlayPanelsTest.Play(game, 7, 7);
+        Board board = PlayLevel.Start(game, 7, 7);
         Node node = board.GetNode(0, 0);
         Item piece = node.item;
 
         game.Run("click " + Hammer + "ButtonBooster");
         Assert.NotNull(game.Find("Canvas/Booster/ItemHammer/Effect"));
-        game.Run("tap " + PlayPanelsTest.Path(node), "wait 0.3");
+        game.Run("tap " + PlayLevel.Path(node), "wait 0.3");
         Assert.NotNull(UIManager.Instance.GetPanel(UIType.RaycastMask));
         game.Run("wait 1.5");
-        PlayPanelsTest.Settle(game);
+        PlayLevel.Settle(game);
 
         Assert.True(piece == null);
         Assert.NotNull(node.item);
@@ -38,7 +38,7 @@ public class BoosterTests
     {
         using GameHarness game = new GameHarness();
         GameDataManager.Instance.SingleBoosterCount = 0;
-        PlayPanelsTest.Play(game, 7, 7, 500, 0.5f);
+        PlayLevel.Start(game, 7, 7, 0.5f);
 
         game.Run("click " + Hammer + "ButtonBuy", "wait 1");
         Assert.Equal("400", game.Find<Text>(BuyPanel + "Price/Text").text);
@@ -65,7 +65,7 @@ public class BoosterTests
         using GameHarness game = new GameHarness();
         foreach ((int level, string locked) in new[] { (6, "HBS"), (7, "BS"), (8, "S"), (16, "") })
         {
-            PlayPanelsTest.Play(game, level, 20, 500, 0.1f);
+            PlayLevel.Start(game, level, 20, 0.1f);
             foreach ((char key, string item) in new[] { ('H', "ItemHammer"), ('B', "ItemBomb"), ('S', "ItemSame") })
             {
                 Assert.Equal(locked.Contains(key), game.Find("Canvas/Booster/" + item + "/Content/ImageLock") != null);
@@ -74,7 +74,7 @@ public class BoosterTests
 
         // A locked booster's button does nothing, even with none owned.
         GameDataManager.Instance.SingleBoosterCount = 0;
-        PlayPanelsTest.Play(game, 6, 20, 500, 0.1f);
+        PlayLevel.Start(game, 6, 20, 0.1f);
         game.Run("click Canvas/Booster/ItemHammer/Content/ButtonBooster");
         Assert.Equal(BoosterType.None, Object.FindObjectOfType<Booster>().boosterType);
         Assert.Null(game.Find("Canvas/PanelBuyProps"));
@@ -84,7 +84,7 @@ public class BoosterTests
     public void BombClearsTheArea_AndSameColourEveryPieceOfTheTappedColour()
     {
         using GameHarness game = new GameHarness();
-        Board board = PlayPanelsTest.Play(game, 16, 16);
+        Board board = PlayLevel.Start(game, 16, 16);
         Node centre = board.GetNode(4, 4);
         List<Item> area = new List<Item>();
         for (int i = 3; i <= 5; i++)
@@ -94,14 +94,14 @@ public class BoosterTests
                 area.Add(board.GetNode(i, j).item);
             }
         }
-        game.Run("click Canvas/Booster/ItemBomb/Content/ButtonBooster", "tap " + PlayPanelsTest.Path(centre), "wait 1.5");
+        game.Run("click Canvas/Booster/ItemBomb/Content/ButtonBooster", "tap " + PlayLevel.Path(centre), "wait 1.5");
         Assert.All(area, item => Assert.True(item == null));
         Assert.Equal(2, GameDataManager.Instance.BombBoosterCount);
-        PlayPanelsTest.Settle(game);
+        PlayLevel.Settle(game);
 
         Node tapped = board.nodes.Find(n => n.item != null && n.item.IsFruit());
         List<Item> sameColour = board.nodes.ConvertAll(n => n.item).FindAll(item => item != null && item.IsFruit() && item.color == tapped.item.color);
-        game.Run("click Canvas/Booster/ItemSame/Content/ButtonBooster", "tap " + PlayPanelsTest.Path(tapped), "wait 2.5");
+        game.Run("click Canvas/Booster/ItemSame/Content/ButtonBooster", "tap " + PlayLevel.Path(tapped), "wait 2.5");
         Assert.True(sameColour.Count > 3);
         Assert.All(sameColour, item => Assert.True(item == null));
         Assert.Equal(2, GameDataManager.Instance.SameBoosterCount);

@@ -1,93 +1,6 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-
-// What the play-panel tests share: a level started as the level info panel starts it, and the
-// swaps a player would see on the board.
-public static class PlayPanelsTest
-{
-    public static Board Board => Object.FindObjectOfType<Board>();
-
-    // Loads the level and the Play scene the way the level info panel's Play button does, and
-    // waits until the goal popup has gone and the board takes swaps.
-    public static Board Play(GameHarness game, int level, int progress, int coins = 500, float wait = 3)
-    {
-        GameDataManager.Instance.LevelProgress = progress;
-        GameDataManager.Instance.CoinCount = coins;
-        LevelLoader.Instance.LoadLevel(level);
-        SceneManager.LoadScene("Play");
-        Engine.Step();
-        Engine.Run(wait);
-        return Board;
-    }
-
-    public static string Path(Node node) => "Board/\"" + node.name + "\"";
-
-    // Swipes a pair of neighbours whose swap makes a line of three (of the first goal's colour
-    // where there is one), once the board has settled.
-    public static void SwipeMatch(GameHarness game)
-    {
-        Settle(game);
-        (Node a, Node b) = FindSwap(Board, LevelLoader.Instance.gameTargetData[0].color);
-        game.Run("swipe " + Path(a) + " " + Path(b), "wait 1");
-        Settle(game);
-    }
-
-    public static void Settle(GameHarness game)
-    {
-        for (int i = 0; i < 20 && Board.nodes.Exists(n => n.item == null || n.item.dropping || n.item.destroying || n.item.swapping); i++)
-        {
-            game.Run("wait 0.25");
-        }
-    }
-
-    public static (Node, Node) FindSwap(Board board, int color)
-    {
-        (Node, Node) any = (null, null);
-        for (int i = 0; i < LevelLoader.Instance.row; i++)
-        {
-            for (int j = 0; j < LevelLoader.Instance.column; j++)
-            {
-                Node a = board.GetNode(i, j);
-                foreach (Node b in new[] { board.GetNode(i, j + 1), board.GetNode(i + 1, j) })
-                {
-                    if (!Swappable(a) || !Swappable(b) || a.item.color == b.item.color)
-                    {
-                        continue;
-                    }
-                    bool ab = Makes(board, b, a.item.color, a), ba = Makes(board, a, b.item.color, b);
-                    if ((ab && a.item.color == color) || (ba && b.item.color == color))
-                    {
-                        return (a, b);
-                    }
-                    if ((ab || ba) && any.Item1 == null)
-                    {
-                        any = (a, b);
-                    }
-                }
-            }
-        }
-        return any;
-    }
-
-    static bool Swappable(Node n) => n != null && n.item != null && n.item.Movable() && n.item.Matchable();
-
-    // Would `color` moved onto `at` (leaving `from`) line up three?
-    static bool Makes(Board board, Node at, int color, Node from)
-    {
-        int Run(int di, int dj)
-        {
-            int n = 0;
-            for (Node x = board.GetNode(at.i + di, at.j + dj); x != null && x != from && x.item != null && x.item.Matchable() && x.item.color == color; x = board.GetNode(x.i + di, x.j + dj))
-            {
-                n++;
-            }
-            return n;
-        }
-        return Run(0, 1) + Run(0, -1) >= 2 || Run(1, 0) + Run(-1, 0) >= 2;
-    }
-}
 
 public class OutOfMoveTests
 {
@@ -96,10 +9,11 @@ public class OutOfMoveTests
     static Board RunOutOfMoves(GameHarness game, int coins)
     {
         // Level 6: five moves for thirty of one colour.
-        Board board = PlayPanelsTest.Play(game, 6, 6, coins);
+        GameDataManager.Instance.CoinCount = coins;
+        Board board = PlayLevel.Start(game, 6, 6);
         for (int i = 0; i < 5; i++)
         {
-            PlayPanelsTest.SwipeMatch(game);
+            PlayLevel.SwipeMatch(game);
         }
         game.Run("wait 3");
         return board;
@@ -119,7 +33,7 @@ public class OutOfMoveTests
         Assert.Equal((1100, 5, GameState.None), (GameDataManager.Instance.CoinCount, board.MoveLeft, board.state));
         Assert.Equal("5", game.Find<Text>("Canvas/Top/Moves/Text").text);
 
-        PlayPanelsTest.SwipeMatch(game);
+        PlayLevel.SwipeMatch(game);
         Assert.Equal(4, board.MoveLeft);
     }
 
@@ -134,7 +48,8 @@ public class OutOfMoveTests
     public void EachContinueCostsMore_TooFewCoinsAsksForTheStore_AndAVideoContinuesFree()
     {
         using GameHarness game = new GameHarness();
-        Board board = PlayPanelsTest.Play(game, 6, 6, 2200, 0.5f);
+        GameDataManager.Instance.CoinCount = 2200;
+        Board board = PlayLevel.Start(game, 6, 6, 0.5f);
         foreach ((string price, int left) in new[] { ("900", 1300), ("1200", 100) })
         {
             Fail(game, board);
@@ -159,7 +74,8 @@ public class OutOfMoveTests
     public void ATimeLevelOutOfTime_ShowsItsWord_AndContinuingGivesTimeBack()
     {
         using GameHarness game = new GameHarness();
-        Board board = PlayPanelsTest.Play(game, 5, 5, 1000, 0.5f);
+        GameDataManager.Instance.CoinCount = 1000;
+        Board board = PlayLevel.Start(game, 5, 5, 0.5f);
         board.TimeLeft = 2;
         game.Run("wait 2.5");
         Assert.Equal((GameState.GameFailed, true), (board.state, board.stopTimer));
@@ -175,7 +91,7 @@ public class OutOfMoveTests
     public void GivingUp_ShowsTheFailPanel_AndItsQuitGoesToTheMapWithTheProgressAsItWas()
     {
         using GameHarness game = new GameHarness();
-        Board board = PlayPanelsTest.Play(game, 6, 6, 500, 0.5f);
+        Board board = PlayLevel.Start(game, 6, 6, 0.5f);
         Fail(game, board);
         game.Run("click " + Panel + "/Content/ButtonClose", "wait 1.2");
         Assert.Null(game.Find(Panel));

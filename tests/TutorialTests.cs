@@ -9,7 +9,7 @@ public class TutorialTests
     public void Level1Help_ShowsAt2_6s_IgnoresOtherSwipes_AndTheGuidedSwipePlaysAndClosesIt()
     {
         using GameHarness game = new GameHarness();
-        Board board = PlayPanelsTest.Play(game, 1, 1, 500, 2.5f);
+        Board board = PlayLevel.Start(game, 1, 1, 2.5f);
         Assert.Null(game.Find(Help));
         game.Run("wait 0.2");
         Assert.Contains("ImageHelp image=help_swap", game.Run("show " + Help));
@@ -19,9 +19,9 @@ public class TutorialTests
         }
 
         // A matching swap away from the help points does nothing.
-        (Node a, Node b) = PlayPanelsTest.FindSwap(board, 0);
+        (Node a, Node b) = PlayLevel.FindSwap(board, 0);
         Assert.DoesNotContain(new Vector2(b.i, b.j), LevelLoader.Instance.helpPointsList);
-        game.Run("swipe " + PlayPanelsTest.Path(a) + " " + PlayPanelsTest.Path(b), "wait 1");
+        game.Run("swipe " + PlayLevel.Path(a) + " " + PlayLevel.Path(b), "wait 1");
         Assert.Equal(20, board.MoveLeft);
         Assert.NotNull(game.Find(Help));
 
@@ -29,7 +29,7 @@ public class TutorialTests
         Assert.Equal(19, board.MoveLeft);
         Assert.Null(game.Find(Help));
         Assert.Null(game.Find("Board/\"Node 23\"/HelpLight"));
-        PlayPanelsTest.SwipeMatch(game);
+        PlayLevel.SwipeMatch(game);
         Assert.Equal(18, board.MoveLeft);
     }
 
@@ -37,7 +37,7 @@ public class TutorialTests
     public void HelpShowsOnlyOnTheNewestLevel()
     {
         using GameHarness game = new GameHarness();
-        PlayPanelsTest.Play(game, 1, 2);
+        PlayLevel.Start(game, 1, 2);
         Assert.Null(game.Find(Help));
     }
 
@@ -45,7 +45,7 @@ public class TutorialTests
     public void Level7Help_AsksForTheHammer_ThenItsTapOnTheMarkedCell()
     {
         using GameHarness game = new GameHarness();
-        Board board = PlayPanelsTest.Play(game, 7, 7);
+        Board board = PlayLevel.Start(game, 7, 7);
         Booster booster = Object.FindObjectOfType<Booster>();
         Assert.Contains("ImageHelp image=help_hammer", game.Run("show " + Help));
         Assert.True(booster.inHelp);
@@ -59,7 +59,7 @@ public class TutorialTests
         Item monster = marked.item;
         Assert.True(monster.IsMonster());
 
-        game.Run("tap " + PlayPanelsTest.Path(marked), "wait 2");
+        game.Run("tap " + PlayLevel.Path(marked), "wait 2");
         Assert.True(monster == null);
         Assert.Null(game.Find(Help));
         Assert.Equal(2, GameDataManager.Instance.SingleBoosterCount);

@@ -10,14 +10,14 @@ public class WinTests
     // the win panel shows.
     static Board WinLevel1(GameHarness game, int progress)
     {
-        Board board = PlayPanelsTest.Play(game, 1, progress);
+        Board board = PlayLevel.Start(game, 1, progress);
         if (progress == 1)
         {
             game.Run("wait 0.5", "drag Board/\"Node 23\" 72 0");
         }
         for (int i = 0; i < 20 && board.state == GameState.None; i++)
         {
-            PlayPanelsTest.SwipeMatch(game);
+            PlayLevel.SwipeMatch(game);
         }
         for (int i = 0; i < 60 && game.Find(Panel + "/Content/ButtonQuit") == null; i++)
         {
@@ -53,7 +53,7 @@ public class WinTests
     // The board's end of bonus time, as Board calls it.
     static void ShowWin(GameHarness game, int level, int progress)
     {
-        PlayPanelsTest.Play(game, level, progress, 500, 0.5f).winUI.Show();
+        PlayLevel.Start(game, level, progress, 0.5f).winUI.Show();
         game.Run("wait 1.2");
     }
 
