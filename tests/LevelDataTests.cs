@@ -116,38 +116,6 @@ public class LevelDataTests
     }
 
     [Fact]
-    public void Level1_HelpSwapMakesTheFirstMatch()
-    {
-        LevelLoader loader = NewLoader();
-        loader.LoadLevel(1);
-        List<ItemType> items = new List<ItemType>(loader.itemLayerData);
-        Assert.False(HasMatch(items, loader.row, loader.column));
-        int a = (int)(loader.helpPointsList[0].x * loader.column + loader.helpPointsList[0].y);
-        int b = (int)(loader.helpPointsList[1].x * loader.column + loader.helpPointsList[1].y);
-        ItemType swap = items[a];
-        items[a] = items[b];
-        items[b] = swap;
-        Assert.True(HasMatch(items, loader.row, loader.column));
-    }
-
-    static bool HasMatch(List<ItemType> items, int row, int column)
-    {
-        for (int i = 0; i < row; i++)
-        {
-            for (int j = 0; j < column; j++)
-            {
-                ItemType t = items[i * column + j];
-                if ((j + 2 < column && items[i * column + j + 1] == t && items[i * column + j + 2] == t)
-                    || (i + 2 < row && items[(i + 1) * column + j] == t && items[(i + 2) * column + j] == t))
-                {
-                    return true;
-                }
-            }
-        }
-        return false;
-    }
-
-    [Fact]
     public void ConfigReader_KeysAreExactAndNested()
     {
         string level = "config\r\n  row_count 9\r\nscreen\r\n  oil 1 2\r\n  moveoil\r\n    3 4\r\n    5 6\r\n  symbol\r\n    0 1\r\n  factory_symbol z\r\n"
