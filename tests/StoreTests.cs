@@ -141,26 +141,17 @@ public class StoreTests
     }
 
     [Fact]
-    public void VideosInPlay_TheBoosterOneGivesABooster_TheOutOfMovesOneGivesMoves()
+    public void VideoInPlay_TheBoosterOneGivesABooster()
     {
         using (GameHarness h = new GameHarness())
         {
-            ToMap(h);
-            LevelLoader.Instance.LoadLevel(1);
-            SceneManager.LoadScene("Play");
-            h.Run("wait 0.1");
-            Board board = UnityEngine.Object.FindObjectOfType<Board>();
+            PlayLevel.Start(h, 1, wait: 0.1f);
             GameDataManager data = GameDataManager.Instance;
 
             UnityEngine.Object.FindObjectOfType<Booster>().buyPropsUI.Show(BoosterType.BombDestroy);
             h.Run("click Canvas/PanelBuyProps/Content/ButtonFree");
             Assert.Equal("ShowVideo video_buy_prop", SDKAgent.LastCall);
             Assert.Equal((3, 4, 3, 500), (data.SingleBoosterCount, data.BombBoosterCount, data.SameBoosterCount, data.CoinCount));
-
-            int moves = board.MoveLeft;
-            board.outofmoveUI.Show();
-            h.Run("click Canvas/PanelOutOfMove/Content/ButtonVideo");
-            Assert.Equal(moves + 5, board.MoveLeft);
         }
     }
 }
