@@ -9,7 +9,7 @@ public class PlayTests
     static string Text(GameHarness h, string path) => h.Find<Text>(path).text;
 
     [Fact]
-    public void AWinningSwipe_ClearsTheGoal_AndTheBonusTimeEndsOnTheWinPanelWithItsCoins()
+    public void AWinningSwipe_ClearsTheGoal_TheBonusTimeEndsOnTheWinPanel_WhichPaysItsCoinsAndQuitOpensLevel2()
     {
         using (GameHarness h = new GameHarness())
         {
@@ -34,6 +34,22 @@ public class PlayTests
             Assert.True(board.topUI.CointCount >= 12);
             Assert.Equal(board.topUI.CointCount.ToString(), Text(h, "Canvas/Top/Coin/Text"));
             Assert.Equal(board.topUI.CointCount.ToString(), Text(h, "Canvas/PanelWin/Content/Coin/Text"));
+
+            // The newest level won: the progress goes up and the shown coins are paid. The video
+            // doubles the shown coins and pays the difference.
+            int shown = board.topUI.CointCount;
+            Assert.Equal((2, 500 + shown), (GameDataManager.Instance.LevelProgress, GameDataManager.Instance.CoinCount));
+            h.Run("click Canvas/PanelWin/Content/ButtonWatchVideo");
+            Assert.Equal((2 * shown).ToString(), Text(h, "Canvas/PanelWin/Content/Coin/Text"));
+            Assert.Equal(500 + 2 * shown, GameDataManager.Instance.CoinCount);
+
+            h.Run("click Canvas/PanelWin/Content/ButtonQuit", "wait 1");
+            Assert.NotNull(Object.FindObjectOfType<LevelSelectSceneController>());
+            Assert.Equal(2, LevelLoader.Instance.level);
+            Assert.NotNull(UIManager.Instance.GetPanel(UIType.LevelInfo));
+
+            h.Restart();
+            Assert.Equal((2, 500 + 2 * shown), (GameDataManager.Instance.LevelProgress, GameDataManager.Instance.CoinCount));
         }
     }
 
