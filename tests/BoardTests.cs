@@ -128,27 +128,16 @@ public class BoardTests
         }
     }
 
+    // Running out of moves or time is OutOfMoveTests' part.
     [Fact]
-    public void EndOfMovesTimeOrATimeBomb_OpensTheOutOfMovesPanel()
+    public void ATimeBombGoingOff_OpensTheOutOfMovesPanel()
     {
         using (GameHarness h = new GameHarness())
         {
-            const string Word = "Canvas/PanelOutOfMove/Content/WordNoMore";
-            Board board = PlayLevel.Start(h, 2, fixtures: "Play");
-            PlayLevel.Swipe(h, 22, 17);
-            PlayLevel.WaitFor(h, () => h.Find(Word) != null, 5);
-            Assert.Equal((GameState.GameFailed, 0), (board.state, board.MoveLeft));
-            Assert.Equal("word_no_more_move", h.Find<UnityEngine.UI.Image>(Word).sprite.name);
-
-            // Two seconds of play.
-            board = PlayLevel.Start(h, 9, fixtures: "Play");
-            Assert.Equal(GameState.GameFailed, board.state);
-            Assert.Equal("word_no_more_time", h.Find<UnityEngine.UI.Image>(Word).sprite.name);
-
             // The time bomb on the top left goes off at the first move.
-            board = PlayLevel.Start(h, 8, fixtures: "Play");
+            Board board = PlayLevel.Start(h, 8, fixtures: "Play");
             PlayLevel.Swipe(h, 22, 23);
-            PlayLevel.WaitFor(h, () => h.Find(Word) != null, 3);
+            PlayLevel.WaitFor(h, () => h.Find("Canvas/PanelOutOfMove/Content/WordNoMore") != null, 3);
             Assert.Equal((GameState.GameFailed, 9), (board.state, board.MoveLeft));
         }
     }

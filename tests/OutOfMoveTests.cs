@@ -6,25 +6,16 @@ public class OutOfMoveTests
 {
     const string Panel = "Canvas/PanelOutOfMove";
 
-    static Board RunOutOfMoves(GameHarness game, int coins)
-    {
-        // Level 6: five moves for thirty of one colour.
-        GameDataManager.Instance.CoinCount = coins;
-        Board board = PlayLevel.Start(game, 6, 6);
-        for (int i = 0; i < 5; i++)
-        {
-            PlayLevel.SwipeMatch(game);
-        }
-        game.Run("wait 3");
-        return board;
-    }
-
     [Fact]
     public void OutOfMoves_ContinueForCoins_GivesFiveMovesAndPlayGoesOn()
     {
         using GameHarness game = new GameHarness();
-        Board board = RunOutOfMoves(game, 2000);
-        Assert.True(board.state == GameState.GameFailed, "moves " + board.MoveLeft + " " + game.Run("show Canvas"));
+        GameDataManager.Instance.CoinCount = 2000;
+        // One move for thirty of one colour.
+        Board board = PlayLevel.Start(game, 2, fixtures: "Play");
+        PlayLevel.Swipe(game, 22, 17);
+        PlayLevel.WaitFor(game, () => game.Find(Panel + "/Content/WordNoMore") != null, 5);
+        Assert.Equal((GameState.GameFailed, 0), (board.state, board.MoveLeft));
         Assert.Contains("WordNoMore image=word_no_more_move", game.Run("show " + Panel));
         Assert.Contains("text=\"900\"", game.Run("show " + Panel + "/Content/ButtonBuy"));
 
@@ -75,9 +66,8 @@ public class OutOfMoveTests
     {
         using GameHarness game = new GameHarness();
         GameDataManager.Instance.CoinCount = 1000;
-        Board board = PlayLevel.Start(game, 5, 5, 0.5f);
-        board.TimeLeft = 2;
-        game.Run("wait 2.5");
+        // Two seconds of play.
+        Board board = PlayLevel.Start(game, 9, fixtures: "Play");
         Assert.Equal((GameState.GameFailed, true), (board.state, board.stopTimer));
         Assert.Contains("WordNoMore image=word_no_more_time", game.Run("show " + Panel));
 
