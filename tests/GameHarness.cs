@@ -48,6 +48,15 @@ public sealed class GameHarness : IDisposable
 
     public T Find<T>(string path) where T : Component => Engine.FindPath(path)?.GetComponent<T>();
 
+    public string Text(string path) => Find<UnityEngine.UI.Text>(path).text;
+
+    // From the splash, once it has loaded, to the map.
+    public void ToMap()
+    {
+        Run("wait 1", "tap Canvas", "wait 0.2");
+        Xunit.Assert.Equal("LevelSelect", SceneManager.GetActiveScene().name);
+    }
+
     public void Dispose()
     {
         Engine.Reset();

@@ -1,4 +1,3 @@
-using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -11,13 +10,12 @@ public class LevelInfoTests
     // To the map and the first button of a page of the first group (levels 1 and 17).
     static void OpenLevel(GameHarness h, int page)
     {
-        h.Run("wait 1", "tap Canvas", "wait 0.2", "click Canvas/LevelGroup/Content/LevelGroupItem(Clone)/ImageGroup",
+        h.ToMap();
+        h.Run("click Canvas/LevelGroup/Content/LevelGroupItem(Clone)/ImageGroup",
             "click Canvas/SmallLevelGroup/Content/Page" + page + "/ButtonLevelItem(Clone)");
     }
 
     static bool Active(GameHarness h, string path) => h.Find(path) != null;
-
-    static string Text(GameHarness h, string path) => h.Find<Text>(path).text;
 
     [Fact]
     public void LevelInfo_ShowsTheLevelAndItsGoals_CloseClosesIt_ASecondTapReopensIt()
@@ -25,11 +23,11 @@ public class LevelInfoTests
         using (GameHarness h = new GameHarness())
         {
             OpenLevel(h, 1);
-            Assert.Equal("1", Text(h, Panel + "Text"));
+            Assert.Equal("1", h.Text(Panel + "Text"));
             // One goal: 10 of colour 1, its icon from Prefabs/Cookies/f0.
             Assert.Single(h.Find(Panel + "TargetContainer").GetComponentsInChildren<Text>());
             Assert.Equal("f0", h.Find<Image>(Panel + "TargetContainer/TargetItem(Clone)/Image").sprite.name);
-            Assert.Equal("10", Text(h, Panel + "TargetContainer/TargetItem(Clone)/Text"));
+            Assert.Equal("10", h.Text(Panel + "TargetContainer/TargetItem(Clone)/Text"));
             // Level 1 lists no pre-level item: all three stay locked.
             Assert.True(Active(h, Items + "ItemColRow/ImageLock") && Active(h, Items + "ItemSame/ImageLock"));
             Assert.False(Active(h, Items + "ItemBomb/ImageNumber"));
@@ -37,7 +35,7 @@ public class LevelInfoTests
             h.Run("click " + Panel + "ButtonClose", "wait 0.6");
             Assert.Null(h.Find("CanvasUI2/PanelLevelInfo(Clone)"));
             h.Run("click Canvas/SmallLevelGroup/Content/Page1/ButtonLevelItem(Clone)");
-            Assert.Equal("1", Text(h, Panel + "Text"));
+            Assert.Equal("1", h.Text(Panel + "Text"));
         }
     }
 
@@ -49,20 +47,20 @@ public class LevelInfoTests
             GameDataManager.Instance.LevelProgress = 17;
             GameDataManager.Instance.GameBeforeItemColRowBreaker = 0;
             OpenLevel(h, 2);
-            Assert.Equal("17", Text(h, Panel + "Text"));
+            Assert.Equal("17", h.Text(Panel + "Text"));
             // Level 17's magic_select lists the col/row breaker only.
             Assert.True(Active(h, Items + "ItemColRow/ImageNumber/Image_Plus"));
             Assert.True(Active(h, Items + "ItemBomb/ImageLock"));
 
             h.Run("click " + Items + "ItemColRow");
             Assert.Empty(GameDataManager.Instance.tempData.magicSelectList);
-            Assert.Equal("400", Text(h, "UIBuyGameBeforeItem/Content/Price/Text"));
+            Assert.Equal("400", h.Text("UIBuyGameBeforeItem/Content/Price/Text"));
             Assert.Equal("prop_colrow", h.Find<Image>("UIBuyGameBeforeItem/Content/ImageProps").sprite.name);
             h.Run("click UIBuyGameBeforeItem/Content/ButtonBuy");
             Assert.Null(h.Find("UIBuyGameBeforeItem"));
             Assert.Equal("Analytics buy_prop prop_pre_colrow", SDKAgent.LastCall);
-            Assert.Equal("100", Text(h, "Canvas/Top/Coin/Text"));
-            Assert.Equal("3", Text(h, Items + "ItemColRow/ImageNumber/Text"));
+            Assert.Equal("100", h.Text("Canvas/Top/Coin/Text"));
+            Assert.Equal("3", h.Text(Items + "ItemColRow/ImageNumber/Text"));
             Assert.False(Active(h, Items + "ItemColRow/ImageNumber/Image_Plus"));
 
             h.Run("click " + Items + "ItemColRow");
@@ -84,14 +82,14 @@ public class LevelInfoTests
         using (GameHarness h = new GameHarness())
         {
             // Level 35's magic_select lists nothing, yet from level 35 all three are open.
-            h.Run("wait 1", "tap Canvas", "wait 0.2");
+            h.ToMap();
             LevelLoader.Instance.LoadLevel(35);
             UIManager.Instance.ShowPanel(UIType.LevelInfo);
             h.Run("wait 0.1");
             foreach (string item in new[] { "ItemColRow", "ItemBomb", "ItemSame" })
             {
                 Assert.False(Active(h, Items + item + "/ImageLock"));
-                Assert.Equal("3", Text(h, Items + item + "/ImageNumber/Text"));
+                Assert.Equal("3", h.Text(Items + item + "/ImageNumber/Text"));
             }
 
             h.Run("click " + Items + "ItemBomb", "click " + Items + "ItemSame", "click " + Items + "ItemBomb");
@@ -112,7 +110,7 @@ public class LevelInfoTests
             Assert.Equal("ShowVideo video_buy_pre_item", SDKAgent.LastCall);
             Assert.Null(h.Find("UIBuyGameBeforeItem"));
             Assert.Equal((499, 1), (GameDataManager.Instance.CoinCount, GameDataManager.Instance.GameBeforeItemBombBreaker));
-            Assert.Equal("1", Text(h, Items + "ItemBomb/ImageNumber/Text"));
+            Assert.Equal("1", h.Text(Items + "ItemBomb/ImageNumber/Text"));
         }
     }
 }

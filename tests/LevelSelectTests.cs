@@ -8,12 +8,6 @@ public class LevelSelectTests
     const string Group = "Canvas/LevelGroup/Content/LevelGroupItem(Clone)/ImageGroup";
     const string Page1 = "Canvas/SmallLevelGroup/Content/Page1";
 
-    static void ToMap(GameHarness h)
-    {
-        h.Run("wait 1", "tap Canvas", "wait 0.2");
-        Assert.Equal("LevelSelect", SceneManager.GetActiveScene().name);
-    }
-
     static Transform Content(GameHarness h, string path) => h.Find("Canvas").transform.Find(path);
 
     static bool Locked(Transform group) => group.Find("button_group_lock").gameObject.activeSelf && !group.Find("ImageGroup").GetComponent<Button>().interactable;
@@ -25,7 +19,7 @@ public class LevelSelectTests
     {
         using (GameHarness h = new GameHarness())
         {
-            ToMap(h);
+            h.ToMap();
             Transform groups = Content(h, "LevelGroup/Content");
             Assert.Equal(7, groups.childCount);
             Assert.Equal("Levels 49-96", groups.GetChild(1).Find("Level_Title_Text").GetComponent<Text>().text);
@@ -77,7 +71,7 @@ public class LevelSelectTests
     {
         using (GameHarness h = new GameHarness())
         {
-            ToMap(h);
+            h.ToMap();
             h.Run("type Canvas/InputField 2", "click Canvas/InputField/Button");
             Assert.Equal(2, LevelLoader.Instance.level);
             h.Run("wait 1");
@@ -92,7 +86,7 @@ public class LevelSelectTests
         {
             GameDataManager.Instance.LevelProgress = 60;
             h.Restart();
-            ToMap(h);
+            h.ToMap();
             Transform groups = Content(h, "LevelGroup/Content");
             Assert.False(Locked(groups.GetChild(1)));
             Assert.True(Locked(groups.GetChild(2)));
@@ -128,7 +122,7 @@ public class LevelSelectTests
             GameDataManager.Instance.lastPlayedLevelNumber = 70;
             GameDataManager.Instance.bigLevelGroupIndex = 1;
             GameDataManager.Instance.smallLevelGroupIndex = 1;
-            ToMap(h);
+            h.ToMap();
             UISelectLevel map = h.Find<UISelectLevel>("Canvas");
             Assert.Null(h.Find("Canvas/LevelGroup"));
             Assert.Equal((1, 1), (map.CurLevelGroupIndex, map.CurSmallGroupIndex));

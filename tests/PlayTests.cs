@@ -1,26 +1,23 @@
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // Playing a level: the swipes, the cascade, the specials, the goals and the end of the level, on
 // small levels from tests/Fixtures/Play (a fixed 5x5 layout each; the refill comes from the seed).
 public class PlayTests
 {
-    static string Text(GameHarness h, string path) => h.Find<Text>(path).text;
-
     [Fact]
     public void AWinningSwipe_ClearsTheGoal_TheBonusTimeEndsOnTheWinPanel_WhichPaysItsCoinsAndQuitOpensLevel2()
     {
         using (GameHarness h = new GameHarness())
         {
             Board board = PlayLevel.Start(h, 1, fixtures: "Play");
-            Assert.Equal("3", Text(h, "Canvas/Top/Moves/Text"));
+            Assert.Equal("3", h.Text("Canvas/Top/Moves/Text"));
             Assert.Equal("3", PlayLevel.Goal(h, 0));
 
             // Row 5 becomes three of the goal's colour.
             PlayLevel.Swipe(h, 22, 23);
             h.Run("wait 1");
-            Assert.Equal("2", Text(h, "Canvas/Top/Moves/Text"));
+            Assert.Equal("2", h.Text("Canvas/Top/Moves/Text"));
             Assert.Equal(0, LevelLoader.Instance.gameTargetData[0].amount);
 
             // Once the pieces have flown to it the goal is ticked, and the two moves left turn
@@ -32,15 +29,15 @@ public class PlayTests
             Assert.Equal(GameState.GameWin, board.state);
             Assert.Equal(0, board.MoveLeft);
             Assert.True(board.topUI.CointCount >= 12);
-            Assert.Equal(board.topUI.CointCount.ToString(), Text(h, "Canvas/Top/Coin/Text"));
-            Assert.Equal(board.topUI.CointCount.ToString(), Text(h, "Canvas/PanelWin/Content/Coin/Text"));
+            Assert.Equal(board.topUI.CointCount.ToString(), h.Text("Canvas/Top/Coin/Text"));
+            Assert.Equal(board.topUI.CointCount.ToString(), h.Text("Canvas/PanelWin/Content/Coin/Text"));
 
             // The newest level won: the progress goes up and the shown coins are paid. The video
             // doubles the shown coins and pays the difference.
             int shown = board.topUI.CointCount;
             Assert.Equal((2, 500 + shown), (GameDataManager.Instance.LevelProgress, GameDataManager.Instance.CoinCount));
             h.Run("click Canvas/PanelWin/Content/ButtonWatchVideo");
-            Assert.Equal((2 * shown).ToString(), Text(h, "Canvas/PanelWin/Content/Coin/Text"));
+            Assert.Equal((2 * shown).ToString(), h.Text("Canvas/PanelWin/Content/Coin/Text"));
             Assert.Equal(500 + 2 * shown, GameDataManager.Instance.CoinCount);
 
             h.Run("click Canvas/PanelWin/Content/ButtonQuit", "wait 1");
@@ -62,7 +59,7 @@ public class PlayTests
             PlayLevel.Swipe(h, 22, 23);
             h.Run("wait 2", "key UpArrow");
             Assert.Equal(14, board.MoveLeft);
-            Assert.Equal("14", Text(h, "Canvas/Top/Moves/Text"));
+            Assert.Equal("14", h.Text("Canvas/Top/Moves/Text"));
 
             Item[] before = board.GetListItem().ToArray();
             string word = h.Run("key R", "wait 1", "show Canvas/TipWord");

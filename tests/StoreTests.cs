@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -10,13 +9,6 @@ public class StoreTests
 {
     const string Store = "CanvasUI2/PanelStore(Clone)/Content/";
     static readonly UIType[] Offers = { UIType.Discount0099, UIType.Discount0499, UIType.Discount1999, UIType.Discount4999, UIType.Discount9999 };
-
-    static void ToMap(GameHarness h)
-    {
-        h.Run("wait 1", "tap Canvas", "wait 0.2");
-    }
-
-    static string Text(GameHarness h, string path) => h.Find<Text>(path).text;
 
     // Enters the map again under the given seed (the controller's odds come from UnityEngine.Random);
     // the flag setter runs where UIWin and UIPause set theirs, before the controller's Start.
@@ -56,22 +48,22 @@ public class StoreTests
     {
         using (GameHarness h = new GameHarness())
         {
-            ToMap(h);
+            h.ToMap();
             h.Run("click Canvas/Top/Coin/Button");
-            Assert.Equal("500", Text(h, Store + "GameObject/Text"));
+            Assert.Equal("500", h.Text(Store + "GameObject/Text"));
             h.Run("click " + Store + "Coin1000/Button");
             Assert.Equal("Pay coin_1000", SDKAgent.LastCall);
             Assert.Equal((500, 0f), (GameDataManager.Instance.CoinCount, GameDataManager.Instance.TotalPayMoney));
 
             // The store's video and the map's free-coins button each give 30.
             h.Run("click " + Store + "NoAds/Button");
-            Assert.Equal("530", Text(h, Store + "GameObject/Text"));
+            Assert.Equal("530", h.Text(Store + "GameObject/Text"));
             h.Run("click " + Store + "ButtonClose");
             Assert.Null(h.Find("CanvasUI2/PanelStore(Clone)"));
             Assert.Null(UIManager.Instance.GetPanel(UIType.Store));
             h.Run("click Canvas/Top/ButtonFreeCoin");
             Assert.Equal("ShowVideo video_main", SDKAgent.LastCall);
-            Assert.Equal("560", Text(h, "Canvas/Top/Coin/Text"));
+            Assert.Equal("560", h.Text("Canvas/Top/Coin/Text"));
 
             h.Restart();
             Assert.Equal(560, GameDataManager.Instance.CoinCount);
@@ -83,7 +75,7 @@ public class StoreTests
     {
         using (GameHarness h = new GameHarness())
         {
-            ToMap(h);
+            h.ToMap();
             GameDataManager data = GameDataManager.Instance;
             UIManager.Instance.ShowPanel(UIType.Discount0099);
             h.Run("click CanvasUI2/PanelDiscount0099(Clone)/Content/ButtonBuy");
@@ -96,8 +88,8 @@ public class StoreTests
             Assert.Equal((1700, 4, 4, 4, 4, 4, 4), (data.CoinCount, data.SingleBoosterCount, data.BombBoosterCount, data.SameBoosterCount,
                 data.GameBeforeItemColRowBreaker, data.GameBeforeItemBombBreaker, data.GameBeforeItemRainbow));
             h.Run("click Canvas/Top/Coin/Button", "click " + Store + "Coin6000/Button");
-            Assert.Equal("7700", Text(h, Store + "GameObject/Text"));
-            Assert.Equal("7700", Text(h, "Canvas/Top/Coin/Text"));
+            Assert.Equal("7700", h.Text(Store + "GameObject/Text"));
+            Assert.Equal("7700", h.Text("Canvas/Top/Coin/Text"));
             Assert.Equal(0.99f + 4.99f, data.TotalPayMoney, 3);
         }
     }
@@ -107,7 +99,7 @@ public class StoreTests
     {
         using (GameHarness h = new GameHarness())
         {
-            ToMap(h);
+            h.ToMap();
             Assert.Empty(OffersShown(h, 7, 0));
             Assert.Equal(new HashSet<UIType> { UIType.Discount0099, UIType.Discount0499 }, OffersShown(h, 8, 0));
             HashSet<UIType> big = new HashSet<UIType> { UIType.Discount0499, UIType.Discount1999, UIType.Discount4999 };
@@ -122,7 +114,7 @@ public class StoreTests
         using (GameHarness h = new GameHarness())
         {
             GameDataManager.Instance.LevelProgress = 10;
-            ToMap(h);
+            h.ToMap();
             foreach (bool win in new[] { true, false })
             {
                 UIType offer = UIType.None;
