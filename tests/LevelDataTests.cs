@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -20,17 +19,8 @@ public class LevelDataTests
     [Fact]
     public void LoadLevel_ReadsEveryKeyOfTheFixture()
     {
-        string resources = Engine.ResourcesPath;
         LevelLoader loader = NewLoader();
-        Engine.ResourcesPath = Path.Combine(Engine.RootPath, "tests", "Fixtures");
-        try
-        {
-            loader.LoadLevel(1);
-        }
-        finally
-        {
-            Engine.ResourcesPath = resources;
-        }
+        PlayLevel.LoadLevel(loader, 1, "");
 
         // config, magic_charge_need, magic_select, radio
         Assert.Equal((9, 9, 5, 30), (loader.row, loader.column, loader.ColorCount, loader.moves));

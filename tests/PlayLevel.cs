@@ -19,6 +19,16 @@ public static class PlayLevel
             SceneManager.LoadScene("LevelSelect");
             Engine.Step();
         }
+        LoadLevel(LevelLoader.Instance, level, fixtures);
+        GameDataManager.Instance.LevelProgress = progress;
+        UnityEngine.Random.InitState(7);
+        SceneManager.LoadScene("Play");
+        h.Run("wait " + wait.ToString(CultureInfo.InvariantCulture));
+        return Board;
+    }
+
+    public static void LoadLevel(LevelLoader loader, int level, string fixtures)
+    {
         string resources = Engine.ResourcesPath;
         if (fixtures != null)
         {
@@ -26,17 +36,12 @@ public static class PlayLevel
         }
         try
         {
-            LevelLoader.Instance.LoadLevel(level);
+            loader.LoadLevel(level);
         }
         finally
         {
             Engine.ResourcesPath = resources;
         }
-        GameDataManager.Instance.LevelProgress = progress;
-        UnityEngine.Random.InitState(7);
-        SceneManager.LoadScene("Play");
-        h.Run("wait " + wait.ToString(CultureInfo.InvariantCulture));
-        return Board;
     }
 
     // Runs frames until the condition holds, for at most the given time.
