@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent, bool worldSpace, (Vector3 pos, Quaternion rot)? at)
+        internal static Object Instantiate(Object original, Transform parent, (Vector3 pos, Quaternion rot)? at)
         {
             if (original == null)
             {
@@ -33,7 +33,7 @@ namespace UnityEngine
             }
             if (parent != null)
             {
-                root.transform.SetParent(parent, worldSpace && at == null);
+                root.transform.SetParent(parent, false);
             }
             if (at != null)
             {

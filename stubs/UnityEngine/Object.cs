@@ -16,8 +16,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public int GetInstanceID() => instanceId;
-
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
         public static bool operator ==(Object a, Object b)
@@ -36,14 +34,9 @@ namespace UnityEngine
         public override int GetHashCode() => instanceId;
         public override string ToString() => (IsNull(this) ? "null" : name) + " (" + GetType().FullName + ")";
 
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Instantiate(original, parent, instantiateInWorldSpace, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, true, (position, rotation));
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, parent, true, (position, rotation));
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, false, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, true, (position, rotation));
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, (position, rotation));
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t)
