@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
 using UnityEngine.Events;
 
@@ -45,18 +44,9 @@ namespace UnityEngine
                 go.transform.Attach(parent);
             }
             go.activeFlag = (bool?)j["active"] ?? true;
-            go.tag = (string)j["tag"] ?? "Untagged";
-            if (j["layer"] != null)
-            {
-                go.layer = j["layer"].Type == JTokenType.String ? LayerMask.NameToLayer((string)j["layer"]) : (int)j["layer"];
-            }
             if (j["position"] != null)
             {
                 go.transform.localPosition = (Vector3)Convert(j["position"], typeof(Vector3), null);
-            }
-            if (j["scale"] != null)
-            {
-                go.transform.localScale = (Vector3)Convert(j["scale"], typeof(Vector3), null);
             }
             if (j["size"] != null && go.transform is RectTransform rt)
             {
@@ -184,16 +174,13 @@ namespace UnityEngine
             }
             if (type.IsEnum)
             {
-                return tok.Type == JTokenType.String ? Enum.Parse(type, (string)tok) : Enum.ToObject(type, (int)tok);
+                return Enum.Parse(type, (string)tok);
             }
             if (tok is JArray v && v.Count > 0 && v[0].Type != JTokenType.Object)
             {
                 if (type == typeof(Vector2)) return new Vector2(F(v[0]), F(v[1]));
                 if (type == typeof(Vector3)) return new Vector3(F(v[0]), F(v[1]), v.Count > 2 ? F(v[2]) : 0);
-                if (type == typeof(Vector4)) return new Vector4(F(v[0]), F(v[1]), v.Count > 2 ? F(v[2]) : 0, v.Count > 3 ? F(v[3]) : 0);
-                if (type == typeof(Vector2Int)) return new Vector2Int((int)v[0], (int)v[1]);
                 if (type == typeof(Color)) return new Color(F(v[0]), F(v[1]), F(v[2]), v.Count > 3 ? F(v[3]) : 1);
-                if (type == typeof(Color32)) return new Color32((byte)v[0], (byte)v[1], (byte)v[2], v.Count > 3 ? (byte)v[3] : (byte)255);
             }
             if (tok is JArray items)
             {
@@ -220,8 +207,7 @@ namespace UnityEngine
             }
             if (tok is JObject fields && type != typeof(object))
             {
-                object inst = type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                    ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
+                object inst = Activator.CreateInstance(type, true);
                 foreach (JProperty p in fields.Properties())
                 {
                     SetMember(inst, p.Name, p.Value, root);

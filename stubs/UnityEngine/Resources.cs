@@ -23,16 +23,13 @@ namespace UnityEngine
         public override string ToString() => text;
     }
 
-    public class AudioClip : Object
-    {
-        public float length => 0;
-    }
+    public class AudioClip : Object { }
 
     public class RuntimeAnimatorController : Object { }
 
     public static class Resources
     {
-        static readonly string[] extensions = { ".prefab", ".txt", ".json", ".bytes", ".png", ".jpg", ".ogg", ".wav", ".mp3", ".controller" };
+        static readonly string[] extensions = { ".prefab", ".txt", ".png", ".ogg", ".controller" };
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
         internal static void Reset() => cache.Clear();
@@ -98,12 +95,9 @@ namespace UnityEngine
                     asset = Prefab.Build(File.ReadAllText(file));
                     break;
                 case ".txt":
-                case ".json":
-                case ".bytes":
                     asset = new TextAsset(File.ReadAllBytes(file));
                     break;
                 case ".png":
-                case ".jpg":
                     asset = new Sprite();
                     break;
                 case ".controller":
