@@ -4,16 +4,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { Android = 11, LinuxPlayer = 13 }
 
     public static class Application
     {
         internal static bool quitRequested;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool isEditor => false;
-        public static bool isPlaying => true;
         public static string dataPath => Engine.RootPath;
-        public static string persistentDataPath => System.IO.Path.GetDirectoryName(Engine.PrefsPath);
         public static void Quit() => quitRequested = true;
     }
 
@@ -22,8 +20,6 @@ namespace UnityEngine
         public static int width => 720;
         public static int height => 1280;
     }
-
-    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public interface ILogger
     {
@@ -47,16 +43,6 @@ namespace UnityEngine
             }
         }
 
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-
-        public static void LogWarning(object message)
-        {
-            if (unityLogger.logEnabled)
-            {
-                Console.Error.WriteLine("Warning: " + message);
-            }
-        }
-
         // Errors and exceptions are shown even when the game turned logging off: here they are
         // the only sign of a fault.
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
@@ -66,27 +52,15 @@ namespace UnityEngine
         internal static void ReportException(Exception e) => Console.Error.WriteLine("Exception: " + e);
 
         public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public static class LayerMask
     {
         static readonly Dictionary<string, int> layers = new Dictionary<string, int>
         {
-            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }, { "FX", 8 }
+            { "Default", 0 }, { "UI", 5 }, { "FX", 8 }
         };
 
         public static int NameToLayer(string layerName) => layerName != null && layers.TryGetValue(layerName, out int l) ? l : -1;
-        public static string LayerToName(int layer)
-        {
-            foreach (var kv in layers)
-            {
-                if (kv.Value == layer)
-                {
-                    return kv.Key;
-                }
-            }
-            return "";
-        }
     }
 }

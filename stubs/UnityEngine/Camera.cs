@@ -3,11 +3,8 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5;
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         // The first enabled camera on an active object tagged "MainCamera".
         public static Camera main

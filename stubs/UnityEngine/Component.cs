@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (coroutines, Invoke).
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -17,11 +16,8 @@ namespace UnityEngine
         public Transform transform => go.transform;
         public override string name { get { return go.name; } set { go.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) => go.tag == t;
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
@@ -45,7 +41,5 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Coroutines.AddInvoke(this, methodName, time, -1);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Coroutines.AddInvoke(this, methodName, time, repeatRate);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -12,23 +12,14 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem; }
-        internal EventSystem currentInputModule;
-        public bool used { get; private set; }
-        public void Use() => used = true;
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
         public int pointerId { get; set; } = -1;
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
@@ -71,8 +62,6 @@ namespace UnityEngine.EventSystems
         public static GameObject SendPointerDown(GameObject go, PointerEventData data) => Send<IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown(d));
         public static GameObject SendPointerUp(GameObject go, PointerEventData data) => Send<IPointerUpHandler>(go, data, (h, d) => h.OnPointerUp(d));
         public static GameObject SendPointerClick(GameObject go, PointerEventData data) => Send<IPointerClickHandler>(go, data, (h, d) => h.OnPointerClick(d));
-        public static GameObject SendPointerEnter(GameObject go, PointerEventData data) => Send<IPointerEnterHandler>(go, data, (h, d) => h.OnPointerEnter(d));
-        public static GameObject SendPointerExit(GameObject go, PointerEventData data) => Send<IPointerExitHandler>(go, data, (h, d) => h.OnPointerExit(d));
         public static GameObject SendBeginDrag(GameObject go, PointerEventData data) => Send<IBeginDragHandler>(go, data, (h, d) => h.OnBeginDrag(d));
         public static GameObject SendDrag(GameObject go, PointerEventData data) => Send<IDragHandler>(go, data, (h, d) => h.OnDrag(d));
         public static GameObject SendEndDrag(GameObject go, PointerEventData data) => Send<IEndDragHandler>(go, data, (h, d) => h.OnEndDrag(d));

@@ -27,8 +27,6 @@ namespace UnityEngine.Events
             persistent.Add(new PersistentCall { target = target, method = method, arg = arg, hasArg = hasArg });
         }
 
-        public int GetPersistentEventCount() => persistent.Count;
-
         internal void InvokePersistent(object[] dynamicArgs)
         {
             foreach (PersistentCall call in persistent.ToArray())
@@ -106,8 +104,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
 
         public void Invoke()
         {
@@ -124,8 +120,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
 
         public void Invoke(T0 arg0)
         {

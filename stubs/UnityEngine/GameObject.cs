@@ -12,10 +12,6 @@ namespace UnityEngine
         internal bool template;   // a loaded prefab (root): never updated or found
         Transform trans;
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject(string name) : this(name, false) { }
-
         public GameObject(string name, params Type[] components) : this(name, false)
         {
             foreach (Type t in components)
@@ -39,7 +35,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public bool activeSelf => activeFlag;
         public bool activeInHierarchy => ActiveChain && !trans.root.gameObject.template;
-        public bool CompareTag(string t) => tag == t;
 
         // Active up to the root, ignoring whether the root is a prefab template.
         internal bool ActiveChain => activeFlag && (trans.parent == null || trans.parent.gameObject.ActiveChain);

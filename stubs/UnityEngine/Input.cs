@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began }
 
     public struct Touch
     {
@@ -14,10 +14,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow
+        None = 0, Escape = 27, Space = 32, R = 114, UpArrow = 273
     }
 
     public static class Input
@@ -34,10 +31,7 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) => button == 0 && downEdge;
         public static bool GetMouseButtonUp(int button) => button == 0 && upEdge;
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
-        public static bool GetKey(KeyCode key) => pressed.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
 
         // Driver hooks: the button state takes effect (with its down/up edge) at the next frame.
         public static void SetMouse(Vector3 screenPos, bool down)

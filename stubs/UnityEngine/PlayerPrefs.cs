@@ -33,23 +33,8 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
-        public static void SetString(string key, string value) => Set(key, value ?? "");
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
 
         static void Set(string key, object value)
         {

@@ -12,8 +12,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class MeshRenderer : Renderer { }
@@ -27,8 +25,6 @@ namespace UnityEngine
         public string LastTrigger { get; private set; }
 
         public void Play(string stateName) => LastState = stateName;
-        public void Play(string stateName, int layer) => LastState = stateName;
-        public void Play(string stateName, int layer, float normalizedTime) => LastState = stateName;
         public void CrossFade(string stateName, float transitionDuration) => LastState = stateName;
         public void SetTrigger(string name) => LastTrigger = name;
         public void SetBool(string name, bool value) { }
@@ -56,7 +52,6 @@ namespace UnityEngine
         float a = 1;
         public float alpha { get => a; set => a = Mathf.Clamp01(value); }
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     // Nothing is heard: there is no sound device. What plays is kept as state.
@@ -65,15 +60,11 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public float volume { get; set; } = 1;
-        public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get; private set; }
         public AudioClip lastOneShot { get; private set; }
 
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
         public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
-        public void PlayOneShot(AudioClip clip, float volumeScale) => lastOneShot = clip;
     }
 }

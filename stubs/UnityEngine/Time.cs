@@ -10,10 +10,7 @@ namespace UnityEngine
         public static float time => (float)scaledClock;
         public static float deltaTime { get; private set; }
         public static float unscaledTime => (float)clock;
-        public static float unscaledDeltaTime => frameStep;
         public static float realtimeSinceStartup => unscaledTime;
-        public static float fixedDeltaTime => frameStep;
-        public static int frameCount => Engine.frame;
 
         public static float timeScale
         {

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> children = new List<Transform>();
@@ -37,7 +35,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -70,22 +67,7 @@ namespace UnityEngine
 
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self)
-            {
-                localRot = localRot * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
-
-        public void Rotate(Vector3 eulers) => localRot = localRot * Quaternion.Euler(eulers);
+        public void Rotate(Vector3 axis, float angle) => localRot = localRot * Quaternion.AngleAxis(angle, axis);
 
         public Transform parent
         {
@@ -105,8 +87,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (parentT == null)
@@ -117,9 +97,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public void SetParent(Transform p) => SetParent(p, true);
 
@@ -204,18 +181,6 @@ namespace UnityEngine
             return t;
         }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentT)
-            {
-                if (t == p)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
     }
 
@@ -234,12 +199,6 @@ namespace UnityEngine
                 sizeDelta = r.sizeDelta;
                 pivot = r.pivot;
             }
-        }
-
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);

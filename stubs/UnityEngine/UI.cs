@@ -7,7 +7,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
     }
 
@@ -15,7 +14,7 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Simple, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
         float fill = 1;
@@ -27,7 +26,6 @@ namespace UnityEngine.UI
         public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
         public bool fillClockwise { get; set; } = true;
         public int fillOrigin { get; set; }
-        public bool preserveAspect { get; set; }
 
         public float fillAmount
         {
@@ -47,7 +45,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 
     public class Selectable : UIBehaviour
@@ -125,8 +122,6 @@ namespace UnityEngine.UI
         readonly System.Collections.Generic.List<int> indices = new System.Collections.Generic.List<int>();
 
         public int currentVertCount => verts.Count;
-        public void AddVert(UIVertex v) => verts.Add(v);
-        public void AddTriangle(int idx0, int idx1, int idx2) => indices.AddRange(new[] { idx0, idx1, idx2 });
         public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = verts[i];
         public void SetUIVertex(UIVertex vertex, int i) => verts[i] = vertex;
 
