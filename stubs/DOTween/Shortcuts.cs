@@ -50,53 +50,32 @@ namespace DG.Tweening
     {
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = Vector3.zero;
-            return new Tweener(target, duration, () => from = target.position, e => target.position = Lerp(from, endValue, e));
+            return To(target, () => target.position, v => target.position = v, endValue, duration);
         }
 
         public static Tweener DOMoveX(this Transform target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.position.x, e =>
-            {
-                Vector3 p = target.position;
-                p.x = Lerp(from, endValue, e);
-                target.position = p;
-            });
+            return To(target, () => target.position.x, x => target.position = new Vector3(x, target.position.y, target.position.z), endValue, duration);
         }
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.position.y, e =>
-            {
-                Vector3 p = target.position;
-                p.y = Lerp(from, endValue, e);
-                target.position = p;
-            });
+            return To(target, () => target.position.y, y => target.position = new Vector3(target.position.x, y, target.position.z), endValue, duration);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = Vector3.zero;
-            return new Tweener(target, duration, () => from = target.localPosition, e => target.localPosition = Lerp(from, endValue, e));
+            return To(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.localPosition.y, e =>
-            {
-                Vector3 p = target.localPosition;
-                p.y = Lerp(from, endValue, e);
-                target.localPosition = p;
-            });
+            return To(target, () => target.localPosition.y, y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z), endValue, duration);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = Vector3.zero;
-            return new Tweener(target, duration, () => from = target.localScale, e => target.localScale = Lerp(from, endValue, e));
+            return To(target, () => target.localScale, v => target.localScale = v, endValue, duration);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
@@ -121,8 +100,7 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.alpha, e => target.alpha = Lerp(from, endValue, e));
+            return To(target, () => target.alpha, a => target.alpha = a, endValue, duration);
         }
 
         // Fast mode: turns to the end angles the shortest way round on each axis.
@@ -207,15 +185,27 @@ namespace DG.Tweening
                 + (p1 * 3f - p0 - p2 * 3f + p3) * (t * t * t)) * 0.5f;
         }
 
-        static Tweener Fade(UnityEngine.Object target, Func<Color> get, Action<Color> set, float endValue, float duration)
+        // From the value read when the tween starts to endValue.
+        static Tweener To(object target, Func<float> get, Action<float> set, float endValue, float duration)
         {
             float from = 0f;
-            return new Tweener(target, duration, () => from = get().a, e =>
+            return new Tweener(target, duration, () => from = get(), e => set(Lerp(from, endValue, e)));
+        }
+
+        static Tweener To(object target, Func<Vector3> get, Action<Vector3> set, Vector3 endValue, float duration)
+        {
+            Vector3 from = Vector3.zero;
+            return new Tweener(target, duration, () => from = get(), e => set(Lerp(from, endValue, e)));
+        }
+
+        static Tweener Fade(UnityEngine.Object target, Func<Color> get, Action<Color> set, float endValue, float duration)
+        {
+            return To(target, () => get().a, a =>
             {
                 Color c = get();
-                c.a = Lerp(from, endValue, e);
+                c.a = a;
                 set(c);
-            });
+            }, endValue, duration);
         }
 
         // Plays through offsets from the start value, one equal time step each; the last offset is zero.
