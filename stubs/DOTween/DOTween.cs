@@ -25,18 +25,15 @@ namespace DG.Tweening
         }
 
         // Kills, without completing them, the tweens whose target is this object.
-        public static int Kill(object targetOrId)
+        public static void Kill(object targetOrId)
         {
-            int count = 0;
             foreach (Tween t in tweens)
             {
                 if (IsActive(t) && ReferenceEquals(t.target, targetOrId))
                 {
                     t.killed = true;
-                    count++;
                 }
             }
-            return count;
         }
 
         public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false)
