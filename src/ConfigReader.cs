@@ -133,12 +133,7 @@ public static class ConfigReader
     /// </summary>
     public static List<int> ParseIntMatrix(string str, int row, int column)
     {
-        List<int> result = ParseMatrix(str);
-        if (result.Count > row * column)
-        {
-            result.RemoveRange(row * column, result.Count - row * column);
-        }
-        return result;
+        return First(ParseMatrix(str), row * column);
     }
 
     public static List<string> ParseMatrixString(string str)
@@ -151,12 +146,7 @@ public static class ConfigReader
     /// </summary>
     public static List<string> ParseMatrixString(string str, int row, int column)
     {
-        List<string> result = Tokens(str);
-        if (result.Count > row * column)
-        {
-            result.RemoveRange(row * column, result.Count - row * column);
-        }
-        return result;
+        return First(Tokens(str), row * column);
     }
 
     public static List<string> ParseMatrixStringV2(string str)
@@ -176,6 +166,15 @@ public static class ConfigReader
             result.Add(tokens.GetRange(i, Math.Min(column, tokens.Count - i)));
         }
         return result;
+    }
+
+    private static List<T> First<T>(List<T> list, int count)
+    {
+        if (list.Count > count)
+        {
+            list.RemoveRange(count, list.Count - count);
+        }
+        return list;
     }
 
     private static List<string> Tokens(string str)
