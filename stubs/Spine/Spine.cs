@@ -136,11 +136,6 @@ namespace Spine.Unity
             get { return AnimationState.CurrentName(0); }
         }
 
-        public string SkinName
-        {
-            get { return Skeleton.skinName; }
-        }
-
         void Update()
         {
             AnimationState.Update(Time.deltaTime);
