@@ -33,14 +33,9 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
-
-        static void Set(string key, object value)
-        {
-            Values[key] = value;
-            Save();
-        }
+        // Kept in memory until Save, as on a device.
+        public static void SetInt(string key, int value) => Values[key] = value;
+        public static void SetFloat(string key, float value) => Values[key] = value;
 
         public static void Save()
         {
