@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public Transform transform => go.transform;
         public override string name { get { return go.name; } set { go.name = value; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
 
         public T GetComponent<T>() => go.GetComponent<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();

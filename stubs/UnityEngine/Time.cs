@@ -9,8 +9,7 @@ namespace UnityEngine
 
         public static float time => (float)scaledClock;
         public static float deltaTime { get; private set; }
-        public static float unscaledTime => (float)clock;
-        public static float realtimeSinceStartup => unscaledTime;
+        public static float realtimeSinceStartup => (float)clock;
 
         public static float timeScale
         {
