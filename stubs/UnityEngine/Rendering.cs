@@ -20,13 +20,12 @@ namespace UnityEngine
     {
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1;
-        // The last state played or cross-faded to, and the last trigger set (for display).
+        // The last state played or cross-faded to (for display).
         public string LastState { get; private set; }
-        public string LastTrigger { get; private set; }
 
         public void Play(string stateName) => LastState = stateName;
         public void CrossFade(string stateName, float transitionDuration) => LastState = stateName;
-        public void SetTrigger(string name) => LastTrigger = name;
+        public void SetTrigger(string name) { }
         public void SetBool(string name, bool value) { }
         public void StopPlayback() { }
     }
@@ -61,10 +60,9 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool isPlaying { get; private set; }
-        public AudioClip lastOneShot { get; private set; }
 
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;
-        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
+        public void PlayOneShot(AudioClip clip) { }
     }
 }

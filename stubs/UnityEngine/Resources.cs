@@ -8,18 +8,15 @@ namespace UnityEngine
 {
     public class Sprite : Object
     {
-        public Rect rect { get; internal set; } = new Rect(0, 0, 100, 100);
-        public float pixelsPerUnit { get; internal set; } = 100;
-        // The placeholder art is one unit square.
-        internal Vector2 unitSize => new Vector2(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit);
+        public Rect rect => new Rect(0, 0, 100, 100);
+        // The placeholder art is one unit square (100 pixels per unit).
+        internal Vector2 unitSize => rect.size / 100;
     }
 
     public class TextAsset : Object
     {
-        public TextAsset(string text) { this.text = text; bytes = Encoding.UTF8.GetBytes(text); }
-        internal TextAsset(byte[] data) { bytes = data; text = Encoding.UTF8.GetString(data); }
+        internal TextAsset(byte[] data) { text = Encoding.UTF8.GetString(data); }
         public string text { get; }
-        public byte[] bytes { get; }
         public override string ToString() => text;
     }
 
