@@ -8,31 +8,25 @@ namespace UnityEngine
 {
     public class Sprite : Object
     {
-        public Rect rect { get; internal set; } = new Rect(0, 0, 100, 100);
-        public float pixelsPerUnit { get; internal set; } = 100;
-        // The placeholder art is one unit square.
-        internal Vector2 unitSize => new Vector2(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit);
+        public Rect rect => new Rect(0, 0, 100, 100);
+        // The placeholder art is one unit square (100 pixels per unit).
+        internal Vector2 unitSize => rect.size / 100;
     }
 
     public class TextAsset : Object
     {
-        public TextAsset(string text) { this.text = text; bytes = Encoding.UTF8.GetBytes(text); }
-        internal TextAsset(byte[] data) { bytes = data; text = Encoding.UTF8.GetString(data); }
+        internal TextAsset(byte[] data) { text = Encoding.UTF8.GetString(data); }
         public string text { get; }
-        public byte[] bytes { get; }
         public override string ToString() => text;
     }
 
-    public class AudioClip : Object
-    {
-        public float length => 0;
-    }
+    public class AudioClip : Object { }
 
     public class RuntimeAnimatorController : Object { }
 
     public static class Resources
     {
-        static readonly string[] extensions = { ".prefab", ".txt", ".json", ".bytes", ".png", ".jpg", ".ogg", ".wav", ".mp3", ".controller" };
+        static readonly string[] extensions = { ".prefab", ".txt", ".png", ".ogg", ".controller" };
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
         internal static void Reset() => cache.Clear();
@@ -98,12 +92,9 @@ namespace UnityEngine
                     asset = Prefab.Build(File.ReadAllText(file));
                     break;
                 case ".txt":
-                case ".json":
-                case ".bytes":
                     asset = new TextAsset(File.ReadAllBytes(file));
                     break;
                 case ".png":
-                case ".jpg":
                     asset = new Sprite();
                     break;
                 case ".controller":
