@@ -53,7 +53,7 @@ public partial class Board : MonoBehaviour
 				{
 					AndroidSDKManager.Instance.Use("prop_pre_colrow");
 					AudioManager.Instance.PlaySoundCreate();
-					item.Next = ((index2 != 0) ? ItemType.Hor : ItemType.Ver);
+					item.Next = ((index2 != 0) ? item.GetRowBreaker(item.type) : item.GetColumnBreaker(item.type));
 					GameDataManager.Instance.GameBeforeItemColRowBreaker--;
 				}
 				else if (1 == magicSelectList[i])

@@ -29,8 +29,6 @@ public enum ItemType
     Cookie5BombBreaker,
     Cookie6BombBreaker,
     CookieRainbow,
-    Hor,
-    Ver,
     Butterfly1,
     Butterfly2,
     Butterfly3,

@@ -51,8 +51,11 @@ public class LevelInfoTests
             // Level 17's magic_select lists the col/row breaker only.
             Assert.True(Active(h, Items + "ItemColRow/ImageNumber/Image_Plus"));
             Assert.True(Active(h, Items + "ItemBomb/ImageLock"));
+            // A tap on the locked bomb picks nothing.
+            h.Run("click " + Items + "ItemBomb");
+            Assert.Empty(GameDataManager.Instance.tempData.magicSelectList);
 
-            h.Run("click " + Items + "ItemColRow");
+            h.Run("click " + Items + "ItemColRow/ImageItem");
             Assert.Empty(GameDataManager.Instance.tempData.magicSelectList);
             Assert.Equal("400", h.Text("UIBuyGameBeforeItem/Content/Price/Text"));
             Assert.Equal("prop_colrow", h.Find<Image>("UIBuyGameBeforeItem/Content/ImageProps").sprite.name);
@@ -63,16 +66,21 @@ public class LevelInfoTests
             Assert.Equal("3", h.Text(Items + "ItemColRow/ImageNumber/Text"));
             Assert.False(Active(h, Items + "ItemColRow/ImageNumber/Image_Plus"));
 
-            h.Run("click " + Items + "ItemColRow");
+            h.Run("click " + Items + "ItemColRow/ImageItem");
             Assert.True(Active(h, Items + "ItemColRow/ImageNumber/ImageGou"));
+            // A seed that puts the pick on a cell without oil (oil takes the hit and keeps the piece).
+            UnityEngine.Random.InitState(7);
             h.Run("click " + Panel + "ButtonPlay");
             Assert.Equal("Analytics level_start 17", SDKAgent.LastCall);
             Assert.Equal("Play", SceneManager.GetActiveScene().name);
             Assert.Equal(new[] { 0 }, GameDataManager.Instance.tempData.magicSelectList);
             Assert.Equal(17, GameDataManager.Instance.lastPlayedLevelNumber);
+            // The pick turns a piece on the board into a row or column breaker.
+            h.Run("wait 2.7");
+            Assert.Single(PlayLevel.Board.nodes.FindAll(n => n.item != null && (n.item.IsRowBreaker() || n.item.IsColumnBreaker())));
 
             h.Restart();
-            Assert.Equal((100, 3), (GameDataManager.Instance.CoinCount, GameDataManager.Instance.GameBeforeItemColRowBreaker));
+            Assert.Equal((100, 2), (GameDataManager.Instance.CoinCount, GameDataManager.Instance.GameBeforeItemColRowBreaker));
         }
     }
 
@@ -92,7 +100,7 @@ public class LevelInfoTests
                 Assert.Equal("3", h.Text(Items + item + "/ImageNumber/Text"));
             }
 
-            h.Run("click " + Items + "ItemBomb", "click " + Items + "ItemSame", "click " + Items + "ItemBomb");
+            h.Run("click " + Items + "ItemBomb/ImageItem", "click " + Items + "ItemSame/ImageItem", "click " + Items + "ItemBomb/ImageItem");
             Assert.Equal(new[] { 2 }, GameDataManager.Instance.tempData.magicSelectList);
             Assert.True(Active(h, Items + "ItemBomb/ImageNumber/Text"));
             Assert.False(Active(h, Items + "ItemBomb/ImageNumber/ImageGou"));
@@ -100,7 +108,7 @@ public class LevelInfoTests
             // The bomb costs 500: with 499 coins the store opens over the popup and nothing changes.
             GameDataManager.Instance.GameBeforeItemBombBreaker = 0;
             GameDataManager.Instance.CoinCount = 499;
-            h.Run("click " + Items + "ItemBomb", "click UIBuyGameBeforeItem/Content/ButtonBuy");
+            h.Run("click " + Items + "ItemBomb/ImageItem", "click UIBuyGameBeforeItem/Content/ButtonBuy");
             Assert.NotNull(UIManager.Instance.GetPanel(UIType.Store));
             Assert.NotNull(h.Find("UIBuyGameBeforeItem"));
             Assert.Equal((499, 0), (GameDataManager.Instance.CoinCount, GameDataManager.Instance.GameBeforeItemBombBreaker));
