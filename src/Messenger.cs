@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Parameterless events by name. Handlers whose object was destroyed are dropped at the next
@@ -9,11 +8,6 @@ using UnityEngine;
 public static class Messenger
 {
     static Dictionary<string, Action> eventTable = new Dictionary<string, Action>();
-
-    static Messenger()
-    {
-        Engine.OnReset += () => eventTable.Clear();
-    }
 
     public static void AddListener(string eventType, Action handler)
     {

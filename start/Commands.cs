@@ -115,7 +115,7 @@ public class Commands
         return new Vector3(p.x, p.y, 0);
     }
 
-    static PointerEventData Pointer(Vector2 pos) => new PointerEventData(EventSystem.current) { pointerId = -1, position = pos, pressPosition = pos };
+    static PointerEventData Pointer(Vector2 pos) => new PointerEventData(EventSystem.current) { position = pos };
 
     // Pointer down, up and click on a UI object over two frames, over UI all the while.
     static void Click(GameObject go)
@@ -124,13 +124,12 @@ public class Commands
         PointerEventData data = Pointer(pos);
         EventSystem.PointerOverUI = true;
         Input.SetMouse(pos, true);
-        data.pointerPress = EventSystem.SendPointerDown(go, data);
+        EventSystem.SendPointerDown(go, data);
         Engine.Step();
         Input.SetMouse(pos, false);
         EventSystem.SendPointerUp(go, data);
         if (go.activeInHierarchy)
         {
-            data.clickCount = 1;
             EventSystem.SendPointerClick(go, data);
         }
         Engine.Step();
@@ -145,7 +144,6 @@ public class Commands
         Input.SetMouse(start, true);
         EventSystem.SendPointerDown(go, data);
         Engine.Step();
-        data.dragging = true;
         for (int i = 1; i <= MoveFrames; i++)
         {
             Vector2 pos = start + by * ((float)i / MoveFrames);
@@ -153,16 +151,10 @@ public class Commands
             data.position = pos;
             last = pos;
             Input.SetMouse(pos, true);
-            if (i == 1)
-            {
-                EventSystem.SendBeginDrag(go, data);
-            }
             EventSystem.SendDrag(go, data);
             Engine.Step();
         }
-        data.dragging = false;
         data.delta = Vector2.zero;
-        EventSystem.SendEndDrag(go, data);
         EventSystem.SendPointerUp(go, data);
         Input.SetMouse(last, false);
         Engine.Step();

@@ -8,7 +8,6 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        Engine.Verbose = Environment.GetEnvironmentVariable("GAME_VERBOSE") == "1";
         Scenes.Register();
         SceneManager.LoadScene("Splash");
         Engine.Step();

@@ -10,7 +10,6 @@ namespace Spine
         class Entry
         {
             public string name;
-            public bool loop;
             public float delay;
         }
 
@@ -34,7 +33,7 @@ namespace Spine
         {
             Track track = GetTrack(trackIndex);
             track.queue.Clear();
-            track.current = new Entry { name = animationName, loop = loop };
+            track.current = new Entry { name = animationName };
             track.time = 0f;
         }
 
@@ -42,7 +41,7 @@ namespace Spine
         // skeleton data there are no durations, so a delay of 0 or less starts it at the next update.
         public void AddAnimation(int trackIndex, string animationName, bool loop, float delay)
         {
-            GetTrack(trackIndex).queue.Enqueue(new Entry { name = animationName, loop = loop, delay = delay });
+            GetTrack(trackIndex).queue.Enqueue(new Entry { name = animationName, delay = delay });
         }
 
         internal string CurrentName(int trackIndex)
@@ -80,17 +79,15 @@ namespace Spine
     public class Skeleton
     {
         internal readonly Unity.SkeletonAnimation owner;
-        internal string skinName;
 
-        internal Skeleton(Unity.SkeletonAnimation owner, string skinName)
+        internal Skeleton(Unity.SkeletonAnimation owner)
         {
             this.owner = owner;
-            this.skinName = skinName;
         }
 
+        // Without skeleton data there is no skin to change, and nothing draws one.
         public void SetSkin(string skinName)
         {
-            this.skinName = skinName;
         }
     }
 }
@@ -124,7 +121,7 @@ namespace Spine.Unity
             {
                 if (skeleton == null || !ReferenceEquals(skeleton.owner, this))
                 {
-                    skeleton = new Skeleton(this, initialSkinName);
+                    skeleton = new Skeleton(this);
                 }
                 return skeleton;
             }

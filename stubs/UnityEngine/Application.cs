@@ -37,7 +37,7 @@ namespace UnityEngine
 
         public static void Log(object message)
         {
-            if (Engine.Verbose && unityLogger.logEnabled)
+            if (unityLogger.logEnabled)
             {
                 Console.Out.WriteLine(message);
             }

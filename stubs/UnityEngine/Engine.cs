@@ -13,7 +13,6 @@ namespace UnityEngine
         public static string RootPath;
         public static string ResourcesPath;
         public static string PrefsPath;
-        public static bool Verbose;
         public static bool QuitRequested => Application.quitRequested;
         public static event Action OnReset;
 

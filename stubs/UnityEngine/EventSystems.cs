@@ -13,20 +13,13 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
     public class PointerEventData
     {
         public PointerEventData(EventSystem eventSystem) { }
-        public int pointerId { get; set; } = -1;
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public bool dragging { get; set; }
-        public int clickCount { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 
     public class EventSystem : UIBehaviour
@@ -62,9 +55,7 @@ namespace UnityEngine.EventSystems
         public static GameObject SendPointerDown(GameObject go, PointerEventData data) => Send<IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown(d));
         public static GameObject SendPointerUp(GameObject go, PointerEventData data) => Send<IPointerUpHandler>(go, data, (h, d) => h.OnPointerUp(d));
         public static GameObject SendPointerClick(GameObject go, PointerEventData data) => Send<IPointerClickHandler>(go, data, (h, d) => h.OnPointerClick(d));
-        public static GameObject SendBeginDrag(GameObject go, PointerEventData data) => Send<IBeginDragHandler>(go, data, (h, d) => h.OnBeginDrag(d));
         public static GameObject SendDrag(GameObject go, PointerEventData data) => Send<IDragHandler>(go, data, (h, d) => h.OnDrag(d));
-        public static GameObject SendEndDrag(GameObject go, PointerEventData data) => Send<IEndDragHandler>(go, data, (h, d) => h.OnEndDrag(d));
 
         static GameObject Send<T>(GameObject go, PointerEventData data, Action<T, PointerEventData> send) where T : IEventSystemHandler
         {

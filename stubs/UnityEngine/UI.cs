@@ -15,7 +15,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
         float fill = 1;
         // Under its serialized name, as "type" names the component in a prefab file.
@@ -23,9 +22,7 @@ namespace UnityEngine.UI
 
         public Sprite sprite { get; set; }
         public Type type { get { return m_Type; } set { m_Type = value; } }
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
         public bool fillClockwise { get; set; } = true;
-        public int fillOrigin { get; set; }
 
         public float fillAmount
         {
@@ -116,7 +113,7 @@ namespace UnityEngine.UI
         public abstract void ModifyMesh(VertexHelper vh);
     }
 
-    public class VertexHelper : System.IDisposable
+    public class VertexHelper
     {
         readonly System.Collections.Generic.List<UIVertex> verts = new System.Collections.Generic.List<UIVertex>();
         readonly System.Collections.Generic.List<int> indices = new System.Collections.Generic.List<int>();
@@ -134,7 +131,5 @@ namespace UnityEngine.UI
                 stream.Add(verts[i]);
             }
         }
-
-        public void Dispose() { }
     }
 }
