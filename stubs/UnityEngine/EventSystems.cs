@@ -51,13 +51,13 @@ namespace UnityEngine.EventSystems
 
         // Driver helpers: send one pointer event to the first object, from go up to its root,
         // that has an active handler for it (every such component on it gets it), as the engine
-        // does. Exceptions in handlers are logged. Returns the object that handled the event.
-        public static GameObject SendPointerDown(GameObject go, PointerEventData data) => Send<IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown(d));
-        public static GameObject SendPointerUp(GameObject go, PointerEventData data) => Send<IPointerUpHandler>(go, data, (h, d) => h.OnPointerUp(d));
-        public static GameObject SendPointerClick(GameObject go, PointerEventData data) => Send<IPointerClickHandler>(go, data, (h, d) => h.OnPointerClick(d));
-        public static GameObject SendDrag(GameObject go, PointerEventData data) => Send<IDragHandler>(go, data, (h, d) => h.OnDrag(d));
+        // does. Exceptions in handlers are logged.
+        public static void SendPointerDown(GameObject go, PointerEventData data) => Send<IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown(d));
+        public static void SendPointerUp(GameObject go, PointerEventData data) => Send<IPointerUpHandler>(go, data, (h, d) => h.OnPointerUp(d));
+        public static void SendPointerClick(GameObject go, PointerEventData data) => Send<IPointerClickHandler>(go, data, (h, d) => h.OnPointerClick(d));
+        public static void SendDrag(GameObject go, PointerEventData data) => Send<IDragHandler>(go, data, (h, d) => h.OnDrag(d));
 
-        static GameObject Send<T>(GameObject go, PointerEventData data, Action<T, PointerEventData> send) where T : IEventSystemHandler
+        static void Send<T>(GameObject go, PointerEventData data, Action<T, PointerEventData> send) where T : IEventSystemHandler
         {
             for (Transform t = go == null ? null : go.transform; t != null; t = t.parent)
             {
@@ -80,10 +80,9 @@ namespace UnityEngine.EventSystems
                 }
                 if (handled)
                 {
-                    return t.gameObject;
+                    return;
                 }
             }
-            return null;
         }
     }
 }
