@@ -2527,7 +2527,7 @@ public class Item : MonoBehaviour
 
     /// <summary>
     /// Clears the column outward from (row, column), one step above and one below per shotTime, so
-    /// the beam visibly travels. Offsets run from 1 to Board.Column minus 1.
+    /// the beam visibly travels. Offsets run from 1 to Board.Row minus 1.
     /// </summary>
     public IEnumerator ColumnDestroyCoroutine(int column = -1, int row = -1)
     {
@@ -2552,7 +2552,7 @@ public class Item : MonoBehaviour
             tempNode.Blur();
         }
         int offset = 1;
-        while (offset < Board.Column)
+        while (offset < Board.Row)
         {
             tempNode = Board.GetNode(row - offset, column);
             if (tempNode != null && tempNode.item != null)
