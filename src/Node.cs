@@ -1000,6 +1000,8 @@ public class Node : MonoBehaviour
 
             if (direction != FindDirection.Row)
             {
+                // The row search counted this cell already; taken out, it starts the column walk.
+                findMatchesCountedNodes.Remove(OrderOnBoard());
                 findMatchesCountedNodes = FindMoreMatches(item.color, findMatchesCountedNodes, FindDirection.Colum);
             }
 

@@ -23,4 +23,16 @@ public class PieceTests
             Assert.All(column, item => Assert.True(item == null));
         }
     }
+
+    [Fact]
+    public void AnLOfOneColour_IsFoundWholeFromItsCorner()
+    {
+        using (GameHarness h = new GameHarness())
+        {
+            // The level starts with a row of three and a column of three meeting at the bottom
+            // left; before the first clearing, the corner's search returns all five.
+            Board board = PlayLevel.Start(h, 21, wait: 0.1f, fixtures: "Play");
+            Assert.Equal(new[] { 10, 15, 20, 21, 22 }, board.nodes[20].FindMatches().Select(item => item.node.OrderOnBoard()).OrderBy(n => n));
+        }
+    }
 }
