@@ -3080,7 +3080,7 @@ public class Item : MonoBehaviour
     {
         // Cats and rainbows are indestructible only while nothing covers them, so a hit on a lock
         // or oil above them still registers. A cake is indestructible at its last layer.
-        if (((type == ItemType.Cat1 || type == ItemType.Cat2) && node.lockScript == null && movableOil == null) || type == ItemType.Monster || type == ItemType.Factory || (type == ItemType.Cake && layerNumber == 1) || type == ItemType.FireflyBox || (type == ItemType.CookieRainbow && node.lockScript == null && node.oil == null && movableOil == null))
+        if (((type == ItemType.Cat1 || type == ItemType.Cat2) && node.lockScript == null && node.oil == null && movableOil == null) || type == ItemType.Monster || type == ItemType.Factory || (type == ItemType.Cake && layerNumber == 1) || type == ItemType.FireflyBox || (type == ItemType.CookieRainbow && node.lockScript == null && node.oil == null && movableOil == null))
         {
             return false;
         }
