@@ -576,9 +576,7 @@ public class LevelLoader : MonoBehaviour {
 		}
 		//symbol
 		List<string> symbolValue = ConfigReader.ParseMatrixString(symbolStr, row, column);
-		// Move-static stones in the hidden config are always read as a 9×9 grid, whatever row and
-		// column are.
-		List<int> moveStaticStoneValue = ConfigReader.ParseIntMatrix(moveStaticStoneStr, 9, 9);
+		List<int> moveStaticStoneValue = ConfigReader.ParseIntMatrix(moveStaticStoneStr, row, column);
 		List<string> toolValue = ConfigReader.ParseMatrixString(toolStr, row, column);
 
 		// The placeholder Nones are removed and the layer is rebuilt, one entry per symbol.

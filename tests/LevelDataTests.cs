@@ -88,6 +88,10 @@ public class LevelDataTests
         Assert.Equal(ItemType.CookieRainbow, loader.hideConfigItemLayerData[Cell(1, 2)]);
         Assert.Equal(ItemType.Cookie3RowBreaker, loader.hideConfigItemLayerData[Cell(1, 6)]);
         Assert.Equal(ItemType.MoveStaticStone1, loader.hideConfigItemLayerData[Cell(2, 2)]);
+
+        // hide on a board of ten rows: its move-static stones reach the last cell too
+        PlayLevel.LoadLevel(loader, 22, "Play");
+        Assert.Equal((ItemType.MoveStaticStone1, ItemType.MoveStaticStone1), (loader.hideConfigItemLayerData[0], loader.hideConfigItemLayerData[89]));
     }
 
     [Fact]
