@@ -2935,7 +2935,7 @@ public class Item : MonoBehaviour
             }
             else if (item2 != null)
             {
-                if (targetNode.oil != null || movableOil != null)
+                if (targetNode.oil != null || item2.movableOil != null)
                 {
                     item2.Destroy(false, true);
                 }
