@@ -1572,7 +1572,7 @@ public class Node : MonoBehaviour
             {
                 return null;
             }
-            getMatchesNormalResult.Clear();
+            getMatchesNormalResult = new List<Item>();
             getMatchesNormalRowMatches = FindMatchesRowNormal();
             getMatchesNormalColMatches = FindMatchesColumnNormal();
 
