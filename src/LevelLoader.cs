@@ -114,6 +114,7 @@ public class LevelLoader : MonoBehaviour {
 
 	private void ClearDatas() {
 		AutoOilTarget = false;
+		fromOneToMulti = false;
 		if (names != null) {
 			names.Clear();
 		}
