@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DG.Tweening;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -1305,9 +1306,8 @@ public class LevelLoader : MonoBehaviour {
 			return;
 		}
 
-		// IndexOf finds the first cell holding that same ItemType. Each stone is therefore checked
-		// against the map value of the first matching cell, not its own cell.
-		List<ItemType> items = itemLayerData.FindAll(a => Item.IsMoveStaticStone(a) && mapValue[itemLayerData.IndexOf(a)] == 1);
+		// Each stone is checked against the map value of its own cell.
+		List<ItemType> items = itemLayerData.Where((a, i) => Item.IsMoveStaticStone(a) && mapValue[i] == 1).ToList();
 		if (Util.IsNullOrEmpty(items)) {
 			return;
 		}
