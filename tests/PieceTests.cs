@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 // What the special pieces and blockers do once they are hit, on the small levels of
