@@ -63,12 +63,12 @@ public class EXButton : MonoBehaviour {
     }
 
     /// <summary>
-    /// Calls Awake again so it works before Unity has run Awake; each such call adds another set of
-    /// pointer handlers to the listener.
+    /// Gets the Image itself so it works before Unity has run Awake; the pointer handlers stay
+    /// Awake's, one set.
     /// </summary>
     public void SetOffSprite()
     {
-        Awake();
+        m_Image = GetComponent<Image>();
 
         buttonOff = true;
         //变换状态

@@ -57,6 +57,8 @@ public class SplashTests
             Assert.True(AudioManager.Instance.BgmOff && AudioManager.Instance.SoundOff);
             Assert.True(AudioManager.Instance.GetComponent<AudioSource>().mute);
             Assert.Contains("ButtonMusicOn button image=music_off", bar);
+            // Showing the saved state adds no second set of pointer handlers (one click sound a press).
+            Assert.Single(h.Find<UUIEventListener>("Canvas/Panel/TopBar/ButtonMusicOn").OnPointDownEvent.GetInvocationList());
 
             // Turned on again, the switch shows it.
             bar = h.Run("click Canvas/Panel/TopBar/ButtonMusicOn", "show Canvas/Panel/TopBar");
