@@ -2,7 +2,7 @@ using UnityEngine;
 using DG.Tweening;
 
 /// <summary>
-/// A pickup that grants coins once per GetFreeCoin call while AddCoin is true.
+/// A pickup that grants coins once, on the first GetFreeCoin call while AddCoin is true.
 /// </summary>
 public class FreeCoinItem : MonoBehaviour
 {
@@ -20,8 +20,8 @@ public class FreeCoinItem : MonoBehaviour
         }
 
         GameDataManager.Instance.CoinCount += 30;
-        // The object lives 6 s longer; AddCoin is never cleared here, so further calls in that
-        // time add 30 more each.
+        // The object lives 6 s longer; AddCoin is cleared so further calls in that time add nothing.
+        AddCoin = false;
         Destroy(gameObject, 6f);
     }
 }

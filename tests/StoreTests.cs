@@ -64,6 +64,9 @@ public class StoreTests
             h.Run("click Canvas/Top/ButtonFreeCoin");
             Assert.Equal("ShowVideo video_main", SDKAgent.LastCall);
             Assert.Equal("560", h.Text("Canvas/Top/Coin/Text"));
+            // The pickup pays once, though it stays a while.
+            UnityEngine.Object.FindObjectOfType<FreeCoinItem>().GetFreeCoin();
+            Assert.Equal(560, GameDataManager.Instance.CoinCount);
 
             h.Restart();
             Assert.Equal(560, GameDataManager.Instance.CoinCount);
