@@ -178,6 +178,8 @@ public class UIBuyProps : MonoBehaviour
         gameObject.SetActive(true);
 
         contentGo.transform.localPosition = startPosTrans.localPosition;
+        // OnClose faded the group to 0; reset it or a reopened popup stays invisible.
+        contentGo.GetComponent<CanvasGroup>().alpha = 1;
 
         GetComponent<Image>().color = new Color(0,0,0,0);
         GetComponent<Image>().DOFade(0.75f, 0.6f);

@@ -54,6 +54,9 @@ public class BoosterTests
 
         game.Run("click " + BuyPanel + "ButtonClose", "wait 1");
         Assert.Null(game.Find("Canvas/PanelBuyProps"));
+        // Opened again without a booster, its content shows.
+        Object.FindObjectOfType<Booster>().buyPropsUI.Show();
+        Assert.Contains("Content alpha=1.00", game.Run("wait 0.7", "show Canvas/PanelBuyProps"));
 
         game.Restart();
         Assert.Equal((100, 3), (GameDataManager.Instance.CoinCount, GameDataManager.Instance.SingleBoosterCount));
