@@ -28,11 +28,15 @@ public class UIPopupTarget : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds one item per level goal. It adds on top of items from earlier calls without clearing
-    /// them.
+    /// Adds one item per level goal, after removing the items of an earlier call.
     /// </summary>
     public void Init()
     {
+        foreach (GameObject item in targetItems)
+        {
+            Destroy(item);
+        }
+        targetItems.Clear();
         if (LevelLoader.Instance.gameTargetData != null && LevelLoader.Instance.gameTargetData.Count > 0)
         {
             int targetCount = LevelLoader.Instance.gameTargetData.Count;
@@ -90,6 +94,8 @@ public class UIPopupTarget : MonoBehaviour
     public void Show()
     {
         gameObject.SetActive(true);
+        // The last show left the content at OutPos; it drops in from StartPos again.
+        content.transform.position = startPosTrans.position;
         Init();
         var sequeue = DOTween.Sequence();
         sequeue

@@ -195,7 +195,7 @@ public class UITarget : MonoBehaviour
 		{
 			if (index < 2)
 			{
-				target.x -= (targetItemSize + spacing) * (index + 1);
+				target.x -= (targetItemSize + spacing) * (2 - index);
 			}
 			else
 			{
@@ -239,7 +239,7 @@ public class UITarget : MonoBehaviour
 		{
 			if (index < 2)
 			{
-				target.x -= (targetItemSize + spacing) * (index + 1);
+				target.x -= (targetItemSize + spacing) * (2 - index);
 			}
 			else
 			{

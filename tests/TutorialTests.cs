@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -63,5 +64,31 @@ public class TutorialTests
         Assert.True(monster == null);
         Assert.Null(game.Find(Help));
         Assert.Equal(2, GameDataManager.Instance.SingleBoosterCount);
+    }
+
+    [Fact]
+    public void TheGoalPopup_ShownAgain_DropsInWithEachGoalOnce_AndFourGoalsFlyToSlotsLeftToRight()
+    {
+        using GameHarness game = new GameHarness();
+        Board board = PlayLevel.Start(game, 1, 2);
+        UIPopupTarget popup = board.popupTargetUI;
+        popup.Show();
+        game.Run("wait 1.3");
+        Assert.Equal(popup.endPosTrans.position.x, popup.content.transform.position.x, 1);
+        Assert.Equal(popup.endPosTrans.position.y, popup.content.transform.position.y, 1);
+        Assert.Equal(1, popup.targetContainer.transform.childCount);
+
+        List<GameTarget> goals = LevelLoader.Instance.gameTargetData;
+        goals.Clear();
+        foreach (TargetType type in new[] { TargetType.Oil, TargetType.Lock, TargetType.Jelly, TargetType.Chocolate })
+        {
+            goals.Add(new GameTarget(type, -1, 1, null));
+        }
+        float[] byType = goals.ConvertAll(g => board.targetUI.GetTargetPosition(g.type).x).ToArray();
+        float[] byColour = goals.ConvertAll(g => board.targetUI.GetTargetPosition(g.type, g.color).x).ToArray();
+        foreach (float[] x in new[] { byType, byColour })
+        {
+            Assert.True(x[0] < x[1] && x[1] < x[2] && x[2] < x[3], string.Join(" ", x));
+        }
     }
 }
