@@ -171,10 +171,10 @@ public class UISelectLevel : MonoBehaviour
 		if (deltaX < 0)
 		{
 			// Index of the first level of the next 16-level page, 1-based. With group 0 and page 1
-			// this is 0*48 + 2*16 + 1 = 33; a left swipe is refused when that level would be the
-			// last level or beyond.
+			// this is 0*48 + 2*16 + 1 = 33; a left swipe is refused when that level would be
+			// beyond the last level.
 			int checkLevelNum = curLevelGroupIndex * 3 * 16 + (curSmallGroupIndex + 1) * 16 + 1;
-			if (checkLevelNum >= GameDataManager.Instance.totalLevelNum)
+			if (checkLevelNum > GameDataManager.Instance.totalLevelNum)
 			{
 				return;
 			}

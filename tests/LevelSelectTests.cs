@@ -110,6 +110,13 @@ public class LevelSelectTests
             // No page past the last level.
             h.Run("drag " + Page1 + " -200 0", "wait 0.4");
             Assert.Equal(0, map.CurSmallGroupIndex);
+
+            // With 33 levels the third page of the first group holds just the last one, and a swipe reaches it.
+            GameDataManager.Instance.totalLevelNum = 33;
+            SceneManager.LoadScene("LevelSelect");
+            h.Run("wait 0.1", "click " + Group, "drag " + Page1 + " -200 0", "wait 0.4", "drag " + Page1 + " -200 0", "wait 0.4");
+            Assert.Equal(2, h.Find<UISelectLevel>("Canvas").CurSmallGroupIndex);
+            Assert.Equal("33", h.Text("Canvas/SmallLevelGroup/Content/Page3/ButtonLevelItem(Clone)/Text"));
         }
     }
 
