@@ -401,7 +401,7 @@ public class UISelectLevel : MonoBehaviour
 		}
 	}
 
-	public void SwapGameObject(GameObject g1, GameObject g2)
+	public void SwapGameObject(ref GameObject g1, ref GameObject g2)
 	{
 		GameObject temp = null;
 		temp = g1;
@@ -417,8 +417,12 @@ public class UISelectLevel : MonoBehaviour
 			return;
 		}
 
-		// int.Parse throws on empty or non-numeric text.
-		int level = int.Parse(inputField.text);
+		// Empty or non-numeric text loads nothing.
+		int level;
+		if (!int.TryParse(inputField.text, out level))
+		{
+			return;
+		}
 		LevelLoader.Instance.LoadLevel(level);
 		LevelLoader.Instance.loading = true;
 		Transition.LoadLevel("Play");
@@ -426,8 +430,11 @@ public class UISelectLevel : MonoBehaviour
 
 	void OnChange(string arg0)
 	{
-		int test = int.Parse(arg0);
-		LevelLoader.Instance.fxBurstCount = test;
+		int test;
+		if (int.TryParse(arg0, out test))
+		{
+			LevelLoader.Instance.fxBurstCount = test;
+		}
 	}
 
 	public Vector3 SmallLevelGroupContentLocalPosition
