@@ -70,20 +70,16 @@ public class TutorialTests
     public void TheGoalPopup_ShownAgain_DropsInWithEachGoalOnce_AndFourGoalsFlyToSlotsLeftToRight()
     {
         using GameHarness game = new GameHarness();
-        Board board = PlayLevel.Start(game, 1, 2);
+        // The fixture level with four goals: stone, lock, oil and jelly.
+        Board board = PlayLevel.Start(game, 6, fixtures: "Play");
         UIPopupTarget popup = board.popupTargetUI;
         popup.Show();
         game.Run("wait 1.3");
         Assert.Equal(popup.endPosTrans.position.x, popup.content.transform.position.x, 1);
         Assert.Equal(popup.endPosTrans.position.y, popup.content.transform.position.y, 1);
-        Assert.Equal(1, popup.targetContainer.transform.childCount);
+        Assert.Equal(4, popup.targetContainer.transform.childCount);
 
         List<GameTarget> goals = LevelLoader.Instance.gameTargetData;
-        goals.Clear();
-        foreach (TargetType type in new[] { TargetType.Oil, TargetType.Lock, TargetType.Jelly, TargetType.Chocolate })
-        {
-            goals.Add(new GameTarget(type, -1, 1, null));
-        }
         float[] byType = goals.ConvertAll(g => board.targetUI.GetTargetPosition(g.type).x).ToArray();
         float[] byColour = goals.ConvertAll(g => board.targetUI.GetTargetPosition(g.type, g.color).x).ToArray();
         foreach (float[] x in new[] { byType, byColour })
