@@ -163,11 +163,12 @@ public partial class Board : MonoBehaviour
             // 然后销毁自身
             // 释放合成技能
             {
-                // createFootCloth is set outside the group loop, so once one rainbow group touches
-                // cloth every later rainbow group in this pass also spreads it.
+                // createFootCloth is cleared for each group, so only a rainbow group that touches
+                // cloth spreads it.
                 bool createFootCloth = false;
                 foreach(List<Item> listItem in listlistMatchedRainbow)
                 {
+                    createFootCloth = false;
                     Vector3 combineCenter = Vector3.zero;
                     foreach(Item item in listItem)
                     {
@@ -238,10 +239,11 @@ public partial class Board : MonoBehaviour
                 }
             }
             {
-                // Like the rainbow case, this flag spans every bomb group in the pass once set.
+                // Like the rainbow case, this flag is cleared for each bomb group.
                 bool createFootCloth = false;
                 foreach(List<Item> listItem in listlistMatchedBomb)
                 {
+                    createFootCloth = false;
                     foreach(Item item in listItem)
                     {
                         if(item.node.footcloth != null)
@@ -306,10 +308,11 @@ public partial class Board : MonoBehaviour
                 }
             }
             {
-                // Like the other kinds, this flag spans every col/row group in the pass once set.
+                // Like the other kinds, this flag is cleared for each col/row group.
                 bool createFootCloth = false;
                 foreach(List<Item> listItem in listlistMatchedColRow)
                 {
+                    createFootCloth = false;
                     Vector3 combineCenter = Vector3.zero;
                     foreach(Item item in listItem)
                     {
@@ -386,10 +389,11 @@ public partial class Board : MonoBehaviour
             }
 
             {
-                // Like the other kinds, this flag spans every normal group in the pass once set.
+                // Like the other kinds, this flag is cleared for each normal group.
                 bool createFootCloth = false;
                 foreach(List<Item> listItem in listlistMatchedNormal)
                 {
+                    createFootCloth = false;
                     foreach(Item item in listItem)
                     {
                         if(item.node.footcloth != null)

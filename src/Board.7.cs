@@ -185,12 +185,11 @@ public partial class Board : MonoBehaviour
             // every uncovered node in the group gets covered.
             foreach (List<Item> listItem in listlistMatchedRainbow)
             {
+                haveFootcloth = false;
                 foreach (Item item in listItem)
                 {
                     if (item.node.footcloth != null)
                     {
-                        // haveFootcloth is reset only once per category, so after one group sets
-                        // it, the later groups of the same category also spread footcloth.
                         haveFootcloth = true;
                         break;
                     }
@@ -259,6 +258,7 @@ public partial class Board : MonoBehaviour
             haveFootcloth = false;
             foreach (List<Item> listItem in listlistMatchedBomb)
             {
+                haveFootcloth = false;
                 foreach (Item item in listItem)
                 {
                     if (item.node.footcloth != null)
@@ -325,6 +325,7 @@ public partial class Board : MonoBehaviour
             haveFootcloth = false;
             foreach (List<Item> listItem in listlistMatchedColRow)
             {
+                haveFootcloth = false;
                 foreach (Item item in listItem)
                 {
                     if (item.node.footcloth != null)
@@ -401,6 +402,7 @@ public partial class Board : MonoBehaviour
             haveFootcloth = false;
             foreach (List<Item> listItem in listlistMatchedNormal)
             {
+                haveFootcloth = false;
                 foreach (Item item in listItem)
                 {
                     if (item.node.footcloth != null)
@@ -629,6 +631,7 @@ public partial class Board : MonoBehaviour
             bool haveFootcloth = false;
             foreach (List<Item> listItem in listlistMatchedRainbow)
             {
+                haveFootcloth = false;
                 // matchPos stays at zero when a group takes the plain-destroy branch, so its
                 // charge is placed at the world origin.
                 Vector3 matchPos = Vector3.zero;
@@ -700,6 +703,7 @@ public partial class Board : MonoBehaviour
             haveFootcloth = false;
             foreach (List<Item> listItem in listlistMatchedBomb)
             {
+                haveFootcloth = false;
                 Vector3 matchPos = Vector3.zero;
                 foreach (Item item in listItem)
                 {
@@ -768,6 +772,7 @@ public partial class Board : MonoBehaviour
             haveFootcloth = false;
             foreach (List<Item> listItem in listlistMatchedColRow)
             {
+                haveFootcloth = false;
                 Vector3 matchPos = Vector3.zero;
                 foreach (Item item in listItem)
                 {
@@ -844,6 +849,7 @@ public partial class Board : MonoBehaviour
             haveFootcloth = false;
             foreach (List<Item> listItem in listlistMatchedNormal)
             {
+                haveFootcloth = false;
                 foreach (Item item in listItem)
                 {
                     if (item.node.footcloth != null)

@@ -141,4 +141,26 @@ public class BoardTests
             Assert.Equal((GameState.GameFailed, 9), (board.state, board.MoveLeft));
         }
     }
+
+    // Two lines from one swap, only the one in column 3 on the cloth: the cloth spreads over that
+    // line alone, and the goal counts the cells still bare; also when the swapped piece is a
+    // column breaker, whose swap is resolved on its own path.
+    [Fact]
+    public void FootclothSpreadsOnlyOverAMatchedLineThatTouchesIt()
+    {
+        using (GameHarness h = new GameHarness())
+        {
+            foreach (int level in new[] { 10, 11 })
+            {
+                Board board = PlayLevel.Start(h, level, fixtures: "Play");
+                GameTarget cloth = LevelLoader.Instance.gameTargetData.Find(t => t.type == TargetType.Footcloth);
+                Assert.Equal(24, cloth.amount);
+                PlayLevel.Swipe(h, 22, 23);
+                h.Run("wait 1");
+                Assert.All(new[] { 13, 18, 23 }, n => Assert.NotNull(board.nodes[n].footcloth));
+                Assert.All(new[] { 20, 21, 22 }, n => Assert.Null(board.nodes[n].footcloth));
+                Assert.Equal(25 - board.nodes.Count(n => n.footcloth != null), cloth.amount);
+            }
+        }
+    }
 }
