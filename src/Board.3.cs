@@ -705,9 +705,11 @@ public partial class Board : MonoBehaviour
         rainbow.rainbowDestroying = true;
         inRainbowDestroy = true;
         var goRainbowSprite = rainbow.ChildSpriteGameObject;
-        // When there is no child sprite the coroutine exits with both flags still set.
+        // When there is no child sprite the coroutine exits, clearing both flags again.
         if (goRainbowSprite == null)
         {
+            rainbow.rainbowDestroying = false;
+            inRainbowDestroy = false;
             yield break;
         }
         

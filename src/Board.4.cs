@@ -321,9 +321,13 @@ public partial class Board : MonoBehaviour
         dictEffectItem.Clear();
 
         GameObject goRainbowSprite = rainbow.ChildSpriteGameObject;
-        // Leaving here returns with rainbowDestroying and inRainbowDestroy both still true.
+        // Leaving here clears rainbowDestroying and inRainbowDestroy again.
         if (goRainbowSprite == null)
+        {
+            rainbow.rainbowDestroying = false;
+            inRainbowDestroy = false;
             yield break;
+        }
         rainbow.SetChildSpriteLayer("UI");
         rainbow.SetChildSpriteSortingOrder(99);
 
