@@ -560,6 +560,9 @@ public partial class Board : MonoBehaviour
                         stopTimer = true;
                         state = GameState.GameFailed;
                         yield return Yielders.GetWaitForSeconds(0.5f);
+                        // This path leaves before the shared decrement at the end, and play
+                        // goes on if the player buys more time.
+                        matchCount--;
                         swapLock = false;
 
                         outofmoveUI.Show();

@@ -163,4 +163,22 @@ public class BoardTests
             }
         }
     }
+
+    // The clock runs out while the conveyor turns; once the player buys more time, a match
+    // clears as before and hands the board back (boosters need it unlocked).
+    [Fact]
+    public void TimeRunningOutDuringTheConveyorMove_LeavesTheBoardPlayableAfterContinuing()
+    {
+        using (GameHarness h = new GameHarness())
+        {
+            GameDataManager.Instance.CoinCount = 1000;
+            Board board = PlayLevel.Start(h, 12, fixtures: "Play");
+            PlayLevel.Swipe(h, 22, 23);
+            PlayLevel.WaitFor(h, () => h.Find("Canvas/PanelOutOfMove/Content/ButtonBuy") != null, 3);
+            h.Run("wait 1", "click Canvas/PanelOutOfMove/Content/ButtonBuy");
+            Assert.Equal((GameState.None, 0), (board.state, board.matchCount));
+            PlayLevel.SwipeMatch(h);
+            PlayLevel.WaitFor(h, () => !board.swapLock, 3);
+        }
+    }
 }
