@@ -711,10 +711,11 @@ public partial class Board : MonoBehaviour
             yield break;
         }
 
-        // On this and the next early exit hintCall is never decremented, so later Hint calls stop
-        // at the guard above.
+        // Every early exit releases hintCall too, so later Hint calls are not stopped at the
+        // guard above.
         if (state != GameState.WaitForInput)
         {
+            hintCall--;
             yield break;
         }
 
@@ -723,6 +724,7 @@ public partial class Board : MonoBehaviour
         if (nodes.Find(a => a != null && a.item != null && (a.item.dropping || a.item.destroying)))
         {
             Debug.Log("Can't Regenerate Because There some item dropping");
+            hintCall--;
             yield break;
         }
 
