@@ -470,7 +470,7 @@ public partial class Board : MonoBehaviour
 	/// <summary>
 	/// Flies a rainbow marker from the magic-tool progress bar to a random settled cookie, then
 	/// destroys that cookie so it turns into a CookieRainbow. When no cookie qualifies it exits
-	/// early, inMagicCharging stays true, and the marker is never destroyed.
+	/// early, destroying the marker and clearing inMagicCharging.
 	/// </summary>
 	public IEnumerator MagicChargeCompleteCoroutine()
 	{
@@ -485,6 +485,8 @@ public partial class Board : MonoBehaviour
 		Item item = GetCanChangeTypeCookieItem();
 		if (item == null)
 		{
+			Destroy(collectingItem);
+			inMagicCharging = false;
 			yield break;
 		}
 		Vector3 targetPos = item.node.transform.position;

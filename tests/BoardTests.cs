@@ -181,4 +181,20 @@ public class BoardTests
             PlayLevel.WaitFor(h, () => !board.swapLock, 3);
         }
     }
+
+    // A full energy bar (key Space) with only breakers on the board finds no cookie to turn into
+    // a rainbow: its marker goes, and the board still clears and refills.
+    [Fact]
+    public void AFullEnergyBarWithNoCookieOnTheBoard_LeavesTheBoardPlaying()
+    {
+        using (GameHarness h = new GameHarness())
+        {
+            Board board = PlayLevel.Start(h, 13, fixtures: "Play");
+            h.Run("key Space", "wait 2");
+            Assert.Null(h.Find("target_same(Clone)"));
+            PlayLevel.Swipe(h, 0, 1);
+            h.Run("wait 3");
+            Assert.All(board.nodes, node => Assert.Equal((Vector2)node.transform.position, (Vector2)node.item.transform.position));
+        }
+    }
 }
