@@ -241,11 +241,17 @@ public partial class Board : MonoBehaviour
                 if (upperItem != null)
                 {
                     // Polls every 0.1 s until both items are idle, fetching the upper item again
-                    // each time because the board may have changed meanwhile.
-                    while (monster.swapping || upperItem.swapping)
+                    // each time because the board may have changed meanwhile; when none is left
+                    // to swap with, the monster stays.
+                    while (upperItem != null && (monster.swapping || upperItem.swapping))
                     {
                         yield return Yielders.GetWaitForSeconds(0.1f);
                         upperItem = GetCanSwapUpperItem(monster);
+                    }
+                    if (upperItem == null)
+                    {
+                        monster.prepareToMove = false;
+                        continue;
                     }
 
                     monster.goSprite.GetComponent<Animator>().SetTrigger("Jump");
