@@ -430,7 +430,7 @@ public partial class Board : MonoBehaviour
     }
     /// <summary>
     /// Does nothing when the item's own node has oil. For each neighbour whose oil type is not 0,
-    /// the item on that node is destroyed.
+    /// the item on that node, if any, is destroyed.
     /// </summary>
     public void DestroyOil(Item item)
     {
@@ -439,28 +439,28 @@ public partial class Board : MonoBehaviour
         List<Item> oilSides = new List<Item>();
 
         Node topNode = item.node.TopNeighbor();
-        if (topNode != null && topNode.oil != null && topNode.oil.type != 0)
+        if (topNode != null && topNode.oil != null && topNode.oil.type != 0 && topNode.item != null)
         {
             oilSides.Add(topNode.item);
         }
 
         Node leftNode = item.node.BottomNeighbor();
 
-        if (leftNode != null && leftNode.oil != null && leftNode.oil.type != 0)
+        if (leftNode != null && leftNode.oil != null && leftNode.oil.type != 0 && leftNode.item != null)
         {
             oilSides.Add(leftNode.item);
         }
 
         Node rightNode = item.node.RightNeighbor();
 
-        if (rightNode != null && rightNode.oil != null && rightNode.oil.type != 0)
+        if (rightNode != null && rightNode.oil != null && rightNode.oil.type != 0 && rightNode.item != null)
         {
             oilSides.Add(rightNode.item);
         }
 
         Node BottomNode = item.node.leftNeighbor();
 
-        if (BottomNode != null && BottomNode.oil != null && BottomNode.oil.type != 0)
+        if (BottomNode != null && BottomNode.oil != null && BottomNode.oil.type != 0 && BottomNode.item != null)
         {
             oilSides.Add(BottomNode.item);
         }
