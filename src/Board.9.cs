@@ -811,6 +811,8 @@ public partial class Board : MonoBehaviour
 
         for (int i = 0; i < targets.Count; i++)
         {
+            GameObject previousGo = go;
+            GameTarget previousTarget = gameTarget;
             switch (targets[i].type)
             {
                 case TargetType.None:
@@ -943,6 +945,12 @@ public partial class Board : MonoBehaviour
                     break;
                 default:
                     break;
+            }
+            // A later goal takes the item over, so the sprite made for the earlier one goes.
+            if (previousGo != null && gameTarget != previousTarget)
+            {
+                Destroy(previousGo);
+                go = go == previousGo ? null : go;
             }
         }
 

@@ -197,4 +197,19 @@ public class BoardTests
             Assert.All(board.nodes, node => Assert.Equal((Vector2)node.transform.position, (Vector2)node.item.transform.position));
         }
     }
+
+    // The row breaker of the cookie goal's colour counts for the line goal after it; the cookie
+    // sprite made for it first does not stay on the board.
+    [Fact]
+    public void ABreakerTakenByALaterLineGoal_LeavesNoCookieSpriteBehind()
+    {
+        using (GameHarness h = new GameHarness())
+        {
+            Board board = PlayLevel.Start(h, 14, fixtures: "Play");
+            PlayLevel.Swipe(h, 22, 23);
+            h.Run("wait 2");
+            Assert.Equal((28, 0), (LevelLoader.Instance.gameTargetData[0].amount, LevelLoader.Instance.gameTargetData[1].amount));
+            Assert.DoesNotContain(board.GetComponentsInChildren<SpriteRenderer>(), sprite => sprite.name == "f0");
+        }
+    }
 }
