@@ -34,7 +34,6 @@ public class GameCamera : MonoBehaviour
     /// </summary>
     void UpdateOrtho()
     {
-       float height=Screen.height;
         float cameraSize = GetComponent<Camera>().orthographicSize;
         
        
