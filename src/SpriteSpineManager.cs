@@ -53,7 +53,7 @@ public class SpriteSpineManager : MonoBehaviour
     /// </summary>
     public GameObject GetSpine(string path, string skin = "default", string animation = "none")
     {
-        GameObject obj = null;
+        GameObject spine = null;
 
         if (pools.ContainsKey(path))
         {
@@ -61,38 +61,38 @@ public class SpriteSpineManager : MonoBehaviour
             {
                 if (pools[path][skin] != null && pools[path][skin].Count > 0)
                 {
-                    obj = pools[path][skin].Dequeue();
+                    spine = pools[path][skin].Dequeue();
                 }
                 else
                 {
-                    obj = GameObject.Instantiate(ResMgr.GetInstance().LoadAssetSync(path) as GameObject);
+                    spine = GameObject.Instantiate(ResMgr.GetInstance().LoadAssetSync(path) as GameObject);
                 }
             }
             else
             {
-                obj = GameObject.Instantiate(ResMgr.GetInstance().LoadAssetSync(path) as GameObject);
+                spine = GameObject.Instantiate(ResMgr.GetInstance().LoadAssetSync(path) as GameObject);
             }
         }
         // Covers a path that was never pooled, since the branches above only run for known paths.
-        if (obj == null)
+        if (spine == null)
         {
-            obj = GameObject.Instantiate(ResMgr.GetInstance().LoadAssetSync(path) as GameObject);
+            spine = GameObject.Instantiate(ResMgr.GetInstance().LoadAssetSync(path) as GameObject);
         }
 
         // Objects created here have no SpinePoolObject yet; without one RecircleSpine would not
         // pool them.
-        if (obj.GetComponent<SpinePoolObject>() == null)
+        if (spine.GetComponent<SpinePoolObject>() == null)
         {
-            obj.AddComponent<SpinePoolObject>();
+            spine.AddComponent<SpinePoolObject>();
         }
-        obj.GetComponent<SpinePoolObject>().Init(path, skin,animation);
+        spine.GetComponent<SpinePoolObject>().Init(path, skin,animation);
 
 
         // A recycled object may come back scaled, so the scale is reset on every hand-out.
-        obj.transform.localScale = Vector3.one;
+        spine.transform.localScale = Vector3.one;
 
-        listObjectUsing.Add(obj);
-        return obj;
+        listObjectUsing.Add(spine);
+        return spine;
     }
 
     /// <summary>
@@ -127,7 +127,7 @@ public class SpriteSpineManager : MonoBehaviour
         if (listObjectUsing != null || listObjectUsing.Count > 0)
         {
             int length = listObjectUsing.Count;
-            List<GameObject> list_1 = new List<GameObject>();
+            List<GameObject> unpoolable = new List<GameObject>();
             // Walks backwards because Recircle may remove entries from listObjectUsing during the
             // loop.
             for (int i = length - 1; i >= 0; i--)
@@ -144,15 +144,15 @@ public class SpriteSpineManager : MonoBehaviour
                 {
                     // Objects without a SpinePoolObject cannot be pooled, so they are only
                     // collected here and dropped from the list afterwards.
-                    list_1.Add(listObjectUsing[i]);
+                    unpoolable.Add(listObjectUsing[i]);
                 }
             }
 
-            if(list_1.Count > 0)
+            if(unpoolable.Count > 0)
             {
-                for (int i = 0; i < list_1.Count; i++)
+                for (int i = 0; i < unpoolable.Count; i++)
                 {
-                    listObjectUsing.Remove(list_1[i]);
+                    listObjectUsing.Remove(unpoolable[i]);
                 }
             }
         }
