@@ -8,7 +8,7 @@ public class LoadListener : ResMgr.ILoadListeners
     /// <summary>
     /// Either callback may be null; Success and Failure check before calling.
     /// </summary>
-    public delegate void SuccessDelegate(Object obj);
+    public delegate void SuccessDelegate(Object asset);
     public delegate void FailureDelegate();
 
     public LoadListener(SuccessDelegate success = null, FailureDelegate failure = null)
