@@ -112,7 +112,7 @@ public class Node : MonoBehaviour
 
         GameObject goFootcloth = Instantiate(Resources.Load("Prefabs/Items/footcloth"), transform) as GameObject;
         goFootcloth.transform.localPosition = Vector3.zero;
-        goFootcloth.GetComponent<SpriteRenderer>().sortingOrder = 1;
+        goFootcloth.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
         footcloth = goFootcloth.AddComponent<Footcloth>();
 
         // Find returns null when the level has no footcloth target. In that case the amount read
