@@ -273,10 +273,6 @@ public class Node : MonoBehaviour
             return;
         }
         goItem.transform.SetParent(transform);
-        Vector3 pos = WorldPosition();
-        // The z value set here is never applied, because the item is placed at the node's local
-        // origin.
-        pos.z = 42;
         goItem.transform.localPosition = Vector3.zero;
 
         Item item = goItem.AddComponent<Item>();
@@ -299,8 +295,7 @@ public class Node : MonoBehaviour
     /// </summary>
     public GameObject InstantiateSpineGameObject(string path, string skinName, string animName)
     {
-        GameObject goItem = null;
-        goItem = new GameObject("Item");
+        GameObject goItem = new GameObject("Item");
         BoxCollider2D bc2d = goItem.AddComponent<BoxCollider2D>();
         bc2d.size = new Vector2(1.28f, 1.28f);
 
@@ -614,7 +609,7 @@ public class Node : MonoBehaviour
                 // Factory colours in the level data are zero based, while item colours are one
                 // based. For example, data colour 0 gives colour 1 and the sprite basket0_3.
                 color = itemData.color + 1;
-                var basketSProteFromtGo = ResourceManager.CreateSprite("Sprites/basket" + (color - 1) + "_3", goItem.transform, 4);
+                ResourceManager.CreateSprite("Sprites/basket" + (color - 1) + "_3", goItem.transform, 4);
                 break;
 
             case ItemType.Cake:
@@ -645,8 +640,7 @@ public class Node : MonoBehaviour
                 goItem = Instantiate(Resources.Load("Prefabs/Items/symbol_firfly_box")) as GameObject;
                 // Only the first layerNumber children of the firefly box stay visible. For
                 // example, 2 layers hide child 2 and every child after it.
-                int count = itemData.layerNumber;
-                for (int i = count; i < goItem.transform.childCount; i++)
+                for (int i = itemData.layerNumber; i < goItem.transform.childCount; i++)
                 {
                     Transform child = goItem.transform.GetChild(i);
                     child.gameObject.SetActive(false);
@@ -872,8 +866,7 @@ public class Node : MonoBehaviour
     /// </summary>
     public void GenerateItem()
     {
-        List<ItemType> normalItems = new List<ItemType>();
-        List<ItemType> normalsItems = new List<ItemType>()
+        List<ItemType> normalItems = new List<ItemType>()
         {
             ItemType.Cookie1,
             ItemType.Cookie2,
@@ -882,11 +875,10 @@ public class Node : MonoBehaviour
             ItemType.Cookie5,
             ItemType.Cookie6,
         };
-        normalItems = normalsItems;
 
         if (item == null)
         {
-            normalsItems = new List<ItemType>()
+            normalItems = new List<ItemType>()
             {
             ItemType.Cookie1,
             ItemType.Cookie2,
@@ -895,11 +887,10 @@ public class Node : MonoBehaviour
             ItemType.Cookie5,
             ItemType.Cookie6,
             };
-            normalItems = normalsItems;
         }
         else if (item.IsCookie())
         {
-            normalsItems = new List<ItemType>()
+            normalItems = new List<ItemType>()
             {
                 ItemType.Cookie1,
                 ItemType.Cookie2,
@@ -908,11 +899,10 @@ public class Node : MonoBehaviour
                 ItemType.Cookie5,
                 ItemType.Cookie6,
             };
-            normalItems = normalsItems;
         }
         else if (item.IsButterfly())
         {
-            normalsItems = new List<ItemType>()
+            normalItems = new List<ItemType>()
             {
                 ItemType.Butterfly1,
                 ItemType.Butterfly2,
@@ -921,7 +911,6 @@ public class Node : MonoBehaviour
                 ItemType.Butterfly5,
                 ItemType.Butterfly6,
             };
-            normalItems = normalsItems;
         }
 
         int colors = LevelLoader.Instance.ColorCount;
@@ -2045,7 +2034,6 @@ public class Node : MonoBehaviour
         }
         if (jelly != null)
         {
-            GameObject resultGO = null;
             if (jelly.type == JellyType.Jelly1)
             {
                 ParticleManager.Instance.SpawnParticle("Effects/Common/effect_xiaochu_jelly" + 1, transform.position, null, -2);
@@ -2059,8 +2047,8 @@ public class Node : MonoBehaviour
             else if (jelly.type == JellyType.Jelly2)
             {
                 ParticleManager.Instance.SpawnParticle("Effects/Common/effect_xiaochu_jelly" + 2, transform.position, null, -2);
-                resultGO = Resources.Load("Prefabs/JellyBear/jelly1") as GameObject;
-                jelly.GetComponent<SpriteRenderer>().sprite = resultGO.GetComponent<SpriteRenderer>().sprite;
+                GameObject goJelly1 = Resources.Load("Prefabs/JellyBear/jelly1") as GameObject;
+                jelly.GetComponent<SpriteRenderer>().sprite = goJelly1.GetComponent<SpriteRenderer>().sprite;
                 jelly.type = JellyType.Jelly1;
             }
         }
@@ -2088,8 +2076,8 @@ public class Node : MonoBehaviour
         }
         else if (lockScript.type == LockType.Lock2)
         {
-            GameObject resultGO = Resources.Load("Prefabs/Items/lock1") as GameObject;
-            lockScript.GetComponent<SpriteRenderer>().sprite = resultGO.GetComponent<SpriteRenderer>().sprite;
+            GameObject goLock1 = Resources.Load("Prefabs/Items/lock1") as GameObject;
+            lockScript.GetComponent<SpriteRenderer>().sprite = goLock1.GetComponent<SpriteRenderer>().sprite;
             lockScript.type = LockType.Lock1;
         }
         // This delay lets the lock-break effect play before the item is handled again.
