@@ -285,11 +285,11 @@ public class LevelLoader : MonoBehaviour {
 			string helpPointsStr = ConfigReader.ReadKey(helpStr, "help_points");
 
 			if (!string.IsNullOrEmpty(helpPointsStr)) {
-				string temppString = helpPointsStr.Replace("\r\n", " ");
-				temppString = temppString.Trim();
-				string[] vv = temppString.Split(new char[] {' '});
-				for (int i = 0; i < vv.Length; i++) {
-					if (vv[i] == string.Empty) {
+				string pointsText = helpPointsStr.Replace("\r\n", " ");
+				pointsText = pointsText.Trim();
+				string[] points = pointsText.Split(new char[] {' '});
+				for (int i = 0; i < points.Length; i++) {
+					if (points[i] == string.Empty) {
 						continue;
 					}
 
@@ -297,10 +297,10 @@ public class LevelLoader : MonoBehaviour {
 					// the column digit at character 2. The row is flipped so that config row 0
 					// becomes the last board row. For example, row=9 and "0,3" give (8,3). A row
 					// or column of 10 or more cannot be written in this format.
-					int x = row - 1 - int.Parse(vv[i][0].ToString());
-					int y = int.Parse(vv[i][2].ToString());
-					Vector2 fromV = new Vector2(x, y);
-					helpPointsList.Add(fromV);
+					int x = row - 1 - int.Parse(points[i][0].ToString());
+					int y = int.Parse(points[i][2].ToString());
+					Vector2 point = new Vector2(x, y);
+					helpPointsList.Add(point);
 				}
 			}
 
@@ -495,15 +495,15 @@ public class LevelLoader : MonoBehaviour {
 		}
 
 		for (int i = 0; i < bearTypes.Count; i++) {
-			bool bjuge = true;
-			string st = bearTypes[i].ToUpper();
-			if (st == "A" || st == "B" || st == "C" || st == "D" || st == "H" || st == "I" || st == "J" || st == "K") {
+			bool dropBear = true;
+			string code = bearTypes[i].ToUpper();
+			if (code == "A" || code == "B" || code == "C" || code == "D" || code == "H" || code == "I" || code == "J" || code == "K") {
 				if (mapValue != null && i < mapValue.Count && mapValue[i] == 1) {
-					bjuge = false;
+					dropBear = false;
 				}
 			}
 
-			if (bjuge) {
+			if (dropBear) {
 				bearTypes[i] = "0";
 			}
 		}
@@ -525,8 +525,8 @@ public class LevelLoader : MonoBehaviour {
 			if (moveStaticStoneValue[i] > 0 && mapValue[i] > 0 && itemLayerData[i] != ItemType.Cake) {
 				//如果有移动静石，并且该位置有小食
 				try {
-					string msgs = string.Concat("MoveStaticStone",moveStaticStoneValue[i]);
-					itemLayerData[i] = (ItemType)Enum.Parse(typeof(ItemType), msgs);
+					string stoneName = string.Concat("MoveStaticStone",moveStaticStoneValue[i]);
+					itemLayerData[i] = (ItemType)Enum.Parse(typeof(ItemType), stoneName);
 				}
 				catch (Exception) {
 					throw;
@@ -545,8 +545,8 @@ public class LevelLoader : MonoBehaviour {
 			if (moveStaticStoneValue[i] > 0 && mapValue[i] > 0) {
 				//如果有移动静石，并且该位置有小食
 				try {
-					string msgss = string.Concat("MoveStaticStone",moveStaticStoneValue[i]);
-					hideConfigItemLayerData[i] = (ItemType)Enum.Parse(typeof(ItemType), msgss);
+					string stoneName = string.Concat("MoveStaticStone",moveStaticStoneValue[i]);
+					hideConfigItemLayerData[i] = (ItemType)Enum.Parse(typeof(ItemType), stoneName);
 				}
 				catch (Exception) {
 					throw;
@@ -722,7 +722,7 @@ public class LevelLoader : MonoBehaviour {
 						   case ItemType.CookieRandom: //随机改成同色彩蛋
 							   // Unlike the main layer, all six egg colors are possible here,
 							   // regardless of ColorCount.
-							   List<ItemType> tmpCookies = new List<ItemType>() {
+							   List<ItemType> eggTypes = new List<ItemType>() {
 								   ItemType.Egg1,
 								   ItemType.Egg2,
 								   ItemType.Egg3,
@@ -730,7 +730,7 @@ public class LevelLoader : MonoBehaviour {
 								   ItemType.Egg5,
 								   ItemType.Egg6
 							   };
-							   hideConfigItemLayerData[i] = tmpCookies[Random.Range(0, tmpCookies.Count)];
+							   hideConfigItemLayerData[i] = eggTypes[Random.Range(0, eggTypes.Count)];
 							   break;
 						   case ItemType.Cookie1:
 							   hideConfigItemLayerData[i] = ItemType.Egg1;
@@ -760,18 +760,18 @@ public class LevelLoader : MonoBehaviour {
 	private void LoadExit(string mapExitStr) {
 		if (!string.IsNullOrEmpty(mapExitStr)) {
 			// Each line is one exit cell in flipped single-digit "r,c" form.
-			string temppString = mapExitStr.Replace("\r\n", "\n");
-			temppString = temppString.Trim();
-			string[] vv = temppString.Split(new char[] {'\n'});
-			for (int i = 0; i < vv.Length; i++) {
-				if (vv[i] == string.Empty) {
+			string exitText = mapExitStr.Replace("\r\n", "\n");
+			exitText = exitText.Trim();
+			string[] exits = exitText.Split(new char[] {'\n'});
+			for (int i = 0; i < exits.Length; i++) {
+				if (exits[i] == string.Empty) {
 					continue;
 				}
 
-				int x = row - 1 - int.Parse(vv[i][0].ToString());
-				int y = int.Parse(vv[i][2].ToString());
-				Vector2 fromV = new Vector2(x, y);
-				mapExitData.Add(fromV);
+				int x = row - 1 - int.Parse(exits[i][0].ToString());
+				int y = int.Parse(exits[i][2].ToString());
+				Vector2 exit = new Vector2(x, y);
+				mapExitData.Add(exit);
 			}
 		}
 	}
@@ -817,12 +817,12 @@ public class LevelLoader : MonoBehaviour {
 		// and then rethrown, which stops the load.
 		for (int i = 0; i < ratioNames.Count; i++) {
 			try {
-				string tmp = ConfigReader.ReadKey(ratioStr, ratioNames[i]);
-				if (string.IsNullOrEmpty(tmp)) {
+				string valueStr = ConfigReader.ReadKey(ratioStr, ratioNames[i]);
+				if (string.IsNullOrEmpty(valueStr)) {
 					continue;
 				}
 
-				int value = int.Parse(tmp);
+				int value = int.Parse(valueStr);
 				if (value <= 0) {
 					continue;
 				}
@@ -843,33 +843,33 @@ public class LevelLoader : MonoBehaviour {
 			return;
 		}
 
-		string temppString = roadStr.Trim().Replace("\r\n", "\n");
-		string[] vvAll = temppString.Split(new char[] {'\n'});
-		for (int k = 0; k < vvAll.Length; k++) //pipiline
+		string roadText = roadStr.Trim().Replace("\r\n", "\n");
+		string[] pipelines = roadText.Split(new char[] {'\n'});
+		for (int k = 0; k < pipelines.Length; k++) //pipiline
 		{
-			string[] vv = vvAll[k].Split(new[] {','});
+			string[] values = pipelines[k].Split(new[] {','});
 			// A line with an odd number of values ends all road parsing. Pipelines already added
 			// are kept, and later lines are ignored.
-			if (vv.Length % 2 != 0) {
+			if (values.Length % 2 != 0) {
 				return;
 			}
 
-			List<Vector2> pipeline2 = new List<Vector2>();
-			for (int i = 0; i < vv.Length - 1; i += 2) //coordinate
+			List<Vector2> pipeline = new List<Vector2>();
+			for (int i = 0; i < values.Length - 1; i += 2) //coordinate
 			{
 				// The same row flip as the other point lists applies, but here the values are full
 				// comma-separated numbers rather than single characters. For example, row=9 and
 				// "2,4" give (6,4).
-				int x = row - 1 - int.Parse(vv[i].ToString());
-				int y = int.Parse(vv[i + 1].ToString());
-				Vector2 fromV = new Vector2(x, y);
-				pipeline2.Add(fromV);
+				int x = row - 1 - int.Parse(values[i].ToString());
+				int y = int.Parse(values[i + 1].ToString());
+				Vector2 point = new Vector2(x, y);
+				pipeline.Add(point);
 				// Marks the cell as road in the flat index x*column+y. bRoadData must already hold
 				// row*column entries, which LoadLevelConfig fills before LoadRoad is called.
 				bRoadData[(x * column) + y] = true;
 			}
 
-			roadData.Add(pipeline2);
+			roadData.Add(pipeline);
 		}
 	}
 
@@ -1136,20 +1136,20 @@ public class LevelLoader : MonoBehaviour {
 
 	private void LoadFromTo(string fromStr) {
 		if (!string.IsNullOrEmpty(fromStr)) {
-			string temppString = fromStr.Trim();
-			temppString = temppString.Replace("\r\n", "\n");
-			string[] vv = temppString.Split(new char[] {'\n'});
-			for (int i = 0; i < vv.Length; i++) {
+			string fromText = fromStr.Trim();
+			fromText = fromText.Replace("\r\n", "\n");
+			string[] lines = fromText.Split(new char[] {'\n'});
+			for (int i = 0; i < lines.Length; i++) {
 				// Blank lines, "." lines and stray "\r" lines are skipped. Every other line must
 				// follow "r,c,r,c" with single digits at characters 0, 2, 4 and 6.
-				if (vv[i] == string.Empty || vv[i] == "." || vv[i] == "\r") {
+				if (lines[i] == string.Empty || lines[i] == "." || lines[i] == "\r") {
 					continue;
 				}
 
-				int x1 = row - 1 - int.Parse(vv[i][0].ToString());
-				int y1 = int.Parse(vv[i][2].ToString());
-				int x2 = row - 1 - int.Parse(vv[i][4].ToString());
-				int y2 = int.Parse(vv[i][6].ToString());
+				int x1 = row - 1 - int.Parse(lines[i][0].ToString());
+				int y1 = int.Parse(lines[i][2].ToString());
+				int x2 = row - 1 - int.Parse(lines[i][4].ToString());
+				int y2 = int.Parse(lines[i][6].ToString());
 				Vector2 toV = new Vector2(x2, y2);
 				Vector2 fromV = new Vector2(x1, y1);
 				try {
@@ -1171,15 +1171,15 @@ public class LevelLoader : MonoBehaviour {
 			// When one destination has several sources, every line is parsed again into
 			// dictMultipleFromTo, keyed by destination, keeping all sources in file order.
 			if (fromOneToMulti) {
-				for (int i = 0; i < vv.Length; i++) {
-					if (vv[i] == string.Empty || vv[i] == "." || vv[i] == "\r") {
+				for (int i = 0; i < lines.Length; i++) {
+					if (lines[i] == string.Empty || lines[i] == "." || lines[i] == "\r") {
 						continue;
 					}
 
-					int x1 = row - 1 - int.Parse(vv[i][0].ToString());
-					int y1 = int.Parse(vv[i][2].ToString());
-					int x2 = row - 1 - int.Parse(vv[i][4].ToString());
-					int y2 = int.Parse(vv[i][6].ToString());
+					int x1 = row - 1 - int.Parse(lines[i][0].ToString());
+					int y1 = int.Parse(lines[i][2].ToString());
+					int x2 = row - 1 - int.Parse(lines[i][4].ToString());
+					int y2 = int.Parse(lines[i][6].ToString());
 					Vector2Int toV = new Vector2Int(x2, y2);
 					Vector2Int fromV = new Vector2Int(x1, y1);
 					try {
@@ -1396,12 +1396,12 @@ public class LevelLoader : MonoBehaviour {
 	}
 
 	private void LoadTarget(string targetStr, string keyStr) {
-		string tmp = ConfigReader.ReadKey(targetStr, keyStr);
-		if (string.IsNullOrEmpty(tmp)) {
+		string valueStr = ConfigReader.ReadKey(targetStr, keyStr);
+		if (string.IsNullOrEmpty(valueStr)) {
 			return;
 		}
 
-		int value = int.Parse(tmp);
+		int value = int.Parse(valueStr);
 		if (value <= 0) {
 			return;
 		}
@@ -1705,15 +1705,15 @@ public class LevelLoader : MonoBehaviour {
 				case "11": //彩蛋
 					switch (itemLayerData[i]) {
 						case ItemType.CookieRandom: //随机改成同色彩蛋
-							List<ItemType> butterflyTypes = new List<ItemType>();
+							List<ItemType> eggTypes = new List<ItemType>();
 
 							// A random egg picks a color from 1 to ColorCount. ColorCount must not
 							// exceed the number of Egg types, or Enum.Parse throws.
-							for (int j = 0, iL = Instance.ColorCount; j < iL; j++) {
-								butterflyTypes.Add((ItemType)Enum.Parse(typeof(ItemType), "Egg" + (j + 1)));
+							for (int j = 0, colorCount = Instance.ColorCount; j < colorCount; j++) {
+								eggTypes.Add((ItemType)Enum.Parse(typeof(ItemType), "Egg" + (j + 1)));
 							}
 
-							itemLayerData[i] = butterflyTypes[Random.Range(0, butterflyTypes.Count)];
+							itemLayerData[i] = eggTypes[Random.Range(0, eggTypes.Count)];
 							break;
 						case ItemType.Cookie1:
 							itemLayerData[i] = ItemType.Egg1;
@@ -1742,18 +1742,18 @@ public class LevelLoader : MonoBehaviour {
 
 	private void ConfigureTiles(string newStr, string from = "") {
 		if (!string.IsNullOrEmpty(newStr)) {
-			string temppString = newStr.Replace("\r\n", " ");
-			string[] vv = temppString.Split(new char[] {' '});
-			for (int i = 0; i < vv.Length; i++) {
+			string spawnText = newStr.Replace("\r\n", " ");
+			string[] points = spawnText.Split(new char[] {' '});
+			for (int i = 0; i < points.Length; i++) {
 				try {
-					if (vv[i] == string.Empty) {
+					if (points[i] == string.Empty) {
 						continue;
 					}
 
 					// Spawn points use the same flipped single-digit "r,c" format, stored as the
 					// flat index x*column+y. For example, row=9, column=9 and "0,2" give 8*9+2=74.
-					int x = row - 1 - int.Parse(vv[i][0].ToString());
-					int y = int.Parse(vv[i][2].ToString());
+					int x = row - 1 - int.Parse(points[i][0].ToString());
+					int y = int.Parse(points[i][2].ToString());
 					int index = (x * column) + y;
 					spawnerTileData.Add(index);
 				}
@@ -1804,7 +1804,7 @@ public class LevelLoader : MonoBehaviour {
 
 	private void LoadItems(List<string> symbolValue) {
 		for (int i = 0; i < symbolValue.Count; i++) {
-			ItemData da = new ItemData(ItemType.None, -1, -1);
+			ItemData itemData = new ItemData(ItemType.None, -1, -1);
 			// Every symbol adds exactly one item and one ItemData, which keeps both lists aligned
 			// with the cell index.
 			switch (symbolValue[i].ToUpper()) {
@@ -1863,13 +1863,13 @@ public class LevelLoader : MonoBehaviour {
 
 				case "H":
 					//添加巧克力item信息，层数为99，标志为手动配置
-					da = new ItemData(ItemType.Chocolate, 99, 1);
+					itemData = new ItemData(ItemType.Chocolate, 99, 1);
 					itemLayerData.Add(ItemType.Chocolate);
 					break;
 
 				case "I":
 					//添加巧克力item信息，层数为99，标志为手动配置
-					da = new ItemData(ItemType.Chocolate, 99, 2);
+					itemData = new ItemData(ItemType.Chocolate, 99, 2);
 					itemLayerData.Add(ItemType.Chocolate);
 					break;
 
@@ -1916,23 +1916,23 @@ public class LevelLoader : MonoBehaviour {
 					}
 					else {
 						itemLayerData.Add(ItemType.CookieRandom);
-						da.isOriginalRandom = true;
+						itemData.isOriginalRandom = true;
 					}
 
 					break;
 				case "*":
 					itemLayerData.Add(ItemType.CookieRandom);
-					da.isOriginalRandom = true;
+					itemData.isOriginalRandom = true;
 					break;
 				// Unknown symbols become random cookies and are flagged as originally random.
 				default:
 					itemLayerData.Add(ItemType.CookieRandom);
-					da.isOriginalRandom = true;
+					itemData.isOriginalRandom = true;
 					break;
 			}
 
 			//数据存储
-			itemDetailedInfomation.Add(da);
+			itemDetailedInfomation.Add(itemData);
 		}
 
 		// Cakes are grouped only after every cell has been added, because grouping looks at
@@ -2058,28 +2058,28 @@ public class LevelLoader : MonoBehaviour {
 		List<int> cakelist = new List<int>();
 		for (int i = 0; i < row; i++) {
 			for (int j = 0; j < column; j++) {
-				bool bUp = false;
+				bool nextToCake = false;
 				int index = j + (i * column);
 				if (itemLayerData[index] == ItemType.Cake) {
 					if (j - 1 >= 0 && itemLayerData[j - 1 + i * column] == ItemType.Cake) {
-						bUp = true;
+						nextToCake = true;
 					}
 
 					if (j - 1 >= 0 && i + 1 < row && itemLayerData[(j - 1) + (i + 1) * column] == ItemType.Cake) {
-						bUp = true;
+						nextToCake = true;
 					}
 
 					if (i + 1 < row && itemLayerData[j + (i + 1) * column] == ItemType.Cake) {
-						bUp = true;
+						nextToCake = true;
 					}
 
 					if (i + 1 < row && j + 1 < column && itemLayerData[(j + 1) + (i + 1) * column] == ItemType.Cake) {
-						bUp = true;
+						nextToCake = true;
 					}
 
 					// Reverted cells keep their ItemData and only change its type, so
 					// isOriginalRandom stays false for them.
-					if (bUp) {
+					if (nextToCake) {
 						itemLayerData[index] = ItemType.CookieRandom;
 						itemDetailedInfomation[index].type = ItemType.CookieRandom;
 					}
@@ -2095,7 +2095,7 @@ public class LevelLoader : MonoBehaviour {
 		}
 
 		//每4个组成一个蛋糕
-		int iCount = 0;
+		int cakeIndex = 0;
 		for (int i = 0; i < cakelist.Count; i++) {
 			//数据存储，蛋糕item信息
 			int index = cakelist[i];
@@ -2103,24 +2103,24 @@ public class LevelLoader : MonoBehaviour {
 			itemDetailedInfomation[index].cakePart = 2;
 			// cakeIndex numbers the cakes 0, 1, 2… in anchor order, so all four parts of one cake
 			// share one value.
-			itemDetailedInfomation[index].cakeIndex = iCount;
+			itemDetailedInfomation[index].cakeIndex = cakeIndex;
 
 			itemLayerData[index + 1] = ItemType.Cake;
 			itemDetailedInfomation[index + 1] = new ItemData(ItemType.Cake, 99, 3);
 			itemDetailedInfomation[index + 1].cakePart = 3;
-			itemDetailedInfomation[index + 1].cakeIndex = iCount;
+			itemDetailedInfomation[index + 1].cakeIndex = cakeIndex;
 
 			itemLayerData[index - column] = ItemType.Cake;
 			itemDetailedInfomation[index - column] = new ItemData(ItemType.Cake, 99, 3);
 			itemDetailedInfomation[index - column].cakePart = 0;
-			itemDetailedInfomation[index - column].cakeIndex = iCount;
+			itemDetailedInfomation[index - column].cakeIndex = cakeIndex;
 
 			itemLayerData[(index - column) + 1] = ItemType.Cake;
 			itemDetailedInfomation[(index - column) + 1] = new ItemData(ItemType.Cake, 99, 3);
 			itemDetailedInfomation[(index - column) + 1].cakePart = 1;
-			itemDetailedInfomation[(index - column) + 1].cakeIndex = iCount;
+			itemDetailedInfomation[(index - column) + 1].cakeIndex = cakeIndex;
 
-			iCount++;
+			cakeIndex++;
 		}
 	}
 
@@ -2181,8 +2181,8 @@ public class LevelLoader : MonoBehaviour {
 			string image = (string)detail["image"];
 			string[] parts = image.Split(new string[] {"/"}, StringSplitOptions.None);
 			string last_part = parts[parts.Length - 1];
-			string[] parts2 = last_part.Split(new string[] {"."}, StringSplitOptions.None);
-			string name = parts2[0];
+			string[] nameParts = last_part.Split(new string[] {"."}, StringSplitOptions.None);
+			string name = nameParts[0];
 			// Tile ids map to image file names without folder or extension. The first name seen
 			// for an id wins.
 			if (!names.ContainsKey(tile.Key)) {
@@ -2192,9 +2192,9 @@ public class LevelLoader : MonoBehaviour {
 
 		List<object> layers = (List<object>)dict["layers"];
 		foreach (object layer in layers) {
-			Dictionary<string, object> current = (Dictionary<string, object>)layer;
-			List<object> data = (List<object>)current["data"];
-			string name = (string)current["name"];
+			Dictionary<string, object> layerDict = (Dictionary<string, object>)layer;
+			List<object> data = (List<object>)layerDict["data"];
+			string name = (string)layerDict["name"];
 
 			if (name == "tile_layer") {
 				foreach (object value in data) {
