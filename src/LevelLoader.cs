@@ -325,7 +325,7 @@ public class LevelLoader : MonoBehaviour {
 		// timeTotal and timeMode are reset.
 		if (configStrInScreen.Contains("time_total")) {
 			timeTotal = int.Parse(ConfigReader.ReadKey(configStrInScreen, "time_total"));
-			timeMode = timeTotal > 0 ? timeMode = true : timeMode = false;
+			timeMode = timeTotal > 0;
 		}
 		else {
 			timeTotal = 0;
@@ -412,8 +412,7 @@ public class LevelLoader : MonoBehaviour {
 				if (!Util.IsNullOrEmpty(bearTypes)) {
 					// Only bear entries other than "0", "1" and "2" are counted. After LoadBear,
 					// these are the letter codes that sit on playable cells.
-					List<string> bearTmpList = bearTypes.FindAll(a => a != "1" && a != "0" && a != "2");
-					int bearCount = bearTmpList.Count;
+					int bearCount = bearTypes.FindAll(a => a != "1" && a != "0" && a != "2").Count;
 					if (bearCount > 0) {
 						gameTargetData.Add(new GameTarget(TargetType.Bear, 99, bearCount, "Prefabs/JellyBear/jellybear"));
 
@@ -425,8 +424,7 @@ public class LevelLoader : MonoBehaviour {
 					}
 				}
 				else if (!Util.IsNullOrEmpty(jellyLayerData)) {
-					List<JellyType> jellyTmpList = jellyLayerData.FindAll(a => a != JellyType.None);
-					int jellyCount = jellyTmpList.Count;
+					int jellyCount = jellyLayerData.FindAll(a => a != JellyType.None).Count;
 					if (jellyCount > 0) {
 						gameTargetData.Add(new GameTarget(TargetType.Jelly, 99, jellyCount, "Prefabs/JellyBear/jelly1"));
 					}
@@ -860,8 +858,8 @@ public class LevelLoader : MonoBehaviour {
 				// The same row flip as the other point lists applies, but here the values are full
 				// comma-separated numbers rather than single characters. For example, row=9 and
 				// "2,4" give (6,4).
-				int x = row - 1 - int.Parse(values[i].ToString());
-				int y = int.Parse(values[i + 1].ToString());
+				int x = row - 1 - int.Parse(values[i]);
+				int y = int.Parse(values[i + 1]);
 				Vector2 point = new Vector2(x, y);
 				pipeline.Add(point);
 				// Marks the cell as road in the flat index x*column+y. bRoadData must already hold
@@ -1099,11 +1097,11 @@ public class LevelLoader : MonoBehaviour {
 						break;
 				}
 
-				if (itemLayerData[(i * column) + j] == ItemType.Cake) {
+				if (itemLayerData[itemIndex] == ItemType.Cake) {
 					continue;
 				}
 
-				itemLayerData[(i * column) + j] = ItemType.Timebomb;
+				itemLayerData[itemIndex] = ItemType.Timebomb;
 				itemDetailedInfomation[itemIndex].type = ItemType.Timebomb;
 				itemDetailedInfomation[itemIndex].color = color;
 			}
@@ -1273,10 +1271,9 @@ public class LevelLoader : MonoBehaviour {
 			return;
 		}
 
-		int num = 0;
-		num = items.Count;
+		int count = items.Count;
 
-		gameTargetData.Add(new GameTarget(TargetType.Coconut, -1, num, "Prefabs/Items/move_stone1"));
+		gameTargetData.Add(new GameTarget(TargetType.Coconut, -1, count, "Prefabs/Items/move_stone1"));
 	}
 
 	private void LoadAutoHardStone(string targetStr, string keyStr) {
@@ -1293,11 +1290,9 @@ public class LevelLoader : MonoBehaviour {
 			return;
 		}
 
-		int num = 0;
-
-		num = items.Count;
-		if (num > 0) {
-			gameTargetData.Add(new GameTarget(TargetType.HardStone, -1, num, "Prefabs/Items/hard_stone_target_sprite"));
+		int count = items.Count;
+		if (count > 0) {
+			gameTargetData.Add(new GameTarget(TargetType.HardStone, -1, count, "Prefabs/Items/hard_stone_target_sprite"));
 		}
 	}
 
@@ -1312,12 +1307,10 @@ public class LevelLoader : MonoBehaviour {
 			return;
 		}
 
-		int num = 0;
-
 		// get the number of the move static stone
-		num = items.Count;
+		int count = items.Count;
 
-		gameTargetData.Add(new GameTarget(TargetType.MoveStaticStone, -1, num,
+		gameTargetData.Add(new GameTarget(TargetType.MoveStaticStone, -1, count,
 			"Prefabs/Items/move_static_stone_target_sprite"));
 	}
 
@@ -1330,11 +1323,10 @@ public class LevelLoader : MonoBehaviour {
 		AutoOilTarget = true;
 
 		//auto
-		int num = 0;
 		// Counts oil cells of either level. LoadOil has already run by this point.
-		num = oilLayerData.FindAll(a => a == OilType.Oil1 || a == OilType.Oil2).Count;
-		if (num > 0) {
-			gameTargetData.Add(new GameTarget(TargetType.Oil, -1, num, "Prefabs/Items/Oil1"));
+		int count = oilLayerData.FindAll(a => a == OilType.Oil1 || a == OilType.Oil2).Count;
+		if (count > 0) {
+			gameTargetData.Add(new GameTarget(TargetType.Oil, -1, count, "Prefabs/Items/Oil1"));
 		}
 	}
 
@@ -1343,11 +1335,9 @@ public class LevelLoader : MonoBehaviour {
 			return;
 		}
 
-		int num = 0;
-
-		num = lockLayerData.FindAll(a => a == LockType.Lock1 || a == LockType.Lock2).Count;
-		if (num > 0) {
-			gameTargetData.Add(new GameTarget(TargetType.Lock, -1, num, "Prefabs/Items/lock1"));
+		int count = lockLayerData.FindAll(a => a == LockType.Lock1 || a == LockType.Lock2).Count;
+		if (count > 0) {
+			gameTargetData.Add(new GameTarget(TargetType.Lock, -1, count, "Prefabs/Items/lock1"));
 		}
 	}
 
@@ -1365,12 +1355,10 @@ public class LevelLoader : MonoBehaviour {
 			return;
 		}
 
-		int num = 0;
+		int count = items.Count;
 
-		num = items.Count;
-
-		if (num > 0) {
-			gameTargetData.Add(new GameTarget(TargetType.Stone, -1, num, "Prefabs/Items/stone1"));
+		if (count > 0) {
+			gameTargetData.Add(new GameTarget(TargetType.Stone, -1, count, "Prefabs/Items/stone1"));
 		}
 	}
 
@@ -1386,13 +1374,12 @@ public class LevelLoader : MonoBehaviour {
 
 		// The firefly target sums layerNumber over all firefly boxes, so it counts the hits needed
 		// rather than the number of boxes.
-		int num = 0;
+		int count = 0;
 		foreach (ItemData item in items) {
-			int index = itemDetailedInfomation.IndexOf(item);
-			num += item.layerNumber;
+			count += item.layerNumber;
 		}
 
-		gameTargetData.Add(new GameTarget(TargetType.Firefly, -1, num, "Prefabs/Items/target_firefly"));
+		gameTargetData.Add(new GameTarget(TargetType.Firefly, -1, count, "Prefabs/Items/target_firefly"));
 	}
 
 	private void LoadTarget(string targetStr, string keyStr) {
@@ -1788,7 +1775,6 @@ public class LevelLoader : MonoBehaviour {
 
 	private void ConfigureTiles()
 	{
-		List<TileType> temppTiles = new List<TileType>();
 		for (int j = 0; j < column; j++) {
 			for (int i = 0; i < row; i++) {
 				int index = (i * column) + j;
