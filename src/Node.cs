@@ -303,7 +303,7 @@ public class Node : MonoBehaviour
         Spine.Unity.SkeletonAnimation skeletonAnim = goItemInner.GetComponent<Spine.Unity.SkeletonAnimation>();
         // The skin is set both as the initial skin and on the live skeleton. Setting only the
         // initial skin would not change a skeleton that has already been built.
-        goItemInner.GetComponent<Spine.Unity.SkeletonAnimation>().initialSkinName = skinName;
+        skeletonAnim.initialSkinName = skinName;
         skeletonAnim.Skeleton.SetSkin(skinName);
         skeletonAnim.AnimationState.SetAnimation(0, animName, true);
         return goItem;
@@ -659,7 +659,7 @@ public class Node : MonoBehaviour
                 // 3 set below also keeps sprites above the footcloth, which uses order 1.
                 pos.z = 9;
                 goItem.transform.localPosition = pos;
-                goItem.gameObject.name = "Item " + System.Enum.GetName(type.GetType(), type);
+                goItem.name = "Item " + System.Enum.GetName(type.GetType(), type);
 
                 if (goItem.GetComponent<Item>() == null)
                 {
@@ -719,7 +719,7 @@ public class Node : MonoBehaviour
         Vector3 pos = Vector3.zero;
         pos.z = 9;
         goItem.transform.localPosition = pos;
-        goItem.gameObject.name = "Item " + System.Enum.GetName(type.GetType(), type);
+        goItem.name = "Item " + System.Enum.GetName(type.GetType(), type);
 
         if (goItem.GetComponent<Item>() == null)
         {
@@ -730,10 +730,10 @@ public class Node : MonoBehaviour
             goItem.AddComponent<BoxCollider2D>();
         }
         Item item = goItem.GetComponent<Item>();
-        goItem.GetComponent<Item>().node = this;
-        goItem.GetComponent<Item>().color = color;
-        goItem.GetComponent<Item>().type = type;
-        this.item = goItem.GetComponent<Item>();
+        item.node = this;
+        item.color = color;
+        item.type = type;
+        this.item = item;
 
         item.SetSpineSprite();
 
