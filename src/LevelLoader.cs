@@ -1110,21 +1110,21 @@ public class LevelLoader : MonoBehaviour {
 
 	private void LoadBar(string barStr) {
 		if (!string.IsNullOrEmpty(barStr)) {
-			string[] multiBarS = barStr.Trim().Replace("\r\n", "\n").Split(new char[] {'\n'});
-			for (int i = 0; i < multiBarS.Length; i++) {
+			string[] barLines = barStr.Trim().Replace("\r\n", "\n").Split(new char[] {'\n'});
+			for (int i = 0; i < barLines.Length; i++) {
 				// Blank lines and lines starting with '/' are skipped. Each remaining line is one
 				// "r,c,r,c" pair of cells in single digits, with rows flipped.
-				if (multiBarS[i] == string.Empty || multiBarS[i][0] == '/') {
+				if (barLines[i] == string.Empty || barLines[i][0] == '/') {
 					continue;
 				}
 
 				//每次清空一对
 
 				List<Vector2> barDataInner = new List<Vector2>();
-				int fromX = row - 1 - int.Parse(multiBarS[i][0].ToString());
-				int fromY = int.Parse(multiBarS[i][2].ToString());
-				int toX = row - 1 - int.Parse(multiBarS[i][4].ToString());
-				int toY = int.Parse(multiBarS[i][6].ToString());
+				int fromX = row - 1 - int.Parse(barLines[i][0].ToString());
+				int fromY = int.Parse(barLines[i][2].ToString());
+				int toX = row - 1 - int.Parse(barLines[i][4].ToString());
+				int toY = int.Parse(barLines[i][6].ToString());
 				barDataInner.Add(new Vector2(fromX, fromY));
 				barDataInner.Add(new Vector2(toX, toY));
 				barData.Add(barDataInner);
