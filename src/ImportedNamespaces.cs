@@ -1,4 +1,4 @@
-// Board.8.cs and Board.10.cs import these namespaces and use nothing from them.
+// Board.FillAndObstacles.cs and Board.Flights.cs import these namespaces and use nothing from them.
 namespace Jalrania
 {
 }
