@@ -189,7 +189,7 @@ public partial class Board : MonoBehaviour
                                 Node footNode = item.node;
                                 GameObject one = Instantiate(Resources.Load("Prefabs/Items/footcloth"), footNode.transform) as GameObject;
                                 one.transform.localPosition = Vector3.zero;
-                                one.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                                one.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
                                 footNode.footcloth = one.AddComponent<Footcloth>();
                                 // The level must define a Footcloth target, otherwise gameTarget
                                 // is null here.
@@ -261,7 +261,7 @@ public partial class Board : MonoBehaviour
                                 Node footNode = item.node;
                                 GameObject one = Instantiate(Resources.Load("Prefabs/Items/footcloth"), footNode.transform) as GameObject;
                                 one.transform.localPosition = Vector3.zero;
-                                one.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                                one.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
                                 footNode.footcloth = one.AddComponent<Footcloth>();
                                 GameTarget gameTarget = LevelLoader.Instance.gameTargetData.Find(a=>a.type == TargetType.Footcloth);
                                 if(gameTarget.amount > 0)
@@ -331,7 +331,7 @@ public partial class Board : MonoBehaviour
                                 Node footNode = item.node;
                                 GameObject one = Instantiate(Resources.Load("Prefabs/Items/footcloth"), footNode.transform) as GameObject;
                                 one.transform.localPosition = Vector3.zero;
-                                one.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                                one.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
                                 footNode.footcloth = one.AddComponent<Footcloth>();
                                 GameTarget gameTarget = LevelLoader.Instance.gameTargetData.Find(a=>a.type == TargetType.Footcloth);
                                 if(gameTarget.amount > 0)
@@ -411,7 +411,7 @@ public partial class Board : MonoBehaviour
                                 Node footNode = item.node;
                                 GameObject one = Instantiate(Resources.Load("Prefabs/Items/footcloth"), footNode.transform) as GameObject;
                                 one.transform.localPosition = Vector3.zero;
-                                one.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                                one.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
                                 footNode.footcloth = one.AddComponent<Footcloth>();
                                 GameTarget gameTarget = LevelLoader.Instance.gameTargetData.Find(a=>a.type == TargetType.Footcloth);
                                 if(gameTarget.amount > 0)

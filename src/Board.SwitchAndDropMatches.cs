@@ -204,7 +204,7 @@ public partial class Board : MonoBehaviour
                             Node node = item.node;
                             GameObject footclothGO = Instantiate(Resources.Load("Prefabs/Items/footcloth"), node.transform) as GameObject;
                             footclothGO.transform.localPosition = Vector3.zero;
-                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
                             node.footcloth = footclothGO.AddComponent<Footcloth>();
                             // Each newly covered node counts toward the footcloth goal. The amount
                             // stops at zero and never goes negative.
@@ -277,7 +277,7 @@ public partial class Board : MonoBehaviour
                             Node node = item.node;
                             GameObject footclothGO = Instantiate(Resources.Load("Prefabs/Items/footcloth"), node.transform) as GameObject;
                             footclothGO.transform.localPosition = Vector3.zero;
-                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
                             node.footcloth = footclothGO.AddComponent<Footcloth>();
                             GameTarget targetData = LevelLoader.Instance.gameTargetData.Find(a => a.type == TargetType.Footcloth);
                             if (targetData.amount > 0)
@@ -344,7 +344,7 @@ public partial class Board : MonoBehaviour
                             Node node = item.node;
                             GameObject footclothGO = Instantiate(Resources.Load("Prefabs/Items/footcloth"), node.transform) as GameObject;
                             footclothGO.transform.localPosition = Vector3.zero;
-                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
                             node.footcloth = footclothGO.AddComponent<Footcloth>();
                             GameTarget targetData = LevelLoader.Instance.gameTargetData.Find(a => a.type == TargetType.Footcloth);
                             if (targetData.amount > 0)
@@ -420,7 +420,7 @@ public partial class Board : MonoBehaviour
                             Node node = item.node;
                             GameObject footclothGO = Instantiate(Resources.Load("Prefabs/Items/footcloth"), node.transform) as GameObject;
                             footclothGO.transform.localPosition = Vector3.zero;
-                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
                             node.footcloth = footclothGO.AddComponent<Footcloth>();
                             GameTarget targetData = LevelLoader.Instance.gameTargetData.Find(a => a.type == TargetType.Footcloth);
                             if (targetData.amount > 0)
@@ -653,7 +653,7 @@ public partial class Board : MonoBehaviour
                             Node node = item.node;
                             GameObject footclothGO = Instantiate(Resources.Load("Prefabs/Items/footcloth"), node.transform) as GameObject;
                             footclothGO.transform.localPosition = Vector3.zero;
-                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
                             node.footcloth = footclothGO.AddComponent<Footcloth>();
                             GameTarget targetData = LevelLoader.Instance.gameTargetData.Find(a => a.type == TargetType.Footcloth);
                             if (targetData.amount > 0)
@@ -723,7 +723,7 @@ public partial class Board : MonoBehaviour
                             Node node = item.node;
                             GameObject footclothGO = Instantiate(Resources.Load("Prefabs/Items/footcloth"), node.transform) as GameObject;
                             footclothGO.transform.localPosition = Vector3.zero;
-                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
                             node.footcloth = footclothGO.AddComponent<Footcloth>();
                             GameTarget targetData = LevelLoader.Instance.gameTargetData.Find(a => a.type == TargetType.Footcloth);
                             if (targetData.amount > 0)
@@ -792,7 +792,7 @@ public partial class Board : MonoBehaviour
                             Node node = item.node;
                             GameObject footclothGO = Instantiate(Resources.Load("Prefabs/Items/footcloth"), node.transform) as GameObject;
                             footclothGO.transform.localPosition = Vector3.zero;
-                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
                             node.footcloth = footclothGO.AddComponent<Footcloth>();
                             GameTarget targetData = LevelLoader.Instance.gameTargetData.Find(a => a.type == TargetType.Footcloth);
                             if (targetData.amount > 0)
@@ -867,7 +867,7 @@ public partial class Board : MonoBehaviour
                             Node node = item.node;
                             GameObject footclothGO = Instantiate(Resources.Load("Prefabs/Items/footcloth"), node.transform) as GameObject;
                             footclothGO.transform.localPosition = Vector3.zero;
-                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                            footclothGO.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
                             node.footcloth = footclothGO.AddComponent<Footcloth>();
                             GameTarget targetData = LevelLoader.Instance.gameTargetData.Find(a => a.type == TargetType.Footcloth);
                             if (targetData.amount > 0)
