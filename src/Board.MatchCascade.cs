@@ -187,10 +187,10 @@ public partial class Board : MonoBehaviour
                             if(item.node.footcloth == null)
                             {
                                 Node footNode = item.node;
-                                GameObject one = Instantiate(Resources.Load("Prefabs/Items/footcloth"), footNode.transform) as GameObject;
-                                one.transform.localPosition = Vector3.zero;
-                                one.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
-                                footNode.footcloth = one.AddComponent<Footcloth>();
+                                GameObject footclothGO = Instantiate(Resources.Load("Prefabs/Items/footcloth"), footNode.transform) as GameObject;
+                                footclothGO.transform.localPosition = Vector3.zero;
+                                footclothGO.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
+                                footNode.footcloth = footclothGO.AddComponent<Footcloth>();
                                 // The level must define a Footcloth target, otherwise gameTarget
                                 // is null here.
                                 GameTarget gameTarget = LevelLoader.Instance.gameTargetData.Find(a=>a.type == TargetType.Footcloth);
@@ -259,10 +259,10 @@ public partial class Board : MonoBehaviour
                             if(item.node.footcloth == null)
                             {
                                 Node footNode = item.node;
-                                GameObject one = Instantiate(Resources.Load("Prefabs/Items/footcloth"), footNode.transform) as GameObject;
-                                one.transform.localPosition = Vector3.zero;
-                                one.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
-                                footNode.footcloth = one.AddComponent<Footcloth>();
+                                GameObject footclothGO = Instantiate(Resources.Load("Prefabs/Items/footcloth"), footNode.transform) as GameObject;
+                                footclothGO.transform.localPosition = Vector3.zero;
+                                footclothGO.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
+                                footNode.footcloth = footclothGO.AddComponent<Footcloth>();
                                 GameTarget gameTarget = LevelLoader.Instance.gameTargetData.Find(a=>a.type == TargetType.Footcloth);
                                 if(gameTarget.amount > 0)
                                     gameTarget.amount--;
@@ -329,10 +329,10 @@ public partial class Board : MonoBehaviour
                             if(item.node.footcloth == null)
                             {
                                 Node footNode = item.node;
-                                GameObject one = Instantiate(Resources.Load("Prefabs/Items/footcloth"), footNode.transform) as GameObject;
-                                one.transform.localPosition = Vector3.zero;
-                                one.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
-                                footNode.footcloth = one.AddComponent<Footcloth>();
+                                GameObject footclothGO = Instantiate(Resources.Load("Prefabs/Items/footcloth"), footNode.transform) as GameObject;
+                                footclothGO.transform.localPosition = Vector3.zero;
+                                footclothGO.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
+                                footNode.footcloth = footclothGO.AddComponent<Footcloth>();
                                 GameTarget gameTarget = LevelLoader.Instance.gameTargetData.Find(a=>a.type == TargetType.Footcloth);
                                 if(gameTarget.amount > 0)
                                     gameTarget.amount--;
@@ -409,10 +409,10 @@ public partial class Board : MonoBehaviour
                             if(item.node.footcloth == null)
                             {
                                 Node footNode = item.node;
-                                GameObject one = Instantiate(Resources.Load("Prefabs/Items/footcloth"), footNode.transform) as GameObject;
-                                one.transform.localPosition = Vector3.zero;
-                                one.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
-                                footNode.footcloth = one.AddComponent<Footcloth>();
+                                GameObject footclothGO = Instantiate(Resources.Load("Prefabs/Items/footcloth"), footNode.transform) as GameObject;
+                                footclothGO.transform.localPosition = Vector3.zero;
+                                footclothGO.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
+                                footNode.footcloth = footclothGO.AddComponent<Footcloth>();
                                 GameTarget gameTarget = LevelLoader.Instance.gameTargetData.Find(a=>a.type == TargetType.Footcloth);
                                 if(gameTarget.amount > 0)
                                     gameTarget.amount--;
