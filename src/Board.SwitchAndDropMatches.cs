@@ -42,7 +42,7 @@ public partial class Board : MonoBehaviour
             // RAINBOW BREAKER
             #region rainbow breaker
             {
-                List<Item> listnode = new List<Item>();
+                List<Item> matchedItems = new List<Item>();
                 foreach (Node node in nodes)
                 {
                     if (node.CanGoToMatching() == false)
@@ -50,22 +50,22 @@ public partial class Board : MonoBehaviour
                         continue;
                     }
 
-                    if (listnode != null)
+                    if (matchedItems != null)
                     {
-                        listnode.Clear();
+                        matchedItems.Clear();
                     }
-                    // The returned list replaces listnode, so the Clear above empties the list
+                    // The returned list replaces matchedItems, so the Clear above empties the list
                     // from the previous node, not this one.
-                    listnode = node.GetMatchesSame();
-                    if (listnode != null && listnode.Count > 0)
+                    matchedItems = node.GetMatchesSame();
+                    if (matchedItems != null && matchedItems.Count > 0)
                     {
                         // The group is copied before SetItemsToBeCombine, so the stored list keeps
-                        // its members whatever that call or later passes do to listnode.
-                        List<Item> listItemMatched = new List<Item>(listnode);
+                        // its members whatever that call or later passes do to matchedItems.
+                        List<Item> listItemMatched = new List<Item>(matchedItems);
                         listlistMatchedRainbow.Add(listItemMatched);
                         // The items are marked as combine material here, before the bomb, row/col
                         // and normal passes scan the board.
-                        SetItemsToBeCombine(listnode);
+                        SetItemsToBeCombine(matchedItems);
                         isCombineDestroy = true;
                     }
                 }
@@ -81,7 +81,7 @@ public partial class Board : MonoBehaviour
             #region bomb breaker
             {
                 Node centerMatchBombBreaker = null;
-                List<Item> listnode = new List<Item>();
+                List<Item> matchedItems = new List<Item>();
                 foreach (Node node in nodes)
                 {
                     if (node.CanGoToMatching() == false)
@@ -89,16 +89,16 @@ public partial class Board : MonoBehaviour
                         continue;
                     }
 
-                    if (listnode != null)
+                    if (matchedItems != null)
                     {
-                        listnode.Clear();
+                        matchedItems.Clear();
                     }
-                    listnode = node.GetMatchesBomb();
-                    if (listnode != null && listnode.Count > 0)
+                    matchedItems = node.GetMatchesBomb();
+                    if (matchedItems != null && matchedItems.Count > 0)
                     {
-                        List<Item> listItemMatched = new List<Item>(listnode);
+                        List<Item> listItemMatched = new List<Item>(matchedItems);
                         listlistMatchedBomb.Add(listItemMatched);
-                        SetItemsToBeCombine(listnode);
+                        SetItemsToBeCombine(matchedItems);
                         isCombineDestroy = true;
                     }
                 }
@@ -114,7 +114,7 @@ public partial class Board : MonoBehaviour
             #region row col breaker
             {
                 Item centerRowColBreakerItem = null;
-                List<Item> listnode = new List<Item>();
+                List<Item> matchedItems = new List<Item>();
                 foreach (Node node in nodes)
                 {
                     if (node.CanGoToMatching() == false)
@@ -122,16 +122,16 @@ public partial class Board : MonoBehaviour
                         continue;
                     }
 
-                    if (listnode != null)
+                    if (matchedItems != null)
                     {
-                        listnode.Clear();
+                        matchedItems.Clear();
                     }
-                    listnode = node.GetMatchesColRow();
-                    if (listnode != null && listnode.Count > 0)
+                    matchedItems = node.GetMatchesColRow();
+                    if (matchedItems != null && matchedItems.Count > 0)
                     {
-                        List<Item> listItemMatched = new List<Item>(listnode);
+                        List<Item> listItemMatched = new List<Item>(matchedItems);
                         listlistMatchedColRow.Add(listItemMatched);
-                        SetItemsToBeCombine(listnode);
+                        SetItemsToBeCombine(matchedItems);
                         isCombineDestroy = true;
                     }
                 }
@@ -146,7 +146,7 @@ public partial class Board : MonoBehaviour
             // NORMAL
             #region normal
             {
-                List<Item> listnode = new List<Item>();
+                List<Item> matchedItems = new List<Item>();
                 foreach (Node node in nodes)
                 {
                     if (node.CanGoToMatching() == false)
@@ -154,22 +154,22 @@ public partial class Board : MonoBehaviour
                         continue;
                     }
 
-                    if (listnode != null)
+                    if (matchedItems != null)
                     {
-                        listnode.Clear();
+                        matchedItems.Clear();
                     }
-                    listnode = node.GetMatchesNormal();
+                    matchedItems = node.GetMatchesNormal();
                     // A normal match needs at least three pieces. A list of two or fewer is
                     // ignored.
-                    if (listnode != null && listnode.Count > 2)
+                    if (matchedItems != null && matchedItems.Count > 2)
                     {
-                        List<Item> listItemMatched = new List<Item>(listnode);
+                        List<Item> listItemMatched = new List<Item>(matchedItems);
                         listlistMatchedNormal.Add(listItemMatched);
-                        for (int i = 0; i < listnode.Count; i++)
+                        for (int i = 0; i < matchedItems.Count; i++)
                         {
                             // Normal matches are only flagged here. They are destroyed after all
                             // special groups have been resolved.
-                            listnode[i].toBeDestroy = true;
+                            matchedItems[i].toBeDestroy = true;
                         }
                     }
                 }
@@ -488,7 +488,7 @@ public partial class Board : MonoBehaviour
             // RAINBOW BREAKER
             #region rainbow breaker
             {
-                List<Item> listnode = new List<Item>();
+                List<Item> matchedItems = new List<Item>();
                 foreach (Node node in nodes)
                 {
                     if (node.CanGoToMatching() == false)
@@ -496,20 +496,20 @@ public partial class Board : MonoBehaviour
                         continue;
                     }
 
-                    if (listnode != null)
+                    if (matchedItems != null)
                     {
-                        listnode.Clear();
+                        matchedItems.Clear();
                     }
-                    listnode = node.GetMatchesSame();
-                    if (listnode != null && listnode.Count > 0)
+                    matchedItems = node.GetMatchesSame();
+                    if (matchedItems != null && matchedItems.Count > 0)
                     {
                         // A rainbow group is taken only if none of its pieces is still within
                         // detectTimeDelta of landing.
-                        if (listnode.Find(a => (Time.realtimeSinceStartup - a.lastDropOverTime) < detectTimeDelta) == null)
+                        if (matchedItems.Find(a => (Time.realtimeSinceStartup - a.lastDropOverTime) < detectTimeDelta) == null)
                         {
-                            List<Item> listItemMatched = new List<Item>(listnode);
+                            List<Item> listItemMatched = new List<Item>(matchedItems);
                             listlistMatchedRainbow.Add(listItemMatched);
-                            SetItemsToBeCombine(listnode);
+                            SetItemsToBeCombine(matchedItems);
                             isCombineDestroy = true;
                         }
                     }
@@ -526,7 +526,7 @@ public partial class Board : MonoBehaviour
             #region bomb breaker
             {
                 Node centerMatchBombBreaker = null;
-                List<Item> listnode = new List<Item>();
+                List<Item> matchedItems = new List<Item>();
                 foreach (Node node in nodes)
                 {
                     if (node.CanGoToMatching() == false)
@@ -534,17 +534,17 @@ public partial class Board : MonoBehaviour
                         continue;
                     }
 
-                    if (listnode != null)
+                    if (matchedItems != null)
                     {
-                        listnode.Clear();
+                        matchedItems.Clear();
                     }
-                    listnode = node.GetMatchesBomb();
-                    if (listnode != null && listnode.Count > 0)
+                    matchedItems = node.GetMatchesBomb();
+                    if (matchedItems != null && matchedItems.Count > 0)
                     {
                         {
-                            List<Item> listItemMatched = new List<Item>(listnode);
+                            List<Item> listItemMatched = new List<Item>(matchedItems);
                             listlistMatchedBomb.Add(listItemMatched);
-                            SetItemsToBeCombine(listnode);
+                            SetItemsToBeCombine(matchedItems);
                             isCombineDestroy = true;
                         }
                     }
@@ -561,7 +561,7 @@ public partial class Board : MonoBehaviour
             #region row col breaker
             {
                 Item centerRowColBreakerItem = null;
-                List<Item> listnode = new List<Item>();
+                List<Item> matchedItems = new List<Item>();
                 foreach (Node node in nodes)
                 {
                     if (node.CanGoToMatching() == false)
@@ -569,17 +569,17 @@ public partial class Board : MonoBehaviour
                         continue;
                     }
 
-                    if (listnode != null)
+                    if (matchedItems != null)
                     {
-                        listnode.Clear();
+                        matchedItems.Clear();
                     }
-                    listnode = node.GetMatchesColRow();
-                    if (listnode != null && listnode.Count > 0)
+                    matchedItems = node.GetMatchesColRow();
+                    if (matchedItems != null && matchedItems.Count > 0)
                     {
                         {
-                            List<Item> listItemMatched = new List<Item>(listnode);
+                            List<Item> listItemMatched = new List<Item>(matchedItems);
                             listlistMatchedColRow.Add(listItemMatched);
-                            SetItemsToBeCombine(listnode);
+                            SetItemsToBeCombine(matchedItems);
                             isCombineDestroy = true;
                         }
                     }
@@ -595,7 +595,7 @@ public partial class Board : MonoBehaviour
             // NORMAL
             #region normal
             {
-                List<Item> listnode = new List<Item>();
+                List<Item> matchedItems = new List<Item>();
                 foreach (Node node in nodes)
                 {
                     if (node.CanGoToMatching() == false)
@@ -603,18 +603,18 @@ public partial class Board : MonoBehaviour
                         continue;
                     }
 
-                    if (listnode != null)
+                    if (matchedItems != null)
                     {
-                        listnode.Clear();
+                        matchedItems.Clear();
                     }
-                    listnode = node.GetMatchesNormal();
-                    if (listnode != null && listnode.Count > 2)
+                    matchedItems = node.GetMatchesNormal();
+                    if (matchedItems != null && matchedItems.Count > 2)
                     {
-                        List<Item> listItemMatched = new List<Item>(listnode);
+                        List<Item> listItemMatched = new List<Item>(matchedItems);
                         listlistMatchedNormal.Add(listItemMatched);
-                        for (int i = 0; i < listnode.Count; i++)
+                        for (int i = 0; i < matchedItems.Count; i++)
                         {
-                            listnode[i].toBeDestroy = true;
+                            matchedItems[i].toBeDestroy = true;
                         }
                         // Unlike the swap version, a normal match here also sets isCombineDestroy,
                         // so any match in a drop leads to a rescan.
@@ -998,54 +998,54 @@ public partial class Board : MonoBehaviour
     /// index that each occur more than once in the group. For example, cells
     /// (2,3),(2,4),(2,5),(3,3),(4,3) give row 2 and column 3, so the centre is (2,3).
     /// </summary>
-    public Node GetBombCombineCenter(List<Item> listNode)
+    public Node GetBombCombineCenter(List<Item> listItem)
     {
         // If no row or column repeats, the index stays at -1 and GetNode is asked for that
         // position.
         int i = -1;
         int j = -1;
-        Dictionary<int, int> iiii = new Dictionary<int, int>();
-        for (int x = 0; x < listNode.Count; x++)
+        Dictionary<int, int> rowCounts = new Dictionary<int, int>();
+        for (int x = 0; x < listItem.Count; x++)
         {
-            if (iiii.ContainsKey(listNode[x].node.i))
+            if (rowCounts.ContainsKey(listItem[x].node.i))
             {
-                iiii[listNode[x].node.i] += 1;
+                rowCounts[listItem[x].node.i] += 1;
             }
             else
             {
-                iiii[listNode[x].node.i] = 1;
+                rowCounts[listItem[x].node.i] = 1;
             }
         }
 
-        Dictionary<int, int> jjjj = new Dictionary<int, int>();
-        for (int x = 0; x < listNode.Count; x++)
+        Dictionary<int, int> columnCounts = new Dictionary<int, int>();
+        for (int x = 0; x < listItem.Count; x++)
         {
-            if (jjjj.ContainsKey(listNode[x].node.j))
+            if (columnCounts.ContainsKey(listItem[x].node.j))
             {
-                jjjj[listNode[x].node.j] += 1;
+                columnCounts[listItem[x].node.j] += 1;
             }
             else
             {
-                jjjj[listNode[x].node.j] = 1;
+                columnCounts[listItem[x].node.j] = 1;
             }
         }
 
         // Among several repeating rows, the first one met while enumerating the dictionary is
         // used. The same applies to columns below.
-        foreach (var item in iiii)
+        foreach (var rowCount in rowCounts)
         {
-            if (item.Value > 1)
+            if (rowCount.Value > 1)
             {
-                i = item.Key;
+                i = rowCount.Key;
                 break;
             }
         }
 
-        foreach (var item in jjjj)
+        foreach (var columnCount in columnCounts)
         {
-            if (item.Value > 1)
+            if (columnCount.Value > 1)
             {
-                j = item.Key;
+                j = columnCount.Key;
                 break;
             }
         }
