@@ -226,7 +226,6 @@ public partial class Board : MonoBehaviour
             // monster's swap tween ends, or at once when it has nothing to swap with.
             foreach (var monsterNode in monsterNodes)
             {
-                var item = monsterNode.item;
                 monsterNode.item.prepareToMove=true;
                 Debug.Log(monsterNode.i);
             }
@@ -376,11 +375,11 @@ public partial class Board : MonoBehaviour
             cakePartsItem.Add(topNode.item);
         }
 
-        Node leftNode = item.node.BottomNeighbor();
+        Node bottomNode = item.node.BottomNeighbor();
 
-        if (leftNode != null && leftNode.item != null && leftNode.item.IsCake())
+        if (bottomNode != null && bottomNode.item != null && bottomNode.item.IsCake())
         {
-            cakePartsItem.Add(leftNode.item);
+            cakePartsItem.Add(bottomNode.item);
         }
 
         Node rightNode = item.node.RightNeighbor();
@@ -390,11 +389,11 @@ public partial class Board : MonoBehaviour
             cakePartsItem.Add(rightNode.item);
         }
 
-        Node BottomNode = item.node.leftNeighbor();
+        Node leftNode = item.node.leftNeighbor();
 
-        if (BottomNode != null && BottomNode.item != null && BottomNode.item.IsCake())
+        if (leftNode != null && leftNode.item != null && leftNode.item.IsCake())
         {
-            cakePartsItem.Add(BottomNode.item);
+            cakePartsItem.Add(leftNode.item);
         }
 
         foreach (var cakePart in cakePartsItem)
@@ -444,11 +443,11 @@ public partial class Board : MonoBehaviour
             oilSides.Add(topNode.item);
         }
 
-        Node leftNode = item.node.BottomNeighbor();
+        Node bottomNode = item.node.BottomNeighbor();
 
-        if (leftNode != null && leftNode.oil != null && leftNode.oil.type != 0 && leftNode.item != null)
+        if (bottomNode != null && bottomNode.oil != null && bottomNode.oil.type != 0 && bottomNode.item != null)
         {
-            oilSides.Add(leftNode.item);
+            oilSides.Add(bottomNode.item);
         }
 
         Node rightNode = item.node.RightNeighbor();
@@ -458,11 +457,11 @@ public partial class Board : MonoBehaviour
             oilSides.Add(rightNode.item);
         }
 
-        Node BottomNode = item.node.leftNeighbor();
+        Node leftNode = item.node.leftNeighbor();
 
-        if (BottomNode != null && BottomNode.oil != null && BottomNode.oil.type != 0 && BottomNode.item != null)
+        if (leftNode != null && leftNode.oil != null && leftNode.oil.type != 0 && leftNode.item != null)
         {
-            oilSides.Add(BottomNode.item);
+            oilSides.Add(leftNode.item);
         }
         foreach (var side in oilSides)
         {
@@ -482,11 +481,11 @@ public partial class Board : MonoBehaviour
             coconutSides.Add(topNode.item);
         }
 
-        Node leftNode = item.node.BottomNeighbor();
+        Node bottomNode = item.node.BottomNeighbor();
 
-        if (leftNode != null && leftNode.item != null && leftNode.item.IsCoconut())
+        if (bottomNode != null && bottomNode.item != null && bottomNode.item.IsCoconut())
         {
-            coconutSides.Add(leftNode.item);
+            coconutSides.Add(bottomNode.item);
         }
 
         Node rightNode = item.node.RightNeighbor();
@@ -496,11 +495,11 @@ public partial class Board : MonoBehaviour
             coconutSides.Add(rightNode.item);
         }
 
-        Node BottomNode = item.node.leftNeighbor();
+        Node leftNode = item.node.leftNeighbor();
 
-        if (BottomNode != null && BottomNode.item != null && BottomNode.item.IsCoconut())
+        if (leftNode != null && leftNode.item != null && leftNode.item.IsCoconut())
         {
-            coconutSides.Add(BottomNode.item);
+            coconutSides.Add(leftNode.item);
         }
         foreach (var cake in coconutSides)
         {
@@ -519,11 +518,11 @@ public partial class Board : MonoBehaviour
             stoneSides.Add(topNode.item);
         }
 
-        Node leftNode = item.node.BottomNeighbor();
+        Node bottomNode = item.node.BottomNeighbor();
 
-        if (leftNode != null && leftNode.item != null && leftNode.item.IsStone())
+        if (bottomNode != null && bottomNode.item != null && bottomNode.item.IsStone())
         {
-            stoneSides.Add(leftNode.item);
+            stoneSides.Add(bottomNode.item);
         }
 
         Node rightNode = item.node.RightNeighbor();
@@ -533,11 +532,11 @@ public partial class Board : MonoBehaviour
             stoneSides.Add(rightNode.item);
         }
 
-        Node BottomNode = item.node.leftNeighbor();
+        Node leftNode = item.node.leftNeighbor();
 
-        if (BottomNode != null && BottomNode.item != null && BottomNode.item.IsStone())
+        if (leftNode != null && leftNode.item != null && leftNode.item.IsStone())
         {
-            stoneSides.Add(BottomNode.item);
+            stoneSides.Add(leftNode.item);
         }
         foreach (var stone in stoneSides)
         {
@@ -556,11 +555,11 @@ public partial class Board : MonoBehaviour
             stoneSides.Add(topNode.item);
         }
 
-        Node leftNode = item.node.BottomNeighbor();
+        Node bottomNode = item.node.BottomNeighbor();
 
-        if (leftNode != null && leftNode.item != null && leftNode.item.IsMoveStaticStone())
+        if (bottomNode != null && bottomNode.item != null && bottomNode.item.IsMoveStaticStone())
         {
-            stoneSides.Add(leftNode.item);
+            stoneSides.Add(bottomNode.item);
         }
 
         Node rightNode = item.node.RightNeighbor();
@@ -570,11 +569,11 @@ public partial class Board : MonoBehaviour
             stoneSides.Add(rightNode.item);
         }
 
-        Node BottomNode = item.node.leftNeighbor();
+        Node leftNode = item.node.leftNeighbor();
 
-        if (BottomNode != null && BottomNode.item != null && BottomNode.item.IsMoveStaticStone())
+        if (leftNode != null && leftNode.item != null && leftNode.item.IsMoveStaticStone())
         {
-            stoneSides.Add(BottomNode.item);
+            stoneSides.Add(leftNode.item);
         }
         foreach (var stone in stoneSides)
         {
@@ -648,11 +647,11 @@ public partial class Board : MonoBehaviour
             chocolateSideItems.Add(topNode.item);
         }
 
-        Node leftNode = item.node.BottomNeighbor();
+        Node bottomNode = item.node.BottomNeighbor();
 
-        if (leftNode != null && leftNode.item != null && leftNode.item.IsChocolate())
+        if (bottomNode != null && bottomNode.item != null && bottomNode.item.IsChocolate())
         {
-            chocolateSideItems.Add(leftNode.item);
+            chocolateSideItems.Add(bottomNode.item);
         }
 
         Node rightNode = item.node.RightNeighbor();
@@ -662,11 +661,11 @@ public partial class Board : MonoBehaviour
             chocolateSideItems.Add(rightNode.item);
         }
 
-        Node BottomNode = item.node.leftNeighbor();
+        Node leftNode = item.node.leftNeighbor();
 
-        if (BottomNode != null && BottomNode.item != null && BottomNode.item.IsChocolate())
+        if (leftNode != null && leftNode.item != null && leftNode.item.IsChocolate())
         {
-            chocolateSideItems.Add(BottomNode.item);
+            chocolateSideItems.Add(leftNode.item);
         }
 
         foreach (var chocolatePiece in chocolateSideItems)
@@ -979,15 +978,15 @@ public partial class Board : MonoBehaviour
     {
         foreach (var combine in list)
         {
-            foreach (var cc in combine)
+            foreach (var item in combine)
             {
-                if (cc != null && cc.node != null)
+                if (item != null && item.node != null)
                 {
                     // Every item with three or more matches in its column that has no next type
                     // yet gets a bomb breaker, not just the first one.
-                    if (cc.node.FindMatches(FindDirection.Colum , 3).Count > 2 && cc.next == ItemType.None)
+                    if (item.node.FindMatches(FindDirection.Colum , 3).Count > 2 && item.next == ItemType.None)
                     {
-                        cc.Next = cc.GetBombBreaker(cc.type);
+                        item.Next = item.GetBombBreaker(item.type);
                     }
                 }
             }
