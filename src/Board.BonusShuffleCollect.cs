@@ -17,36 +17,36 @@ public partial class Board : MonoBehaviour
         // At most three distinct targets are picked. If fewer than three are eligible, all of them
         // are used.
         int maxFish = 3;
-        List<Item> yellowItem = new List<Item>();
-        foreach (Item temp in GetListItem())
+        List<Item> candidates = new List<Item>();
+        foreach (Item candidate in GetListItem())
         {
             // Targets that are already being destroyed or already chosen by another fish are
             // skipped, so two fish never aim at the same piece.
-            if (temp != null && !temp.destroying && !butterflyFlyingToList.Contains(temp) && !temp.IsRainbowBreaker() && !temp.IsButterfly())
+            if (candidate != null && !candidate.destroying && !butterflyFlyingToList.Contains(candidate) && !candidate.IsRainbowBreaker() && !candidate.IsButterfly())
             {
-                yellowItem.Add(temp);
+                candidates.Add(candidate);
             }
         }
 
         List<Item> resultList = new List<Item>();
-        if (yellowItem == null || yellowItem.Count <= 0)
+        if (candidates == null || candidates.Count <= 0)
         {
             FlyingItem--;
             return;
         }
         else
         {
-            if (yellowItem.Count < maxFish)
+            if (candidates.Count < maxFish)
             {
-                resultList.AddRange(yellowItem);
+                resultList.AddRange(candidates);
             }
             else {
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < maxFish; i++)
                 {
-                    Item randIndex = yellowItem[UnityEngine.Random.Range(0, yellowItem.Count)];
-                    resultList.Add(randIndex);
+                    Item randItem = candidates[UnityEngine.Random.Range(0, candidates.Count)];
+                    resultList.Add(randItem);
                     // Removing the pick from the pool keeps the three random picks distinct.
-                    yellowItem.Remove(randIndex);
+                    candidates.Remove(randItem);
                 }
             }
         }
@@ -255,14 +255,14 @@ public partial class Board : MonoBehaviour
         List<Item> cookies = new List<Item>();
         List<Item> cookieList = new List<Item>();
 
-        foreach (Item temp in GetListItem())
+        foreach (Item item in GetListItem())
         {
-            if (temp == null || temp.node == null || !temp.IsCookie())
+            if (item == null || item.node == null || !item.IsCookie())
             {
                 continue;
             }
 
-            cookieList.Add(temp);
+            cookieList.Add(item);
         }
 
         while (cookies.Count < moveLeft && cookieList.Count > 0)
@@ -277,15 +277,15 @@ public partial class Board : MonoBehaviour
     List<Item> GetAllSpecialItems()
     {
         List<Item> specialItems = new List<Item>();
-        foreach (Item temp in GetListItem())
+        foreach (Item item in GetListItem())
         {
-            if (temp == null || temp.node == null)
+            if (item == null || item.node == null)
             {
                 continue;
             }
-            if (temp.IsColOrRowBreaker() || temp.IsCookieRainbow() || temp.IsBombBreaker())
+            if (item.IsColOrRowBreaker() || item.IsCookieRainbow() || item.IsBombBreaker())
             {
-                specialItems.Add(temp);
+                specialItems.Add(item);
             }
         }
         return specialItems;
@@ -298,19 +298,19 @@ public partial class Board : MonoBehaviour
     List<Item> GetAllDestroyableSpecialItems()
     {
         List<Item> specialItems = new List<Item>();
-        foreach (Item temp in GetListItem())
+        foreach (Item item in GetListItem())
         {
-            if (temp == null || temp.node == null)
+            if (item == null || item.node == null)
             {
                 continue;
             }
-            if (temp.node.lockScript != null)
+            if (item.node.lockScript != null)
             {
                 continue;
             }
-            if (temp.IsColOrRowBreaker() || temp.IsCookieRainbow() || temp.IsBombBreaker())
+            if (item.IsColOrRowBreaker() || item.IsCookieRainbow() || item.IsBombBreaker())
             {
-                specialItems.Add(temp);
+                specialItems.Add(item);
             }
         }
         return specialItems;
@@ -538,7 +538,6 @@ public partial class Board : MonoBehaviour
         Vector3 endScale = 0.2f * Vector3.one;
         var startTime = Time.time;
         bool decreaseAmount = true;
-        GameTarget wantedTargetTemp = wantedTarget;
         #region 自定义bend参数    
         float timer = 0;
         float bendingFactor = 3;
@@ -565,9 +564,9 @@ public partial class Board : MonoBehaviour
         #endregion
 
         // The amount never goes below zero.
-        if (wantedTargetTemp.amount > 0)
+        if (wantedTarget.amount > 0)
         {
-            wantedTargetTemp.amount--;
+            wantedTarget.amount--;
         }
 
         targetUI.UpdateTargetAmount();
@@ -633,16 +632,16 @@ public partial class Board : MonoBehaviour
                             TargetBearData bearData = bearList[j];
                             bearList[j].cleared = true;
                             bearData.bearGameObject.GetComponent<SpriteRenderer>().sortingOrder = 119;
-                            GameObject g = bearData.bearGameObject;
+                            GameObject bearGo = bearData.bearGameObject;
                             GameObject collectingGameObject = Instantiate(Resources.Load("Prefabs/SpineAnim/jellybear")) as GameObject;
                             AudioManager.Instance.PlaySound("Sound/sound_clear_bear");
-                            collectingGameObject.transform.position = g.transform.position;
-                            collectingGameObject.transform.localScale = g.transform.localScale;
-                           Vector3 jellyPos = g.transform.position;
-                            g.layer = LayerMask.NameToLayer("UI");
+                            collectingGameObject.transform.position = bearGo.transform.position;
+                            collectingGameObject.transform.localScale = bearGo.transform.localScale;
+                           Vector3 jellyPos = bearGo.transform.position;
+                            bearGo.layer = LayerMask.NameToLayer("UI");
                             collectingGameObject.layer = LayerMask.NameToLayer("UI");
                             // A bear rotated by 90 degrees plays the other of the two animations.
-                            if (g.transform.eulerAngles.z == 90)
+                            if (bearGo.transform.eulerAngles.z == 90)
                             {
                                 collectingGameObject.GetComponent<SkeletonAnimation>().AnimationState.SetAnimation(0, "jellybear_heng", false);
                             }
@@ -650,7 +649,7 @@ public partial class Board : MonoBehaviour
                             {
                                 collectingGameObject.GetComponent<SkeletonAnimation>().AnimationState.SetAnimation(0, "jellybear_shu", false);
                             }
-                            Destroy(g);
+                            Destroy(bearGo);
                             StartCoroutine(CollectBearCoroutine(collectingGameObject, jellyPos, TargetType.Bear, true, gameTarget));
                         }
                     }
@@ -673,9 +672,9 @@ public partial class Board : MonoBehaviour
     /// </summary>
     bool CollectCollectable()
     {
-        bool haveEnoughToCollect = false;
-        List<GameTarget> catTargetUITemp = null;
-        List<Item> itemSTemp = GetListItem();
+        bool hasCatTarget = false;
+        List<GameTarget> catTargets = null;
+        List<Item> boardItems = GetListItem();
         if (LevelLoader.Instance == null) {
             return false;
         }
@@ -683,19 +682,19 @@ public partial class Board : MonoBehaviour
         {
             if (gameTarget.type == TargetType.Cat)
             {
-                if (!haveEnoughToCollect)
+                if (!hasCatTarget)
                 {
-                    haveEnoughToCollect = true;
+                    hasCatTarget = true;
                 }
-                if (catTargetUITemp == null)
+                if (catTargets == null)
                 {
-                    catTargetUITemp = new List<GameTarget>();
+                    catTargets = new List<GameTarget>();
                 }
-                catTargetUITemp.Add(gameTarget);
+                catTargets.Add(gameTarget);
             }
         }
 
-        if (!haveEnoughToCollect)
+        if (!hasCatTarget)
         {
             return false;
         }
@@ -714,10 +713,10 @@ public partial class Board : MonoBehaviour
 
         bool isExitNode = false;
 
-        for (int i = 0; i < itemSTemp.Count; i++)
+        for (int i = 0; i < boardItems.Count; i++)
         {
-            Item item = itemSTemp[i];
-            if (item != null && itemSTemp[i].IsCollectable() && !item.dropping && !item.swapping)
+            Item item = boardItems[i];
+            if (item != null && boardItems[i].IsCollectable() && !item.dropping && !item.swapping)
             {
                 isExitNode = false;
                 //判断碗的位置 和出口
@@ -742,7 +741,7 @@ public partial class Board : MonoBehaviour
 
                 // The goal amount is lowered right away here, while the flying sprite is only
                 // visual. This differs from the bear path, which lowers the amount on arrival.
-                foreach (GameTarget catGameTarget in catTargetUITemp)
+                foreach (GameTarget catGameTarget in catTargets)
                 {
                     if (item.color == catGameTarget.color && !item.destroying)
                     {
@@ -764,20 +763,20 @@ public partial class Board : MonoBehaviour
 
         if (isDestoryedCollectable)
         {
-            foreach (Item itemTemp in collectDestoryedList)
+            foreach (Item collectedItem in collectDestoryedList)
             {
                 AudioManager.Instance.PlaySound("Sound/sound_clear_collectable");
                 // This sprite name uses color + 1, unlike color - 1 elsewhere.
-                GameObject imgAnimationGo = ResourceManager.CreateSprite("Textures/symbol/f1" + (itemTemp.color + 1), transform, 11, "UI");
+                GameObject imgAnimationGo = ResourceManager.CreateSprite("Textures/symbol/f1" + (collectedItem.color + 1), transform, 11, "UI");
                 imgAnimationGo.layer = LayerMask.NameToLayer("UI");
-                imgAnimationGo.transform.position = itemTemp.transform.position;
-                GameObject boomEffect = ParticleManager.Instance.SpawnParticle("Effects/Common/effect_collect", itemTemp.transform.position, null, -1f);
+                imgAnimationGo.transform.position = collectedItem.transform.position;
+                GameObject boomEffect = ParticleManager.Instance.SpawnParticle("Effects/Common/effect_collect", collectedItem.transform.position, null, -1f);
 
-                if (item2TargetList[itemTemp].amount > 0)
+                if (item2TargetList[collectedItem].amount > 0)
                 {
                     if (imgAnimationGo != null)
                     {
-                        item2TargetList[itemTemp].amount--;
+                        item2TargetList[collectedItem].amount--;
                         if (IsLevelComplete() && IsLevelComplete())
                         {
                             matchCount = 0;
@@ -787,7 +786,7 @@ public partial class Board : MonoBehaviour
                         }
                     }
                 }
-                StartCoroutine(CollectItemCoroutine(imgAnimationGo, itemTemp, TargetType.Cat, true, item2TargetList[itemTemp]));
+                StartCoroutine(CollectItemCoroutine(imgAnimationGo, collectedItem, TargetType.Cat, true, item2TargetList[collectedItem]));
             }
             return true;
         }
