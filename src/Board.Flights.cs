@@ -56,8 +56,6 @@ public partial class Board : MonoBehaviour
 		Vector3 startScale = collectingItem.transform.localScale;
 		Vector3 endScale = 0.9f * Vector3.one;
 		float startTime = Time.time;
-		bool decreaseAmount = decrease;
-		GameTarget wantedTargetTemp = wantedTarget;
 
         float timer = 0;
 		float bendingFactor = 3f;
@@ -95,7 +93,7 @@ public partial class Board : MonoBehaviour
 			}
 			yield return null;
         }
-		targetUI.UpdateTargetAmount(wantedTargetTemp);
+		targetUI.UpdateTargetAmount(wantedTarget);
 		decreased = true;
 		AudioManager.Instance.PlaySoundCollect();
 		if (listFlyingCollectableItem.Contains(collectingItem))
@@ -205,8 +203,6 @@ public partial class Board : MonoBehaviour
 		Vector3 startScale = collectingItem.transform.localScale;
 		Vector3 endScale = 0.9f * Vector3.one;
 		float startTime = Time.time;
-		bool decreaseAmount = decrease;
-		GameTarget wantedTargetTemp = wantedTarget;
 
 		collectingItem.transform
 			.DOScale(1.35f * Vector3.one, time / 4)
@@ -232,9 +228,9 @@ public partial class Board : MonoBehaviour
 			.SetEase(Ease.InSine)
 			.onComplete += delegate
 			{
-				if (wantedTargetTemp.amount > 0)
+				if (wantedTarget.amount > 0)
 				{
-					wantedTargetTemp.amount--;
+					wantedTarget.amount--;
 				}
 				targetUI.UpdateTargetAmount();
 				if (IsLevelComplete())
@@ -570,18 +566,18 @@ public partial class Board : MonoBehaviour
 		List<Node> targetNodes = new List<Node>();//能被巧克力扩散的类型
 		if (chocolateItems == null || chocolateItems.Count <= 0)
 		{
-			bool noTarget = false;
+			bool hasChocolateTarget = false;
 			foreach (GameTarget target in LevelLoader.gameTargetData)
 			{
 				if (target.type == TargetType.Chocolate)
 				{
-					noTarget = true;
+					hasChocolateTarget = true;
 					break;
 				}
 			}
-			if (noTarget)
+			if (hasChocolateTarget)
 			{
-				List<Item> list = new List<Item>();
+				List<Item> changeableItems = new List<Item>();
 				for (int i = 0; i < nodes.Count; ++i)
 				{
 					Node n = nodes[i];
@@ -589,11 +585,11 @@ public partial class Board : MonoBehaviour
 						continue;
 					if (n.item == null) continue;
 					if (n.item.IsTimebomb() || n.item.IsCollectable()) continue;
-					list.Add(n.item);
+					changeableItems.Add(n.item);
 				}
-				if (list != null && list.Count > 0)
+				if (changeableItems != null && changeableItems.Count > 0)
 				{
-					Item changeToItem = list[UnityEngine.Random.Range(0, list.Count)];
+					Item changeToItem = changeableItems[UnityEngine.Random.Range(0, changeableItems.Count)];
 					changeToItem.ChangeType(ItemType.Chocolate);
 					changeToItem.layerNumber = 1;
 				}
