@@ -9,21 +9,21 @@ using Zios;
 public partial class Board : MonoBehaviour
 {
     /// <summary>
-    /// Shockwave clear from item i: a ring grows from its position and destroys every item it
+    /// Shockwave clear from an item: a ring grows from its position and destroys every item it
     /// reaches, then matches are searched again once the ring has passed.
     /// </summary>
-    private IEnumerator DestroyALlItemsCoroutine(Item i)
+    private IEnumerator DestroyALlItemsCoroutine(Item item)
     {
         yield return Yielders.GetWaitForSeconds(0.1f);
         Camera.main.transform.GetComponent<WaterWaveEffect>().enabled = true;
         Camera.main.transform.GetComponent<WaterWaveEffect>().enableEffect = true;
-        Camera.main.transform.GetComponent<WaterWaveEffect>().StartWave(i.transform.position);
+        Camera.main.transform.GetComponent<WaterWaveEffect>().StartWave(item.transform.position);
         List<Item> items = GetListItem();
         List<Item> effectedItems = new List<Item>();
         float effectRaidus = 0f;
         float speed = 4.5f;
         inBreakerEffect = true;
-        Vector3 startPos = i.transform.position;
+        Vector3 startPos = item.transform.position;
         // Fixed radius of 20 world units at 4.5 units per second, so the wave takes about 4.4
         // seconds of frame time whatever the board size.
         while (effectRaidus < 20f)
@@ -53,22 +53,22 @@ public partial class Board : MonoBehaviour
                             // Push shrinks with the square root of distance: at distance 4 the
                             // punch is bombPower / 2. An item sitting exactly on the centre gives
                             // a zero distance and a zero direction.
-                            float dist = bombPower / Mathf.Sqrt(Vector3.Distance(other.transform.position, startPos));
-                            dir = dir * dist;
-                            Transform tc = other.transform.GetChild(0);
+                            float strength = bombPower / Mathf.Sqrt(Vector3.Distance(other.transform.position, startPos));
+                            dir = dir * strength;
+                            Transform child = other.transform.GetChild(0);
                             // The punch acts on the first child so the item's own transform keeps
                             // its grid position; the child is reset and its old tweens killed so
                             // punches do not stack.
-                            tc.transform.localPosition = Vector3.zero;
-                            DOTween.Kill(tc);
+                            child.transform.localPosition = Vector3.zero;
+                            DOTween.Kill(child);
                             other.transform.GetChild(0).transform.DOPunchPosition(dir, bombPunch.duration, bombPunch.vibrato).onComplete += delegate()
                             {
-                                tc.transform.localPosition = Vector3.zero;
+                                child.transform.localPosition = Vector3.zero;
                             };
 
                             other.transform.GetChild(0).transform.DOPunchScale(dir * 0.1f, bombPunch.duration, bombPunch.vibrato).onComplete += delegate()
                             {
-                                tc.transform.localScale = Vector3.one;
+                                child.transform.localScale = Vector3.one;
                             };
                         }
                         // Destroyed without the neighbour flag set here, unlike the two-rainbow
@@ -94,16 +94,16 @@ public partial class Board : MonoBehaviour
     /// <summary>
     /// 两个彩虹相遇消除
     /// </summary>
-    public void TwoRainbowDestroy(Item item, Item item2)
+    public void TwoRainbowDestroy(Item rainbow, Item otherRainbow)
     {
-        StartCoroutine(TwoRainbowDestroyCoroutine(item, item2));
+        StartCoroutine(TwoRainbowDestroyCoroutine(rainbow, otherRainbow));
     }
 
     /// <summary>
     /// Darkens the screen, plays the combo effect, removes both rainbow items, then sends a ring
     /// across every node and destroys each item it reaches.
     /// </summary>
-    private IEnumerator TwoRainbowDestroyCoroutine(Item i, Item i2)
+    private IEnumerator TwoRainbowDestroyCoroutine(Item rainbow, Item otherRainbow)
     {
         GameObject canvasFX = GameObject.Find("CanvasFX");
         // Find throws if CanvasFX is absent, so the null check below only covers a missing Panel
@@ -119,31 +119,31 @@ public partial class Board : MonoBehaviour
         bool footclothSpread = false;
         // If either rainbow stands on footcloth, every cell the ring reaches gets footcloth spread
         // to it.
-        if (i.node.footcloth != null || i2.node.footcloth != null)
+        if (rainbow.node.footcloth != null || otherRainbow.node.footcloth != null)
         {
             footclothSpread = true;
         }
         inRainbowDestroy = true;
         AudioManager.Instance.PlaySoundToolSameSame();
 
-        Vector3 startPos = i.transform.position;
+        Vector3 startPos = rainbow.transform.position;
 
-        Vector3 centerPos = (i.transform.position + i2.transform.position) / 2;
+        Vector3 centerPos = (rainbow.transform.position + otherRainbow.transform.position) / 2;
         GameObject goFXTwo = ParticleManager.Instance.SpawnParticle("Effects/Common/effect_same_tow", centerPos, null, -1f);
         // Same column index means the pair is stacked vertically, so the effect is turned 90
         // degrees to line up with them.
-        if (i.node.j == i2.node.j)
+        if (rainbow.node.j == otherRainbow.node.j)
         {
             goFXTwo.transform.Rotate(Vector3.forward, 90f);
         }
 
-        if (i.goSprite != null)
+        if (rainbow.goSprite != null)
         {
-            i.goSprite.GetComponent<SpriteRenderer>().sprite = null;
+            rainbow.goSprite.GetComponent<SpriteRenderer>().sprite = null;
         }
-        if (i2.goSprite != null)
+        if (otherRainbow.goSprite != null)
         {
-            i2.goSprite.GetComponent<SpriteRenderer>().sprite = null;
+            otherRainbow.goSprite.GetComponent<SpriteRenderer>().sprite = null;
         }
 
         yield return Yielders.GetWaitForSeconds(0.5f);
@@ -158,8 +158,8 @@ public partial class Board : MonoBehaviour
 
         yield return Yielders.GetWaitForSeconds(0.25f);
         AudioManager.Instance.PlaySound("Sound/sound_tool_bomb1");
-        i.Destroy(true, true);
-        i2.Destroy(true, true);
+        rainbow.Destroy(true, true);
+        otherRainbow.Destroy(true, true);
 
         List<Item> items = GetListItem();
         float effectRaidus = 0f;
@@ -220,10 +220,10 @@ public partial class Board : MonoBehaviour
                         {
                             Vector3 dir = other.transform.position - startPos;
                             dir = dir.normalized;
-                            float dist = bombPower / Mathf.Sqrt(Vector3.Distance(other.transform.position, startPos));
-                            dir = dir * dist;
-                            Transform tc = other.transform.GetChild(0);
-                            tc.transform.localPosition = Vector3.zero;
+                            float strength = bombPower / Mathf.Sqrt(Vector3.Distance(other.transform.position, startPos));
+                            dir = dir * strength;
+                            Transform child = other.transform.GetChild(0);
+                            child.transform.localPosition = Vector3.zero;
                             // Set on every item the wave destroys so the ring alone decides what
                             // is cleared.
                             other.dontDestroyNeighbor = true;
