@@ -624,8 +624,7 @@ public partial class Board : MonoBehaviour
 		if (n != null && n.item != null && n.item.Movable() && !n.item.IsCoconut() && !n.item.IsButterfly()
 		    && !n.item.IsRainbowBreaker() && !n.item.IsTimebomb() && !n.item.IsColOrRowBreaker())
 		{
-			Item it = n.item;
-			if (it.IsCollectable()) return false;
+			if (n.item.IsCollectable()) return false;
 			return true;
 		}
 		return false;
