@@ -19,7 +19,7 @@ public class FreeCoinItem : MonoBehaviour
             return;
         }
 
-        GameDataManager.Instance.CoinCount += 30;
+        GameDataManager.Instance.CoinCount += CoinAward.WatchVideo;
         // The object lives 6 s longer; AddCoin is cleared so further calls in that time add nothing.
         AddCoin = false;
         Destroy(gameObject, 6f);
