@@ -20,7 +20,7 @@ public class UITop : MonoBehaviour
 	public Transform coinUITransform;
 	public Text textCoin;
 	public CanvasGroup coinCanvasGroup;
-	public int CointCount = 10;
+	public int CointCount = CoinAward.LevelFinish;
 
 
 	void Awake()
