@@ -34,15 +34,13 @@ public class Transition : MonoBehaviour
     public static void LoadLevel(string levelName)
     {
         // Each call builds a fresh object, so overlapping calls run independent sequences.
-        GameObject gameObject = new GameObject("Transition"); 
-        Transition transition = gameObject.AddComponent<Transition>();
+        Transition transition = new GameObject("Transition").AddComponent<Transition>();
         transition.StartCoroutine(transition.RunFade(levelName));
     }
 
     public static void LoadLevel(string levelName, Action onLoaded = null)
     {
-        GameObject gameObject = new GameObject("Transition");
-        Transition transition = gameObject.AddComponent<Transition>();
+        Transition transition = new GameObject("Transition").AddComponent<Transition>();
         transition.StartCoroutine(transition.RunFade(levelName, onLoaded));
     }
 
