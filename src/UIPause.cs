@@ -85,7 +85,6 @@ public class UIPause : MonoBehaviour
             // start another load or log another failure.
             AudioManager.Instance.PlaySoundButtonClick();
             Time.timeScale = 1;
-            int _level = LevelLoader.Instance.level;
             // Registered just before the load and removed in the handler, so the level reload runs
             // once for this replay only.
             SceneManager.sceneLoaded += OnSceneLoaded;
