@@ -35,7 +35,7 @@ public class UITipWord : MonoBehaviour
 					wordPath == "Textures/word/word_excited" ||
 					wordPath == "Textures/word/word_incredible")
 			{
-				GameObject go = ParticleManager.Instance.SpawnParticle("Effects/Common/effect_score_middle", imageWord.transform.position, null, -1);
+				ParticleManager.Instance.SpawnParticle("Effects/Common/effect_score_middle", imageWord.transform.position, null, -1);
 			}
 		})).AppendInterval(0.7f)
 				.Append(imageWord.transform.DOScale(Vector3.zero, 0.7f).SetEase(Ease.InBack));
