@@ -210,8 +210,7 @@ public class UITarget : MonoBehaviour
 		GameObject goItem = typeGoDict[wantTarget];
 		Vector3[] corns = new Vector3[4];
 		goItem.GetComponent<RectTransform>().GetWorldCorners(corns);
-		Vector3 pos = Util.GetCenterByWorldCorners(corns);
-		return pos;
+		return Util.GetCenterByWorldCorners(corns);
 	}
 
 	public Vector3 GetTargetPosition(TargetType wantTarget, int color)
