@@ -168,17 +168,17 @@ public class UISplash : MonoBehaviour
         string[] splitStrings = resFileListStr.Replace("\r\n", "\n").Split('\n');
         for (int i = 0; i < splitStrings.Length; i++)
         {
-            bool bFlag = false;
+            bool matched = false;
             foreach (string item in preLoadPathList)
             {
                 // Matching is by prefix, so "FX" also matches any path beginning with those
                 // letters.
                 if (splitStrings[i].StartsWith(item))
                 {
-                    bFlag = true;
+                    matched = true;
                 }
             }
-            if (!bFlag)
+            if (!matched)
             {
                 continue;
             }
@@ -325,12 +325,12 @@ public class UISplash : MonoBehaviour
         {
 
 			string spineSkeletonName = "button_group" + (j + 1);
-            GameObject spineObject4 = SpriteSpineManager.Instance.GetSpine("Prefabs/SpineAnim/SpineImageGroup", spineSkeletonName, "animation");
-            if (spineObject4.GetComponent<SpinePoolObject>() == null)
+            GameObject spineObject = SpriteSpineManager.Instance.GetSpine("Prefabs/SpineAnim/SpineImageGroup", spineSkeletonName, "animation");
+            if (spineObject.GetComponent<SpinePoolObject>() == null)
             {
-                spineObject4.AddComponent<SpinePoolObject>();
+                spineObject.AddComponent<SpinePoolObject>();
             }
-            spineObject4.GetComponent<SpinePoolObject>().Recircle();
+            spineObject.GetComponent<SpinePoolObject>().Recircle();
         }
     }
     bool loadComplete = false;
