@@ -69,27 +69,27 @@ public class UIManager : MonoBehaviour {
         GameObject parentCanvas = GameObject.Find("CanvasUI2");
         if(parentCanvas != null)
         {
-            GameObject panelPrefab = GameObject.Instantiate(ResMgr.GetInstance().LoadAssetSync(path) as GameObject,
+            GameObject panel = GameObject.Instantiate(ResMgr.GetInstance().LoadAssetSync(path) as GameObject,
                                             parentCanvas.transform);
 
            
             // The prefab may be saved inactive, so the instance is switched on before Show runs.
-            if (panelPrefab.activeSelf == false)
+            if (panel.activeSelf == false)
             {
-                panelPrefab.SetActive(true);
+                panel.SetActive(true);
             }
 
             //签入字典统一管理
             if (!dictUIGameObjects.ContainsKey(type))
             {
-                dictUIGameObjects.Add(type, panelPrefab);
+                dictUIGameObjects.Add(type, panel);
             }
            
             // Show is called only after the panel is in the dictionary, so GetPanel already finds
             // it during Show.
-            if(panelPrefab.GetComponent<BaseUIPanel>() != null)
+            if(panel.GetComponent<BaseUIPanel>() != null)
             {
-                panelPrefab.GetComponent<BaseUIPanel>().Show();
+                panel.GetComponent<BaseUIPanel>().Show();
             }
         }
     }
@@ -118,25 +118,25 @@ public class UIManager : MonoBehaviour {
         GameObject parentCanvas = GameObject.Find("CanvasUI2");
         if (parentCanvas != null)
         {
-            GameObject panelPrefab = GameObject.Instantiate(ResMgr.GetInstance().LoadAssetSync(path) as GameObject,
+            GameObject panel = GameObject.Instantiate(ResMgr.GetInstance().LoadAssetSync(path) as GameObject,
                                             parentCanvas.transform);
-            if (panelPrefab.activeSelf == false)
+            if (panel.activeSelf == false)
             {
-                panelPrefab.SetActive(true);
+                panel.SetActive(true);
             }
 
             //签入字典统一管理
             if (!dictUIGameObjects.ContainsKey(type))
             {
-                dictUIGameObjects.Add(type, panelPrefab);
+                dictUIGameObjects.Add(type, panel);
             }
 
-            if (panelPrefab.GetComponent<BaseUIPanel>() != null)
+            if (panel.GetComponent<BaseUIPanel>() != null)
             {
-                panelPrefab.GetComponent<BaseUIPanel>().Show();
+                panel.GetComponent<BaseUIPanel>().Show();
             }
 
-            return panelPrefab;
+            return panel;
         }
         return null;
     }
@@ -165,7 +165,7 @@ public class UIManager : MonoBehaviour {
     /// </summary>
     private string GetUIPath(UIType type)
     {
-        string path = default(string);
+        string path = null;
         switch (type)
         {
             case UIType.None:
