@@ -229,8 +229,8 @@ public class UISelectLevel : MonoBehaviour
 
 		for (int i = 0; i < bigLevelNum; i++)
 		{
-			Transform guanqia1 = listBigLevelGameObjects[i].transform;
-			Transform spinePoint = guanqia1.Find("ImageGroup").Find("SpinePoint");
+			Transform groupItem = listBigLevelGameObjects[i].transform;
+			Transform spinePoint = groupItem.Find("ImageGroup").Find("SpinePoint");
 			// The same fallback to entry 0 as the group titles, so the skin for each group stays
 			// in line with its name.
 			string spineSkeletonName = bigLevelInfos.Count > i ? bigLevelInfos[i].SpineSkinName : bigLevelInfos[0].SpineSkinName;
@@ -264,7 +264,7 @@ public class UISelectLevel : MonoBehaviour
 			gBigLevel.transform.Find("ImageGroup").GetComponent<Button>().interactable = !locked;
 			listBigLevelGameObjects.Add(gBigLevel);
 
-			GameObject goDot = Instantiate(levelDotGoTemplate, bigLevelDotContainer.transform);
+			Instantiate(levelDotGoTemplate, bigLevelDotContainer.transform);
 		}
 
 		// Dots are gathered after the loop above has created one dot per group, so the count of
@@ -305,7 +305,7 @@ public class UISelectLevel : MonoBehaviour
 
 		for (int j = 0; j < smallLevelGroupContent.transform.childCount; j++)
 		{
-			Transform litem = smallLevelGroupContent.transform.GetChild(j);
+			Transform page = smallLevelGroupContent.transform.GetChild(j);
 
 			for (int i = 0; i < 16; i++)
 			{
@@ -322,10 +322,10 @@ public class UISelectLevel : MonoBehaviour
 				{
 					continue;
 				}
-				GameObject prefabItem = Instantiate(uiLevelItemPrefabNew, litem);
-				prefabItem.GetComponent<UILevelItem2>().Set(curLevelGroupIndex * 3 * 16 + j * 16 + i + 1);
-				prefabItem.GetComponent<EXButton>().DragCallback += OnSmallLevelGroupDrag;
-				levelItems.Add(prefabItem.GetComponent<UILevelItem2>());
+				GameObject levelItem = Instantiate(uiLevelItemPrefabNew, page);
+				levelItem.GetComponent<UILevelItem2>().Set(curLevelGroupIndex * 3 * 16 + j * 16 + i + 1);
+				levelItem.GetComponent<EXButton>().DragCallback += OnSmallLevelGroupDrag;
+				levelItems.Add(levelItem.GetComponent<UILevelItem2>());
 			}
 		}
 		DeselctAllSmallLevelDots();
@@ -378,9 +378,9 @@ public class UISelectLevel : MonoBehaviour
 		};
 		curLevelGroupIndex += deltaX < 0 ? 1 : -1;
 
-		Transform guanqia1 = listBigLevelGameObjects[CurLevelGroupIndex].transform;
+		Transform groupItem = listBigLevelGameObjects[CurLevelGroupIndex].transform;
 
-		if (guanqia1 == null)
+		if (groupItem == null)
 		{
 			return;
 		}
@@ -389,22 +389,21 @@ public class UISelectLevel : MonoBehaviour
 		// group 2 needs LevelProgress of at least 97.
 		if ((curLevelGroupIndex * 4 * 12 + 1) > GameDataManager.Instance.LevelProgress)
 		{
-			guanqia1.Find("button_group_lock").gameObject.SetActive(true);
+			groupItem.Find("button_group_lock").gameObject.SetActive(true);
 			// Locking turns off both button components, but unlocking turns on only the Button.
-			guanqia1.Find("ImageGroup").GetComponent<EXButton>().Interactable = false;
-			guanqia1.Find("ImageGroup").GetComponent<Button>().interactable = false;
+			groupItem.Find("ImageGroup").GetComponent<EXButton>().Interactable = false;
+			groupItem.Find("ImageGroup").GetComponent<Button>().interactable = false;
 		}
 		else
 		{
-			guanqia1.Find("button_group_lock").gameObject.SetActive(false);
-			guanqia1.Find("ImageGroup").GetComponent<Button>().interactable = true;
+			groupItem.Find("button_group_lock").gameObject.SetActive(false);
+			groupItem.Find("ImageGroup").GetComponent<Button>().interactable = true;
 		}
 	}
 
 	public void SwapGameObject(ref GameObject g1, ref GameObject g2)
 	{
-		GameObject temp = null;
-		temp = g1;
+		GameObject temp = g1;
 		g1 = g2;
 		g2 = temp;
 	}
@@ -428,12 +427,12 @@ public class UISelectLevel : MonoBehaviour
 		Transition.LoadLevel("Play");
 	}
 
-	void OnChange(string arg0)
+	void OnChange(string text)
 	{
-		int test;
-		if (int.TryParse(arg0, out test))
+		int burstCount;
+		if (int.TryParse(text, out burstCount))
 		{
-			LevelLoader.Instance.fxBurstCount = test;
+			LevelLoader.Instance.fxBurstCount = burstCount;
 		}
 	}
 
@@ -444,7 +443,6 @@ public class UISelectLevel : MonoBehaviour
 
 	public Vector3 GetBigLevelContentPos(int levelNum)
 	{
-		Vector3 ret = Vector3.zero;
 		// The group holds 48 levels. Level 49 gives (48)/48 = 1, so the content moves one interval
 		// left of the stored origin.
 		int curGroupIndex = (levelNum - 1) / (4 * 12);
@@ -453,7 +451,6 @@ public class UISelectLevel : MonoBehaviour
 	}
 	public Vector3 GetSmallLevelContentPos(int levelNum)
 	{
-		Vector3 ret = Vector3.zero;
 		// The level's position inside its group of 48; dividing by 16 gives the page. Level 70
 		// gives 21, which is page 1.
 		int smallLevelNum = (levelNum - 1) % (4 * 12);
@@ -501,7 +498,7 @@ public class UISelectLevel : MonoBehaviour
 
 			for (int j = 0; j < smallLevelGroupContent.transform.childCount; j++)
 			{
-				Transform litem = smallLevelGroupContent.transform.GetChild(j);
+				Transform page = smallLevelGroupContent.transform.GetChild(j);
 
 				for (int i = 0; i < 16; i++)
 				{
@@ -510,10 +507,10 @@ public class UISelectLevel : MonoBehaviour
 					{
 						continue;
 					}
-					GameObject prefabItem = Instantiate(uiLevelItemPrefabNew, litem);
-					prefabItem.GetComponent<UILevelItem2>().Set(curLevelGroupIndex * 3 * 16 + j * 16 + i + 1);
-					prefabItem.GetComponent<EXButton>().DragCallback += OnSmallLevelGroupDrag;
-					levelItems.Add(prefabItem.GetComponent<UILevelItem2>());
+					GameObject levelItem = Instantiate(uiLevelItemPrefabNew, page);
+					levelItem.GetComponent<UILevelItem2>().Set(curLevelGroupIndex * 3 * 16 + j * 16 + i + 1);
+					levelItem.GetComponent<EXButton>().DragCallback += OnSmallLevelGroupDrag;
+					levelItems.Add(levelItem.GetComponent<UILevelItem2>());
 				}
 			}
 			DeselctAllDots();
@@ -531,8 +528,8 @@ public class UISelectLevel : MonoBehaviour
 	{
 		for (int i = 0; i < 300; i++)
 		{
-			GameObject prefabItem = Instantiate(levelItemPrefab, levelItemContainer);
-			prefabItem.GetComponentInChildren<Text>().text = (i + 1) + "";
+			GameObject levelItem = Instantiate(levelItemPrefab, levelItemContainer);
+			levelItem.GetComponentInChildren<Text>().text = (i + 1) + "";
 		}
 		if (GameDataManager.Instance.scrollViewContentPos != Vector3.zero)
 		{
@@ -548,8 +545,7 @@ public class UISelectLevel : MonoBehaviour
 			// the return button.
 			if (UIManager.Instance.GetPanel(UIType.LevelInfo))
 			{
-				GameObject go = UIManager.Instance.GetPanel(UIType.LevelInfo);
-				UILevelInfo levelInfo = go.GetComponent<UILevelInfo>();
+				UILevelInfo levelInfo = UIManager.Instance.GetPanel(UIType.LevelInfo).GetComponent<UILevelInfo>();
 				levelInfo.ClosePanel();
 			}
 			else
