@@ -59,24 +59,22 @@ namespace UnityEngine.UI
             {
                 case GradientType.Horizontal:
                     {
-                        // On the horizontal branch these hold X bounds despite the Y in their
-                        // names.
-                        float minY = vertexList[0].position.x;
-                        float maxY = vertexList[0].position.x;
+                        float minX = vertexList[0].position.x;
+                        float maxX = vertexList[0].position.x;
 
                         float curPos = 0;
                         for (int i = nCount - 1; i >= 1; --i)
                         {
                             curPos = vertexList[i].position.x;
-                            if (curPos > maxY)
-                                maxY = curPos;
-                            else if (curPos < minY)
-                                minY = curPos;
+                            if (curPos > maxX)
+                                maxX = curPos;
+                            else if (curPos < minX)
+                                minX = curPos;
                         }
 
                         // If every vertex shares one X the width is zero and this becomes
                         // infinity.
-                        float invH = 1.0f / (maxY - minY);
+                        float invW = 1.0f / (maxX - minX);
 
                         UIVertex vertex = new UIVertex();
                         for (int i = 0; i < helper.currentVertCount; ++i)
@@ -84,7 +82,7 @@ namespace UnityEngine.UI
                             helper.PopulateUIVertex(ref vertex, i);
                             // Maps position to 0..1 across the mesh; for minX 0 and maxX 200 a
                             // vertex at 50 samples 0.25 before the offset.
-                            vertex.color = BlendColor(vertex.color, EffectGradient.Evaluate((vertex.position.x - minY) * invH - Offset));
+                            vertex.color = BlendColor(vertex.color, EffectGradient.Evaluate((vertex.position.x - minX) * invW - Offset));
                             helper.SetUIVertex(vertex, i);
                         }
                     }
