@@ -200,7 +200,7 @@ public class UISelectLevel : MonoBehaviour
 
 		// The 530 step has to match the page spacing in the layout, or pages drift off centre
 		// after a few swipes.
-		newPosition.x += deltaX < 0 ? -530 : 530;
+		newPosition.x += deltaX < 0 ? -smallLevelContentPositionInterval : smallLevelContentPositionInterval;
 		smallLevelGroupContent.GetComponent<RectTransform>().DOLocalMove(newPosition, 0.3f).SetEase(Ease.Linear).onComplete = () =>
 		{
 			inDrag = false;
@@ -323,7 +323,7 @@ public class UISelectLevel : MonoBehaviour
 					continue;
 				}
 				GameObject levelItem = Instantiate(uiLevelItemPrefabNew, page);
-				levelItem.GetComponent<UILevelItem2>().Set(curLevelGroupIndex * 3 * 16 + j * 16 + i + 1);
+				levelItem.GetComponent<UILevelItem2>().Set(curNum);
 				levelItem.GetComponent<EXButton>().DragCallback += OnSmallLevelGroupDrag;
 				levelItems.Add(levelItem.GetComponent<UILevelItem2>());
 			}
@@ -369,7 +369,7 @@ public class UISelectLevel : MonoBehaviour
 		inDrag = true;
 
 		Vector3 newPosition = levelGroupContent.GetComponent<RectTransform>().localPosition;
-		newPosition.x += deltaX < 0 ? -530 : 530;
+		newPosition.x += deltaX < 0 ? -bigLevelContentPositionInterval : bigLevelContentPositionInterval;
 		levelGroupContent.GetComponent<RectTransform>().DOLocalMove(newPosition, 0.3f).SetEase(Ease.Linear).onComplete = () =>
 		{
 			inDrag = false;
@@ -508,7 +508,7 @@ public class UISelectLevel : MonoBehaviour
 						continue;
 					}
 					GameObject levelItem = Instantiate(uiLevelItemPrefabNew, page);
-					levelItem.GetComponent<UILevelItem2>().Set(curLevelGroupIndex * 3 * 16 + j * 16 + i + 1);
+					levelItem.GetComponent<UILevelItem2>().Set(curNum);
 					levelItem.GetComponent<EXButton>().DragCallback += OnSmallLevelGroupDrag;
 					levelItems.Add(levelItem.GetComponent<UILevelItem2>());
 				}
@@ -526,7 +526,7 @@ public class UISelectLevel : MonoBehaviour
 
 	void InstantiateLevelItems()
 	{
-		for (int i = 0; i < 300; i++)
+		for (int i = 0; i < GameDataManager.Instance.totalLevelNum; i++)
 		{
 			GameObject levelItem = Instantiate(levelItemPrefab, levelItemContainer);
 			levelItem.GetComponentInChildren<Text>().text = (i + 1) + "";
