@@ -138,7 +138,7 @@ public class LevelSelectSceneController : MonoBehaviour
     {
         var currentLevel = LevelLoader.Instance.level;
         // Level 300 and above never advance.
-        if (currentLevel >= 300)
+        if (currentLevel >= GameDataManager.Instance.totalLevelNum)
         {
             return;
         }
