@@ -49,8 +49,7 @@ public class UIBoosterItem : MonoBehaviour
 
     void OnBuy()
     {
-        Booster boosterScript = FindObjectOfType<Booster>();
-        boosterScript.buyPropsUI.Show(boosterType);
+        FindObjectOfType<Booster>().buyPropsUI.Show(boosterType);
     }
 
     /// <summary>
