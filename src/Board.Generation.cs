@@ -11,11 +11,10 @@ public partial class Board : MonoBehaviour
 		// Collects the fruit items that may be turned into pre-picked power-ups. Breakers,
 		// tutorial help points and the help-magic cell are excluded so that scripted hints keep
 		// their item.
-		List<Item> list = GetListItem();
 		List<Item> itemCanChange = new List<Item>();
-		foreach (Item item in list)
+		foreach (Item item in GetListItem())
 		{
-			if (!(item == null) && !(item.node == null) && item.IsFruit())
+			if (item != null && item.node != null && item.IsFruit())
 			{
 				if (item.IsBreaker())
 				{
@@ -44,16 +43,15 @@ public partial class Board : MonoBehaviour
 				{
 					break;
 				}
-				int index = UnityEngine.Random.Range(0, itemCanChange.Count);
-				Item item = itemCanChange[index];
+				Item item = itemCanChange[UnityEngine.Random.Range(0, itemCanChange.Count)];
 				// A coin flip between horizontal and vertical. The value is only read for the
 				// col/row power-up.
-				int index2 = UnityEngine.Random.Range(0, 2);
+				int rowOrColumn = UnityEngine.Random.Range(0, 2);
 				if (magicSelectList[i] == 0)
 				{
 					AndroidSDKManager.Instance.Use("prop_pre_colrow");
 					AudioManager.Instance.PlaySoundCreate();
-					item.Next = ((index2 != 0) ? item.GetRowBreaker(item.type) : item.GetColumnBreaker(item.type));
+					item.Next = ((rowOrColumn != 0) ? item.GetRowBreaker(item.type) : item.GetColumnBreaker(item.type));
 					GameDataManager.Instance.GameBeforeItemColRowBreaker--;
 				}
 				else if (1 == magicSelectList[i])
