@@ -277,19 +277,19 @@ public partial class Board : MonoBehaviour
 			for (int j = 0; j < column; j++)
 			{
 				int index = i * column + j;
-				GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/PlayScene/Node"), base.transform) as GameObject;
-				gameObject.transform.localPosition = NodeLocalPosition(i, j);
+				GameObject nodeGo = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/PlayScene/Node"), base.transform) as GameObject;
+				nodeGo.transform.localPosition = NodeLocalPosition(i, j);
 				// Node index is row-major: index = i * column + j, so at column 9 the node at (2,
 				// 3) is "Node 21" and sits at nodes[21].
-				gameObject.name = "Node " + index;
-				gameObject.GetComponent<Node>().board = this;
-				gameObject.GetComponent<Node>().i = i;
-				gameObject.GetComponent<Node>().j = j;
-				nodes.Add(gameObject.GetComponent<Node>());
-				GameObject gameObject2 = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/PlayScene/NodeBlurMask"), gameObject.transform) as GameObject;
-				gameObject2.transform.localPosition = Vector3.zero;
-				gameObject2.transform.Find("Sprite").GetComponent<SpriteRenderer>().sortingOrder = 2;
-				gameObject.GetComponent<Node>().goBlur = gameObject2;
+				nodeGo.name = "Node " + index;
+				nodeGo.GetComponent<Node>().board = this;
+				nodeGo.GetComponent<Node>().i = i;
+				nodeGo.GetComponent<Node>().j = j;
+				nodes.Add(nodeGo.GetComponent<Node>());
+				GameObject blurGo = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/PlayScene/NodeBlurMask"), nodeGo.transform) as GameObject;
+				blurGo.transform.localPosition = Vector3.zero;
+				blurGo.transform.Find("Sprite").GetComponent<SpriteRenderer>().sortingOrder = 2;
+				nodeGo.GetComponent<Node>().goBlur = blurGo;
 			}
 		}
 		// Layer order matters. Bars, jelly and footcloth exist before roads, so a road can strip
