@@ -326,51 +326,51 @@ public partial class Board : MonoBehaviour
 				{
 					continue;
 				}
-				GameObject gameObject = ResourceManager.CreateSprite("Textures/map/map_exit", node.transform, 5);
+				GameObject exitSymbol = ResourceManager.CreateSprite("Textures/map/map_exit", node.transform, 5);
 				// The marker sits 0.7 units below the cell centre and bobs up 0.1 units while
 				// fading between full opacity and 0.7 in an endless loop.
-				Vector3 vector = -Vector3.up * 0.7f;
-				gameObject.transform.localPosition = vector;
-				gameObject.transform.DOLocalMove(vector + Vector3.up * 0.1f, 0.8f).SetEase(Ease.OutSine).SetLoops(-1, LoopType.Yoyo);
-				gameObject.GetComponent<SpriteRenderer>().DOFade(0.7f, 0.8f).SetLoops(-1, LoopType.Yoyo);
+				Vector3 offset = -Vector3.up * 0.7f;
+				exitSymbol.transform.localPosition = offset;
+				exitSymbol.transform.DOLocalMove(offset + Vector3.up * 0.1f, 0.8f).SetEase(Ease.OutSine).SetLoops(-1, LoopType.Yoyo);
+				exitSymbol.GetComponent<SpriteRenderer>().DOFade(0.7f, 0.8f).SetLoops(-1, LoopType.Yoyo);
 				if (instance.mapExitData == null || this.LevelLoader.mapExitData.Count <= 0)
 				{
-					map_exit_symbols.Add(gameObject);
+					map_exit_symbols.Add(exitSymbol);
 				}
 				else if (instance.mapExitData.Contains(new Vector2(node.i, node.j)))
 				{
-					map_exit_symbols.Add(gameObject);
+					map_exit_symbols.Add(exitSymbol);
 				}
 				else
 				{
-					UnityEngine.Object.Destroy(gameObject);
+					UnityEngine.Object.Destroy(exitSymbol);
 				}
 			}
 			return;
 		}
 		for (int j = 0; j < instance.mapExitData.Count; j++)
 		{
-			Node node2 = GetNode((int)instance.mapExitData[j].x, (int)instance.mapExitData[j].y);
-			if (!node2.CanStoreItem())
+			Node node = GetNode((int)instance.mapExitData[j].x, (int)instance.mapExitData[j].y);
+			if (!node.CanStoreItem())
 			{
 				continue;
 			}
-			GameObject gameObject2 = ResourceManager.CreateSprite("Textures/map/map_exit", node2.transform, 5);
-			Vector3 vector2 = -Vector3.up * 0.7f;
-			gameObject2.transform.localPosition = vector2;
-			gameObject2.transform.DOLocalMove(vector2 + Vector3.up * 0.1f, 0.8f).SetEase(Ease.OutSine).SetLoops(-1, LoopType.Yoyo);
-			gameObject2.GetComponent<SpriteRenderer>().DOFade(0.7f, 0.8f).SetLoops(-1, LoopType.Yoyo);
+			GameObject exitSymbol = ResourceManager.CreateSprite("Textures/map/map_exit", node.transform, 5);
+			Vector3 offset = -Vector3.up * 0.7f;
+			exitSymbol.transform.localPosition = offset;
+			exitSymbol.transform.DOLocalMove(offset + Vector3.up * 0.1f, 0.8f).SetEase(Ease.OutSine).SetLoops(-1, LoopType.Yoyo);
+			exitSymbol.GetComponent<SpriteRenderer>().DOFade(0.7f, 0.8f).SetLoops(-1, LoopType.Yoyo);
 			if (instance.mapExitData == null || this.LevelLoader.mapExitData.Count <= 0)
 			{
-				map_exit_symbols.Add(gameObject2);
+				map_exit_symbols.Add(exitSymbol);
 			}
-			else if (instance.mapExitData.Contains(new Vector2(node2.i, node2.j)))
+			else if (instance.mapExitData.Contains(new Vector2(node.i, node.j)))
 			{
-				map_exit_symbols.Add(gameObject2);
+				map_exit_symbols.Add(exitSymbol);
 			}
 			else
 			{
-				UnityEngine.Object.Destroy(gameObject2);
+				UnityEngine.Object.Destroy(exitSymbol);
 			}
 		}
 	}
