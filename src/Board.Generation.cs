@@ -379,125 +379,121 @@ public partial class Board : MonoBehaviour
 	{
 		// Each road is a closed loop of cells. The neighbours of the first and last cells wrap
 		// around to the other end of the list.
-		List<List<Vector2>> list = LevelLoader.Instance.roadData;
-		if (list == null || list.Count <= 0)
+		List<List<Vector2>> roadData = LevelLoader.Instance.roadData;
+		if (roadData == null || roadData.Count <= 0)
 		{
 			return;
 		}
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < roadData.Count; i++)
 		{
-			List<Vector2> list2 = list[i];
-			List<Node> list3 = new List<Node>();
+			List<Vector2> road = roadData[i];
+			List<Node> roadNodes = new List<Node>();
 			try
 			{
-				for (int j = 0; j < list2.Count; j++)
+				for (int j = 0; j < road.Count; j++)
 				{
-					int num = (int)list2[j].x;
-					int num2 = (int)list2[j].y;
-					Node node = GetNode(num, num2);
-					list3.Add(node);
+					Node node = GetNode((int)road[j].x, (int)road[j].y);
+					roadNodes.Add(node);
 					// Road cells cannot carry jelly, so any jelly already generated on them is
 					// removed.
-					if ((bool)node.jelly)
+					if (node.jelly)
 					{
 						UnityEngine.Object.Destroy(node.jelly.gameObject);
 						node.jelly = null;
 					}
-					Node node2 = null;
-					Node node3 = null;
-					node2 = ((j != 0) ? GetNode((int)list2[j - 1].x, (int)list2[j - 1].y) : GetNode((int)list2[list2.Count - 1].x, (int)list2[list2.Count - 1].y));
-					node3 = ((j != list2.Count - 1) ? GetNode((int)list2[j + 1].x, (int)list2[j + 1].y) : GetNode((int)list2[0].x, (int)list2[0].y));
-					GameObject gameObject = null;
+					Node previous = ((j != 0) ? GetNode((int)road[j - 1].x, (int)road[j - 1].y) : GetNode((int)road[road.Count - 1].x, (int)road[road.Count - 1].y));
+					Node next = ((j != road.Count - 1) ? GetNode((int)road[j + 1].x, (int)road[j + 1].y) : GetNode((int)road[0].x, (int)road[0].y));
+					GameObject roadSprite = null;
 					// The previous and next cells are in the same column, so this is a straight
 					// piece. It is rotated 90° or 270° depending on the direction of travel.
-					if (node.j == node2.j && node.j == node3.j)
+					if (node.j == previous.j && node.j == next.j)
 					{
-						gameObject = ResourceManager.CreateSprite("Textures/map/map_road_bar", node.transform, 2);
-						if (node3.i < node2.i)
+						roadSprite = ResourceManager.CreateSprite("Textures/map/map_road_bar", node.transform, 2);
+						if (next.i < previous.i)
 						{
-							gameObject.transform.Rotate(Vector3.forward, 270f);
+							roadSprite.transform.Rotate(Vector3.forward, 270f);
 						}
 						else
 						{
-							gameObject.transform.Rotate(Vector3.forward, 90f);
+							roadSprite.transform.Rotate(Vector3.forward, 90f);
 						}
 					}
-					else if (node.i == node2.i && node.i == node3.i)
+					else if (node.i == previous.i && node.i == next.i)
 					{
-						gameObject = ResourceManager.CreateSprite("Textures/map/map_road_bar", node.transform, 2);
-						if (node3.j > node2.j)
+						roadSprite = ResourceManager.CreateSprite("Textures/map/map_road_bar", node.transform, 2);
+						if (next.j > previous.j)
 						{
-							gameObject.transform.Rotate(Vector3.forward, 180f);
+							roadSprite.transform.Rotate(Vector3.forward, 180f);
 						}
 					}
-					else if (node.j == node2.j && node.i == node3.i)
+					else if (node.j == previous.j && node.i == next.i)
 					{
-						gameObject = ResourceManager.CreateSprite("Textures/map/map_road_angle", node.transform, 2);
-						if (node2.i > node.i)
+						roadSprite = ResourceManager.CreateSprite("Textures/map/map_road_angle", node.transform, 2);
+						if (previous.i > node.i)
 						{
-							if (node.j < node3.j)
+							if (node.j < next.j)
 							{
-								gameObject.transform.Rotate(Vector3.forward, 180f);
+								roadSprite.transform.Rotate(Vector3.forward, 180f);
 							}
 							else
 							{
-								gameObject.transform.Rotate(Vector3.forward, 90f);
+								roadSprite.transform.Rotate(Vector3.forward, 90f);
 							}
 						}
-						else if (node.j < node3.j)
+						else if (node.j < next.j)
 						{
-							gameObject.transform.Rotate(Vector3.forward, 270f);
+							roadSprite.transform.Rotate(Vector3.forward, 270f);
 						}
 					}
-					else if (node.i == node2.i && node.j == node3.j)
+					else if (node.i == previous.i && node.j == next.j)
 					{
-						gameObject = ResourceManager.CreateSprite("Textures/map/map_road_angle", node.transform, 2);
-						if (node3.i > node.i)
+						roadSprite = ResourceManager.CreateSprite("Textures/map/map_road_angle", node.transform, 2);
+						if (next.i > node.i)
 						{
-							if (node2.j > node.j)
+							if (previous.j > node.j)
 							{
-								gameObject.transform.Rotate(Vector3.forward, 180f);
+								roadSprite.transform.Rotate(Vector3.forward, 180f);
 							}
 							else
 							{
-								gameObject.transform.Rotate(Vector3.forward, 90f);
+								roadSprite.transform.Rotate(Vector3.forward, 90f);
 							}
 						}
-						else if (node3.i < node.i && node2.j > node.j)
+						else if (next.i < node.i && previous.j > node.j)
 						{
-							gameObject.transform.Rotate(Vector3.forward, 270f);
+							roadSprite.transform.Rotate(Vector3.forward, 270f);
 						}
 					}
 					else if (j == 0)
 					{
-						gameObject = ResourceManager.CreateSprite("Textures/map/map_road_bar", node.transform, 2);
-						if (node3.j == node.j)
+						roadSprite = ResourceManager.CreateSprite("Textures/map/map_road_bar", node.transform, 2);
+						if (next.j == node.j)
 						{
-							gameObject.transform.Rotate(Vector3.forward, 90f);
+							roadSprite.transform.Rotate(Vector3.forward, 90f);
 						}
-						else if (node3.j > node.j)
+						else if (next.j > node.j)
 						{
-							gameObject.transform.Rotate(Vector3.forward, 180f);
-						}
-					}
-					else if (j == list2.Count - 1)
-					{
-						gameObject = ResourceManager.CreateSprite("Textures/map/map_road_bar", node.transform, 2);
-						if (node3.j == node.j)
-						{
-							gameObject.transform.Rotate(Vector3.forward, 90f);
-						}
-						else if (node2.j < node.j)
-						{
-							gameObject.transform.Rotate(Vector3.forward, 180f);
+							roadSprite.transform.Rotate(Vector3.forward, 180f);
 						}
 					}
-					if (gameObject != null)
+					else if (j == road.Count - 1)
 					{
-						gameObject.transform.localPosition = Vector3.zero;
+						roadSprite = ResourceManager.CreateSprite("Textures/map/map_road_bar", node.transform, 2);
+						if (next.j == node.j)
+						{
+							roadSprite.transform.Rotate(Vector3.forward, 90f);
+						}
+						else if (previous.j < node.j)
+						{
+							roadSprite.transform.Rotate(Vector3.forward, 180f);
+						}
+					}
+					if (roadSprite != null)
+					{
+						roadSprite.transform.localPosition = Vector3.zero;
 					}
 				}
-				roads.Add(list3);
+				roads.Add(roadNodes);
 			}
 			catch (Exception)
 			{
