@@ -525,10 +525,10 @@ public partial class Board : MonoBehaviour
 			{
 				continue;
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Items/footcloth"), node.transform) as GameObject;
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.GetComponent<SpriteRenderer>().sortingOrder = 1;
-			node.footcloth = gameObject.AddComponent<Footcloth>();
+			GameObject footclothGo = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Items/footcloth"), node.transform) as GameObject;
+			footclothGo.transform.localPosition = Vector3.zero;
+			footclothGo.GetComponent<SpriteRenderer>().sortingOrder = 1;
+			node.footcloth = footclothGo.AddComponent<Footcloth>();
 		}
 	}
 
@@ -539,59 +539,59 @@ public partial class Board : MonoBehaviour
 		{
 			return;
 		}
-		GameObject original = Resources.Load("Prefabs/PlayScene/map_bar_d0") as GameObject;
-		GameObject original2 = Resources.Load("Prefabs/PlayScene/map_bar_d1") as GameObject;
+		GameObject leftRightBarPrefab = Resources.Load("Prefabs/PlayScene/map_bar_d0") as GameObject;
+		GameObject topBottomBarPrefab = Resources.Load("Prefabs/PlayScene/map_bar_d1") as GameObject;
 		for (int i = 0; i < barData.Count; i++)
 		{
 			// Each bar entry is a pair of adjacent cells. The bar is drawn at the midpoint between
 			// them and marks the facing sides of both cells.
-			Vector2 vector = barData[i][0];
-			Vector2 vector2 = barData[i][1];
-			Node node = GetNode((int)vector.x, (int)vector.y);
-			Node node2 = GetNode((int)vector2.x, (int)vector2.y);
-			Vector3 position = node.cacheTransform.position + (node2.cacheTransform.position - node.cacheTransform.position) / 2f;
+			Vector2 first = barData[i][0];
+			Vector2 second = barData[i][1];
+			Node firstNode = GetNode((int)first.x, (int)first.y);
+			Node secondNode = GetNode((int)second.x, (int)second.y);
+			Vector3 position = firstNode.cacheTransform.position + (secondNode.cacheTransform.position - firstNode.cacheTransform.position) / 2f;
 			position.z = 0f;
-			GameObject gameObject = null;
-			if (!node.CanStoreItem() || !node2.CanStoreItem())
+			GameObject bar = null;
+			if (!firstNode.CanStoreItem() || !secondNode.CanStoreItem())
 			{
 				continue;
 			}
 			// Same x means a horizontal neighbour, so the cells get left and right bars. Otherwise
 			// they are vertical neighbours and get top and bottom bars.
-			if (vector.x == vector2.x)
+			if (first.x == second.x)
 			{
-				gameObject = UnityEngine.Object.Instantiate(original, position, Quaternion.identity, base.transform);
-				if (vector.y < vector2.y)
+				bar = UnityEngine.Object.Instantiate(leftRightBarPrefab, position, Quaternion.identity, base.transform);
+				if (first.y < second.y)
 				{
-					node.rightBar = true;
-					node2.leftBar = true;
+					firstNode.rightBar = true;
+					secondNode.leftBar = true;
 				}
 				else
 				{
-					node.leftBar = true;
-					node2.rightBar = true;
+					firstNode.leftBar = true;
+					secondNode.rightBar = true;
 				}
 			}
 			else
 			{
-				gameObject = UnityEngine.Object.Instantiate(original2, position, Quaternion.identity, base.transform);
-				if (vector.x < vector2.x)
+				bar = UnityEngine.Object.Instantiate(topBottomBarPrefab, position, Quaternion.identity, base.transform);
+				if (first.x < second.x)
 				{
-					node.bottomBar = true;
-					node2.topBar = true;
+					firstNode.bottomBar = true;
+					secondNode.topBar = true;
 				}
 				else
 				{
-					node.topBar = true;
-					node2.bottomBar = true;
+					firstNode.topBar = true;
+					secondNode.bottomBar = true;
 				}
 			}
-			if (gameObject != null)
+			if (bar != null)
 			{
-				gameObject.GetComponent<SpriteRenderer>().sortingOrder = 3;
-				Vector3 localPosition = gameObject.transform.localPosition;
+				bar.GetComponent<SpriteRenderer>().sortingOrder = 3;
+				Vector3 localPosition = bar.transform.localPosition;
 				localPosition.z = 0f;
-				gameObject.transform.localPosition = localPosition;
+				bar.transform.localPosition = localPosition;
 			}
 		}
 	}
