@@ -598,8 +598,8 @@ public partial class Board : MonoBehaviour
 
 	private void GenerateBearLayer()
 	{
-		List<TargetBearData> list = LevelLoader.Instance.bearLayerData;
-		if (list == null || list.Count <= 0)
+		List<TargetBearData> bears = LevelLoader.Instance.bearLayerData;
+		if (bears == null || bears.Count <= 0)
 		{
 			return;
 		}
@@ -607,19 +607,19 @@ public partial class Board : MonoBehaviour
 		{
 			for (int j = 0; j < Column; j++)
 			{
-				int num = NodeOrder(i, j);
-				if (num >= list.Count)
+				int order = NodeOrder(i, j);
+				if (order >= bears.Count)
 				{
 					return;
 				}
-				Vector2 zero = Vector2.zero;
-				GameObject gameObject = null;
+				Vector2 size = Vector2.zero;
+				GameObject bear = null;
 				try
 				{
 					// Letters give the bear's footprint as (rows, cols). For example, "b" covers 2
 					// rows by 4 cols and "i" covers 4 rows by 2 cols. "0" to "2" and unknown types
 					// produce no bear.
-					switch (list[num].type.ToLower())
+					switch (bears[order].type.ToLower())
 					{
 					default:
 						continue;
@@ -628,28 +628,28 @@ public partial class Board : MonoBehaviour
 					case "2":
 						break;
 					case "a":
-						zero = new Vector2(1f, 2f);
+						size = new Vector2(1f, 2f);
 						break;
 					case "b":
-						zero = new Vector2(2f, 4f);
+						size = new Vector2(2f, 4f);
 						break;
 					case "c":
-						zero = new Vector2(3f, 6f);
+						size = new Vector2(3f, 6f);
 						break;
 					case "d":
-						zero = new Vector2(4f, 8f);
+						size = new Vector2(4f, 8f);
 						break;
 					case "h":
-						zero = new Vector2(2f, 1f);
+						size = new Vector2(2f, 1f);
 						break;
 					case "i":
-						zero = new Vector2(4f, 2f);
+						size = new Vector2(4f, 2f);
 						break;
 					case "j":
-						zero = new Vector2(6f, 3f);
+						size = new Vector2(6f, 3f);
 						break;
 					case "k":
-						zero = new Vector2(8f, 4f);
+						size = new Vector2(8f, 4f);
 						break;
 					}
 				}
@@ -657,32 +657,32 @@ public partial class Board : MonoBehaviour
 				{
 					throw;
 				}
-				if (!(zero != Vector2.zero))
+				if (size == Vector2.zero)
 				{
 					continue;
 				}
-				list[num].nodes = new List<Node>();
-				bool flag = false;
+				bears[order].nodes = new List<Node>();
+				bool offBoard = false;
 				// The bear covers cells upward in i, from row i down to row i-k, and rightward in
 				// j. If any of those cells falls off the board, the whole footprint is cleared.
-				for (int k = 0; k < zero.x; k++)
+				for (int k = 0; k < size.x; k++)
 				{
-					if (flag)
+					if (offBoard)
 					{
 						break;
 					}
-					for (int l = 0; l < zero.y; l++)
+					for (int l = 0; l < size.y; l++)
 					{
 						Node node = GetNode(i - k, j + l);
 						if (node != null && (node.jelly != null || !node.CanStoreItem()))
 						{
-							list[num].nodes.Add(GetNode(i - k, j + l));
+							bears[order].nodes.Add(GetNode(i - k, j + l));
 							continue;
 						}
 						if (node == null)
 						{
-							list[num].nodes.Clear();
-							flag = true;
+							bears[order].nodes.Clear();
+							offBoard = true;
 							break;
 						}
 					}
@@ -690,40 +690,40 @@ public partial class Board : MonoBehaviour
 				System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex("^[A-Za-z]$");
 				// A lettered bear that got no cells, or that covers a cell unable to hold items,
 				// is dropped. The Bear target count is reduced by one to match.
-				if ((Util.IsNullOrEmpty(list[num].nodes) || list[num].nodes.Find((Node a) => !a.CanStoreItem()) != null) && regex.IsMatch(list[num].type))
+				if ((Util.IsNullOrEmpty(bears[order].nodes) || bears[order].nodes.Find((Node a) => !a.CanStoreItem()) != null) && regex.IsMatch(bears[order].type))
 				{
-					list[num].type = "0";
+					bears[order].type = "0";
 					GameTarget gameTarget = LevelLoader.Instance.gameTargetData.Find((GameTarget a) => a.type == TargetType.Bear);
 					gameTarget.amount--;
 				}
 				else
 				{
-					gameObject = UnityEngine.Object.Instantiate(
+					bear = UnityEngine.Object.Instantiate(
 						(GameObject)ResMgr.GetInstance().LoadAssetSync(
 							"Prefabs/JellyBear/jellybear"), 
 						base.transform);
 
 					// The sprite is authored wide. A tall footprint has its axes swapped through
 					// scaling and is then rotated 90°.
-					if (zero.x < zero.y)
+					if (size.x < size.y)
 					{
-						gameObject.transform.localScale = new Vector3(bearScale.x * zero.x, bearScale.y * zero.y, 1f);
-						gameObject.transform.Rotate(Vector3.forward, 90f);
+						bear.transform.localScale = new Vector3(bearScale.x * size.x, bearScale.y * size.y, 1f);
+						bear.transform.Rotate(Vector3.forward, 90f);
 					}
 					else
 					{
-						gameObject.transform.localScale = new Vector3(bearScale.x * zero.y, bearScale.y * zero.x, 1f);
+						bear.transform.localScale = new Vector3(bearScale.x * size.y, bearScale.y * size.x, 1f);
 					}
 					// Centres the bear over its footprint. For a 2×4 bear the offset is (1.5, 0.5)
 					// node sizes from the anchor cell.
-					gameObject.transform.position = Vector3.forward * 9f + GetNode(i, j).transform.position + new Vector3(zero.y / 2f * nodeSize - 0.5f * nodeSize, zero.x / 2f * nodeSize - 0.5f * nodeSize, 0f);
-					if (gameObject != null && (bool)gameObject.GetComponent<SpriteRenderer>())
+					bear.transform.position = Vector3.forward * 9f + GetNode(i, j).transform.position + new Vector3(size.y / 2f * nodeSize - 0.5f * nodeSize, size.x / 2f * nodeSize - 0.5f * nodeSize, 0f);
+					if (bear != null && bear.GetComponent<SpriteRenderer>())
 					{
-						SpriteRenderer component = gameObject.GetComponent<SpriteRenderer>();
-						component.sortingLayerName = "Default";
-						component.sortingOrder = 1;
+						SpriteRenderer sr = bear.GetComponent<SpriteRenderer>();
+						sr.sortingLayerName = "Default";
+						sr.sortingOrder = 1;
 					}
-					list[num].bearGameObject = gameObject;
+					bears[order].bearGameObject = bear;
 				}
 			}
 		}
