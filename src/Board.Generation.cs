@@ -739,41 +739,41 @@ public partial class Board : MonoBehaviour
 		{
 			for (int j = 0; j < Column; j++)
 			{
-				int num = NodeOrder(i, j);
-				TileType tileType = LevelLoader.Instance.tileLayerData[num];
-				if (LevelLoader.Instance.tileLayerData[num] == TileType.None || tileType == TileType.PassThrough)
+				int order = NodeOrder(i, j);
+				TileType tileType = LevelLoader.Instance.tileLayerData[order];
+				if (LevelLoader.Instance.tileLayerData[order] == TileType.None || tileType == TileType.PassThrough)
 				{
 					continue;
 				}
 				Node node = GetNode(i, j);
 				// Oil is only placed under bombs, cookies, breakers and butterflies. Other cells
 				// skip it even when oil data is present.
-				if (!(node.item != null) || (!node.item.IsTimebomb() && !node.item.IsCookie() && !node.item.IsBombBreaker() && !node.item.IsColOrRowBreaker() && !node.item.IsButterfly() && !node.item.IsRainbowBreaker()))
+				if (node.item == null || (!node.item.IsTimebomb() && !node.item.IsCookie() && !node.item.IsBombBreaker() && !node.item.IsColOrRowBreaker() && !node.item.IsButterfly() && !node.item.IsRainbowBreaker()))
 				{
 					continue;
 				}
-				GameObject gameObject = null;
-				switch (LevelLoader.Instance.oilLayerData[num])
+				GameObject oilGo = null;
+				switch (LevelLoader.Instance.oilLayerData[order])
 				{
 				case OilType.Oil1:
-					gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Items/Oil1")) as GameObject;
+					oilGo = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Items/Oil1")) as GameObject;
 					break;
 				case OilType.Oil2:
-					gameObject = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Items/Oil2")) as GameObject;
+					oilGo = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Items/Oil2")) as GameObject;
 					break;
 				}
-				if (gameObject != null)
+				if (oilGo != null)
 				{
-					gameObject.transform.SetParent(nodes[num].transform);
-					gameObject.name = "Oil";
-					gameObject.transform.localPosition = Vector3.zero;
-					node.oil = gameObject.GetComponent<Oil>();
-					gameObject.GetComponent<Oil>().type = LevelLoader.Instance.oilLayerData[num];
-					if (gameObject != null && (bool)gameObject.GetComponent<SpriteRenderer>())
+					oilGo.transform.SetParent(nodes[order].transform);
+					oilGo.name = "Oil";
+					oilGo.transform.localPosition = Vector3.zero;
+					node.oil = oilGo.GetComponent<Oil>();
+					oilGo.GetComponent<Oil>().type = LevelLoader.Instance.oilLayerData[order];
+					if (oilGo != null && oilGo.GetComponent<SpriteRenderer>())
 					{
-						SpriteRenderer component = gameObject.GetComponent<SpriteRenderer>();
-						component.sortingLayerName = "Default";
-						component.sortingOrder = 10;
+						SpriteRenderer sr = oilGo.GetComponent<SpriteRenderer>();
+						sr.sortingLayerName = "Default";
+						sr.sortingOrder = 10;
 					}
 				}
 			}
@@ -784,14 +784,12 @@ public partial class Board : MonoBehaviour
 		{
 			return;
 		}
-		GameTarget item = LevelLoader.Instance.gameTargetData.Find((GameTarget a) => a.type == TargetType.Oil);
-		LevelLoader.Instance.gameTargetData.Remove(item);
-		List<Node> list = nodes.FindAll((Node a) => a.oil != null);
-		if (!Util.IsNullOrEmpty(list))
+		GameTarget oilTarget = LevelLoader.Instance.gameTargetData.Find((GameTarget a) => a.type == TargetType.Oil);
+		LevelLoader.Instance.gameTargetData.Remove(oilTarget);
+		List<Node> oilNodes = nodes.FindAll((Node a) => a.oil != null);
+		if (!Util.IsNullOrEmpty(oilNodes))
 		{
-			int amount = 0;
-			amount = list.Count;
-			LevelLoader.Instance.gameTargetData.Add(new GameTarget(TargetType.Oil, -1, amount, "Prefabs/Items/Oil1"));
+			LevelLoader.Instance.gameTargetData.Add(new GameTarget(TargetType.Oil, -1, oilNodes.Count, "Prefabs/Items/Oil1"));
 		}
 	}
 }
