@@ -527,7 +527,7 @@ public partial class Board : MonoBehaviour
 			}
 			GameObject footclothGo = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Items/footcloth"), node.transform) as GameObject;
 			footclothGo.transform.localPosition = Vector3.zero;
-			footclothGo.GetComponent<SpriteRenderer>().sortingOrder = 1;
+			footclothGo.GetComponent<SpriteRenderer>().sortingOrder = SortingOrders.S_Footcloth;
 			node.footcloth = footclothGo.AddComponent<Footcloth>();
 		}
 	}
@@ -773,7 +773,7 @@ public partial class Board : MonoBehaviour
 					{
 						SpriteRenderer sr = oilGo.GetComponent<SpriteRenderer>();
 						sr.sortingLayerName = "Default";
-						sr.sortingOrder = 10;
+						sr.sortingOrder = SortingOrders.S_Oil;
 					}
 				}
 			}

@@ -63,7 +63,7 @@ public partial class Board : MonoBehaviour
                             sr.sortingLayerName = "Default";
                             // The sorting orders stack the layers: tiles at 0, jelly at 2 and
                             // locks at 11, so a lock draws over the piece beneath it.
-                            sr.sortingOrder = 11;
+                            sr.sortingOrder = SortingOrders.S_Lock;
                         }
                     }
                 }
@@ -190,7 +190,7 @@ public partial class Board : MonoBehaviour
                 {
                     // The sprite name is built from the layer number, so each layer count needs a
                     // matching texture.
-                    var oilGo = ResourceManager.CreateSprite("Textures/symbol/moveoil" + infos[i].movableOil.layerNumber, item.transform, 9);
+                    var oilGo = ResourceManager.CreateSprite("Textures/symbol/moveoil" + infos[i].movableOil.layerNumber, item.transform, SortingOrders.S_Moveoil);
                     MovableOil mo = oilGo.AddComponent<MovableOil>();
                     mo.layerNumber = infos[i].movableOil.layerNumber;
                     item.movableOil = mo;
