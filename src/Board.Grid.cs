@@ -386,15 +386,15 @@ public partial class Board : MonoBehaviour
 
     public List<Item> GetListItem()
     {
-        var tmp = new List<Item>();
+        var items = new List<Item>();
         foreach (var node in nodes)
         {
             if (node != null)
             {
-                tmp.Add(node.item);
+                items.Add(node.item);
             }
         }
-        return tmp;
+        return items;
     }
 
     public List<Node> GetNodes()
@@ -658,13 +658,13 @@ public partial class Board : MonoBehaviour
         var nodeHeight = nodeSize;
         var row = LevelLoader.Instance.row;
         var column = LevelLoader.Instance.column;
-        Vector3 bottomLeftPos = Vector3.zero;
+        Vector3 topLeftPos = Vector3.zero;
         // With nodeSize 1, row 9 and column 9, the start is (-4, 4). Cell (0,0) lands at (-4, 4)
         // and cell (8,8) at (4, -4). Row i grows downward and column j grows rightward, keeping
         // the grid centred on the board origin.
-        bottomLeftPos = new Vector3(-(column - 1) * nodeWidth / 2, (row - 1) * nodeHeight / 2, 0);
-        var noddleX = bottomLeftPos.x + j * nodeWidth;
-        var noddleY = bottomLeftPos.y - i * nodeHeight;
+        topLeftPos = new Vector3(-(column - 1) * nodeWidth / 2, (row - 1) * nodeHeight / 2, 0);
+        var noddleX = topLeftPos.x + j * nodeWidth;
+        var noddleY = topLeftPos.y - i * nodeHeight;
         return new Vector3(noddleX, noddleY, 0);
     }
 
@@ -816,7 +816,7 @@ public partial class Board : MonoBehaviour
                 flyTrail.transform.DOMove(item.transform.position, duration).SetEase(easyTypeSameFlyTrail).OnComplete(()=>
                 {
                     
-                    var effectExplosion2 =
+                    var hitEffect =
                         ParticleManager.Instance.SpawnParticle("Effects/Common/effect_same_shouji", item.transform.position);
 
                     // Butterflies, timebombs and eggs are hit by the trail and destroyed later,
@@ -826,7 +826,7 @@ public partial class Board : MonoBehaviour
                         item.ChangeType(changeTo);
                     }
 
-                    Destroy(effectExplosion2, 3.5f);
+                    Destroy(hitEffect, 3.5f);
 
                     Destroy(flyTrail, 2f);
 
@@ -865,7 +865,7 @@ public partial class Board : MonoBehaviour
             {
                 item.SetToSecondBomb();
             }
-            item.Destroy(item ? true : false);
+            item.Destroy(item);
             if (item.node != null)
             {
                 item.node.Blur();
