@@ -14,7 +14,7 @@ public partial class Board : MonoBehaviour
         int maxCol = LevelLoader.Instance.column;
 
         Node selfNode = null;
-        Node tNode = null;
+        Node neighbor = null;
         // Colour is the outer loop, so any hint for colour 0 wins over one for a higher colour,
         // wherever it lies. Only colour indices 0 to 5 are searched.
         for (int colorIndex = 0; colorIndex < 6; colorIndex++) {
@@ -169,25 +169,25 @@ public partial class Board : MonoBehaviour
                     // below rely on that order.
                     int horizontalCount = 0;
                     int verticalCount = 0;
-                    tNode = null;
-                    tNode = selfNode.leftNeighbor();
-                    if (tNode != null && !GetNode(row, col).leftBar && tNode.item != null && tNode.item.Matchable() && tNode.item.color == colorIndex && selfNode.item.movableOil == null && tNode.item.movableOil == null) {
-                        hintItems.Add(tNode.item);
+                    neighbor = null;
+                    neighbor = selfNode.leftNeighbor();
+                    if (neighbor != null && !GetNode(row, col).leftBar && neighbor.item != null && neighbor.item.Matchable() && neighbor.item.color == colorIndex && selfNode.item.movableOil == null && neighbor.item.movableOil == null) {
+                        hintItems.Add(neighbor.item);
                         horizontalCount++;
                     }
-                    tNode = selfNode.RightNeighbor();
-                    if (tNode != null && !GetNode(row, col).rightBar && tNode.item != null && tNode.item.Matchable() && tNode.item.color == colorIndex && selfNode.item.movableOil == null && tNode.item.movableOil == null) {
-                        hintItems.Add(tNode.item);
+                    neighbor = selfNode.RightNeighbor();
+                    if (neighbor != null && !GetNode(row, col).rightBar && neighbor.item != null && neighbor.item.Matchable() && neighbor.item.color == colorIndex && selfNode.item.movableOil == null && neighbor.item.movableOil == null) {
+                        hintItems.Add(neighbor.item);
                         horizontalCount++;
                     }
-                    tNode = selfNode.TopNeighbor();
-                    if (tNode != null && !GetNode(row, col).topBar && tNode.item != null && tNode.item.Matchable() && tNode.item.color == colorIndex && selfNode.item.movableOil == null && tNode.item.movableOil == null) {
-                        hintItems.Add(tNode.item);
+                    neighbor = selfNode.TopNeighbor();
+                    if (neighbor != null && !GetNode(row, col).topBar && neighbor.item != null && neighbor.item.Matchable() && neighbor.item.color == colorIndex && selfNode.item.movableOil == null && neighbor.item.movableOil == null) {
+                        hintItems.Add(neighbor.item);
                         verticalCount++;
                     }
-                    tNode = selfNode.BottomNeighbor();
-                    if (tNode != null && !GetNode(row, col).bottomBar && tNode.item != null && tNode.item.Matchable() && tNode.item.color == colorIndex && selfNode.item.movableOil == null && tNode.item.movableOil == null) {
-                        hintItems.Add(tNode.item);
+                    neighbor = selfNode.BottomNeighbor();
+                    if (neighbor != null && !GetNode(row, col).bottomBar && neighbor.item != null && neighbor.item.Matchable() && neighbor.item.color == colorIndex && selfNode.item.movableOil == null && neighbor.item.movableOil == null) {
+                        hintItems.Add(neighbor.item);
                         verticalCount++;
                     }
                     // Three neighbours means one axis has two and the other has one. If vertical

@@ -776,12 +776,12 @@ public partial class Board : MonoBehaviour
         {
             int x = node.i;
             int y = node.j + i;
-            Node nodeTemp = GetNode(node.i, node.j + i);
-            if (nodeTemp != null)
+            Node lineNode = GetNode(node.i, node.j + i);
+            if (lineNode != null)
             {
-                ParticleManager.Instance.SpawnParticle(@"Effects/Common/effect_shuxiao_jianhua1", nodeTemp.WorldPosition(), null, -2f);
-                if (nodeTemp.item != null)
-                    nodeTemp.item.Destroy(false, true);
+                ParticleManager.Instance.SpawnParticle(@"Effects/Common/effect_shuxiao_jianhua1", lineNode.WorldPosition(), null, -2f);
+                if (lineNode.item != null)
+                    lineNode.item.Destroy(false, true);
             }
             else
             {
@@ -807,13 +807,13 @@ public partial class Board : MonoBehaviour
         {
             int x = node.i + i;
             int y = node.j;
-            Node nodeTemp = GetNode(node.i + i, node.j);
-            if (nodeTemp != null)
+            Node lineNode = GetNode(node.i + i, node.j);
+            if (lineNode != null)
             {
                 // Row effects are raised half a node so they don't overlap the column effects.
-                ParticleManager.Instance.SpawnParticle(@"Effects/Common/effect_hengxiao_jianhua1", nodeTemp.WorldPosition() + Vector3.up * NodeSize() / 2.0f, null, -2f);
-                if (nodeTemp.item != null)
-                    nodeTemp.item.Destroy(false, true);
+                ParticleManager.Instance.SpawnParticle(@"Effects/Common/effect_hengxiao_jianhua1", lineNode.WorldPosition() + Vector3.up * NodeSize() / 2.0f, null, -2f);
+                if (lineNode.item != null)
+                    lineNode.item.Destroy(false, true);
             }
             else
             {
