@@ -250,34 +250,33 @@ public class Item : MonoBehaviour
         }
         if (IsMonster())
         {
-            GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ResMgr.GetInstance().LoadAssetSync("Prefabs/Items/monsterItem", null), base.transform);
-            goSprite = gameObject;
+            goSprite = (GameObject)UnityEngine.Object.Instantiate(ResMgr.GetInstance().LoadAssetSync("Prefabs/Items/monsterItem", null), base.transform);
             base.gameObject.GetComponent<SpriteRenderer>().enabled = false;
             return;
         }
         // The visible sprite is moved onto a new child at sibling index 0, and the root renderer
         // is emptied. The landing and blast punch tweens act on GetChild(0), so that child must
         // stay first.
-        GameObject gameObject2 = new GameObject("Sprite");
-        goSprite = gameObject2;
-        gameObject2.transform.SetParent(base.transform);
-        gameObject2.transform.SetSiblingIndex(0);
+        GameObject spriteObject = new GameObject("Sprite");
+        goSprite = spriteObject;
+        spriteObject.transform.SetParent(base.transform);
+        spriteObject.transform.SetSiblingIndex(0);
         // An existing child is moved under the new sprite object so both animate together.
         if (base.transform.childCount > 1)
         {
             base.transform.GetChild(1).SetParent(base.transform.GetChild(0));
-            Vector3 localPosition = gameObject2.transform.GetChild(0).localPosition;
+            Vector3 localPosition = spriteObject.transform.GetChild(0).localPosition;
             if (type != ItemType.CookieRainbow || !IsChocolate() || !IsBombBreaker() || !IsColOrRowBreaker())
             {
-                gameObject2.transform.GetChild(0).localPosition = new Vector3(0f, -0.15f, localPosition.z);
+                spriteObject.transform.GetChild(0).localPosition = new Vector3(0f, -0.15f, localPosition.z);
             }
         }
         if (movableOil != null)
         {
             goSprite.transform.GetChild(0).localPosition = Vector3.zero;
         }
-        gameObject2.transform.localPosition = new Vector3(0f, 0f, 0f);
-        SpriteRenderer spriteRenderer = gameObject2.AddComponent<SpriteRenderer>();
+        spriteObject.transform.localPosition = new Vector3(0f, 0f, 0f);
+        SpriteRenderer spriteRenderer = spriteObject.AddComponent<SpriteRenderer>();
         if (this.spriteRenderer == null)
         {
             return;
@@ -374,23 +373,23 @@ public class Item : MonoBehaviour
     /// </summary>
     public bool CanSingleClick()
     {
-        Node node = this.node.BottomNeighbor();
-        Node node2 = this.node.leftNeighbor();
-        Node node3 = this.node.TopNeighbor();
-        Node node4 = this.node.RightNeighbor();
-        if (node != null && node.item != null && node.item.Movable())
+        Node bottom = this.node.BottomNeighbor();
+        Node left = this.node.leftNeighbor();
+        Node top = this.node.TopNeighbor();
+        Node right = this.node.RightNeighbor();
+        if (bottom != null && bottom.item != null && bottom.item.Movable())
         {
             return false;
         }
-        if (node2 != null && node2.item != null && node2.item.Movable())
+        if (left != null && left.item != null && left.item.Movable())
         {
             return false;
         }
-        if (node3 != null && node3.item != null && node3.item.Movable())
+        if (top != null && top.item != null && top.item.Movable())
         {
             return false;
         }
-        if (node4 != null && node4.item != null && node4.item.Movable())
+        if (right != null && right.item != null && right.item.Movable())
         {
             return false;
         }
@@ -421,20 +420,20 @@ public class Item : MonoBehaviour
         {
             return false;
         }
-        Node node = this.node;
-        while (node != null)
+        Node cell = this.node;
+        while (cell != null)
         {
-            if (node.item != null)
+            if (cell.item != null)
             {
-                if (node.item != null && !node.item.Movable())
+                if (cell.item != null && !cell.item.Movable())
                 {
                     break;
                 }
-                if (node.item != null && node.item.destroying)
+                if (cell.item != null && cell.item.destroying)
                 {
                     return false;
                 }
-                if (node.item.Movable() && node.item.GetNextNodeContainer() != null)
+                if (cell.item.Movable() && cell.item.GetNextNodeContainer() != null)
                 {
                     return false;
                 }
@@ -444,17 +443,17 @@ public class Item : MonoBehaviour
             {
                 break;
             }
-            if (Board.fromToNodeDict.ContainsKey(node))
+            if (Board.fromToNodeDict.ContainsKey(cell))
             {
-                node = Board.fromToNodeDict[node];
+                cell = Board.fromToNodeDict[cell];
                 continue;
             }
-            if (node.BottomNeighbor() == null)
+            if (cell.BottomNeighbor() == null)
             {
                 break;
             }
-            node = node.BottomNeighbor();
-            if (!node.CanStoreItem())
+            cell = cell.BottomNeighbor();
+            if (!cell.CanStoreItem())
             {
                 break;
             }
@@ -491,28 +490,28 @@ public class Item : MonoBehaviour
             toBeDropPunch = false;
             dropStopTimer = 0f;
             targetPosition.z = base.transform.position.z;
-            Vector3 vector = targetPosition - base.transform.position;
+            Vector3 toTarget = targetPosition - base.transform.position;
             // The y component is forced downward, so a falling item never moves up, even if it has
             // dropped past its target.
-            vector.y = 0f - Mathf.Abs(vector.y);
+            toTarget.y = 0f - Mathf.Abs(toTarget.y);
             speed += Board.gravity * delta;
-            Vector3 vector2 = vector.normalized * speed * delta;
-            float num = Vector3.Distance(base.transform.position, targetPosition);
-            bool flag = false;
-            if (num > vector2.magnitude)
+            Vector3 step = toTarget.normalized * speed * delta;
+            float distance = Vector3.Distance(base.transform.position, targetPosition);
+            bool overshoots = false;
+            if (distance > step.magnitude)
             {
-                base.transform.position += vector.normalized * speed * delta;
-                vector = targetPosition - base.transform.position;
+                base.transform.position += toTarget.normalized * speed * delta;
+                toTarget = targetPosition - base.transform.position;
             }
             else
             {
-                flag = true;
+                overshoots = true;
             }
             // The item has arrived when it is within itemArriveDistance, when it is already at or
             // below the target, or when this frame's step would overshoot.
-            if (num <= Board.itemArriveDistance || vector.y >= 0f || flag)
+            if (distance <= Board.itemArriveDistance || toTarget.y >= 0f || overshoots)
             {
-                bool flag2 = true;
+                bool canLand = true;
                 if (Board.multiFromTo)
                 {
                     foreach (KeyValuePair<Node, List<Node>> dictMultipleNodeFromTo in Board.dictMultipleNodeFromTo)
@@ -524,16 +523,16 @@ public class Item : MonoBehaviour
                             vector3.z = targetPosition.z;
                             // Passing through a linked pair of nodes. The item has just gone one
                             // cell below the source node, so it is teleported to one cell above
-                            // its new node and continues falling into it. flag2 false skips the
+                            // its new node and continues falling into it. canLand false skips the
                             // normal landing logic for this frame.
                             if (exitTheFromNode)
                             {
                                 exitTheFromNode = false;
-                                Vector3 vector4 = node.cacheTransform.position + new Vector3(0f, Board.nodeSize, 0f);
-                                vector4.z = base.transform.position.z;
-                                base.transform.position = vector4;
-                                targetPosition = vector4 - new Vector3(0f, Board.nodeSize, 0f);
-                                flag2 = false;
+                                Vector3 aboveNode = node.cacheTransform.position + new Vector3(0f, Board.nodeSize, 0f);
+                                aboveNode.z = base.transform.position.z;
+                                base.transform.position = aboveNode;
+                                targetPosition = aboveNode - new Vector3(0f, Board.nodeSize, 0f);
+                                canLand = false;
                                 Node nextNodeContainer = GetNextNodeContainer();
                                 if (nextNodeContainer != null)
                                 {
@@ -554,42 +553,42 @@ public class Item : MonoBehaviour
                     if (exitTheFromNode)
                     {
                         exitTheFromNode = false;
-                        Vector3 vector6 = this.node.cacheTransform.position + new Vector3(0f, Board.nodeSize, 0f);
-                        vector6.z = base.transform.position.z;
-                        base.transform.position = vector6;
-                        targetPosition = vector6 - new Vector3(0f, Board.nodeSize, 0f);
-                        flag2 = false;
-                        Node nextNodeContainer2 = GetNextNodeContainer();
-                        if (nextNodeContainer2 != null)
+                        Vector3 aboveNode = this.node.cacheTransform.position + new Vector3(0f, Board.nodeSize, 0f);
+                        aboveNode.z = base.transform.position.z;
+                        base.transform.position = aboveNode;
+                        targetPosition = aboveNode - new Vector3(0f, Board.nodeSize, 0f);
+                        canLand = false;
+                        Node nextNodeContainer = GetNextNodeContainer();
+                        if (nextNodeContainer != null)
                         {
-                            SetTargetPosition(nextNodeContainer2.transform.position);
-                            AttachTo(nextNodeContainer2);
+                            SetTargetPosition(nextNodeContainer.transform.position);
+                            AttachTo(nextNodeContainer);
                         }
                     }
                 }
                 if (Board.multiFromTo)
                 {
-                    if (!flag2)
+                    if (!canLand)
                     {
                         return;
                     }
-                    Node nextNodeContainer3 = GetNextNodeContainer();
-                    if (nextNodeContainer3 != null)
+                    Node nextNodeContainer = GetNextNodeContainer();
+                    if (nextNodeContainer != null)
                     {
                         // The next node is reached through a link from the current node. The item
                         // first targets one cell below its current node, sets exitTheFromNode, and
                         // gets teleported when it reaches that point.
-                        if (Board.dictMultipleNodeFromTo.ContainsKey(node) && Board.dictMultipleNodeFromTo[node].Find((Node a) => a == nextNodeContainer3) != null)
+                        if (Board.dictMultipleNodeFromTo.ContainsKey(node) && Board.dictMultipleNodeFromTo[node].Find((Node a) => a == nextNodeContainer) != null)
                         {
                             SetTargetPosition(node.transform.position - new Vector3(0f, Board.nodeSize, 0f));
                             exitTheFromNode = true;
                         }
                         else
                         {
-                            SetTargetPosition(nextNodeContainer3.transform.position);
+                            SetTargetPosition(nextNodeContainer.transform.position);
                         }
-                        AttachTo(nextNodeContainer3);
-                        base.transform.position += vector2;
+                        AttachTo(nextNodeContainer);
+                        base.transform.position += step;
                     }
                     else
                     {
@@ -634,24 +633,24 @@ public class Item : MonoBehaviour
                 }
                 else
                 {
-                    if (!flag2)
+                    if (!canLand)
                     {
                         return;
                     }
-                    Node nextNodeContainer4 = GetNextNodeContainer();
-                    if (nextNodeContainer4 != null)
+                    Node nextNodeContainer = GetNextNodeContainer();
+                    if (nextNodeContainer != null)
                     {
-                        if (Board.fromToNodeDict.ContainsValue(nextNodeContainer4) && Board.fromToNodeDict.ContainsKey(node))
+                        if (Board.fromToNodeDict.ContainsValue(nextNodeContainer) && Board.fromToNodeDict.ContainsKey(node))
                         {
                             SetTargetPosition(node.transform.position - new Vector3(0f, Board.nodeSize, 0f));
                             exitTheFromNode = true;
                         }
                         else
                         {
-                            SetTargetPosition(nextNodeContainer4.transform.position);
+                            SetTargetPosition(nextNodeContainer.transform.position);
                         }
-                        AttachTo(nextNodeContainer4);
-                        base.transform.position += vector2;
+                        AttachTo(nextNodeContainer);
+                        base.transform.position += step;
                     }
                     else
                     {
@@ -737,52 +736,52 @@ public class Item : MonoBehaviour
     /// </summary>
     public Node GetNextNodeContainer()
     {
-        Vector2 vector = new Vector2(node.i, node.j);
-        Vector2Int vector2Int = new Vector2Int(node.i, node.j);
+        Vector2 cell = new Vector2(node.i, node.j);
+        Vector2Int cellInt = new Vector2Int(node.i, node.j);
         if (Board.multiFromTo)
         {
-            if (LevelLoader.Instance.dictMultipleFromTo.ContainsKey(vector2Int))
+            if (LevelLoader.Instance.dictMultipleFromTo.ContainsKey(cellInt))
             {
-                Vector2Int zero = Vector2Int.zero;
-                for (int i = 0; i < LevelLoader.Instance.dictMultipleFromTo[vector2Int].Count; i++)
+                Vector2Int destination = Vector2Int.zero;
+                for (int i = 0; i < LevelLoader.Instance.dictMultipleFromTo[cellInt].Count; i++)
                 {
-                    zero = LevelLoader.Instance.dictMultipleFromTo[vector2Int][i];
-                    Node node = Board.GetNode(zero.x, zero.y);
-                    if (node != null && node.item == null && node.CanStoreItem())
+                    destination = LevelLoader.Instance.dictMultipleFromTo[cellInt][i];
+                    Node target = Board.GetNode(destination.x, destination.y);
+                    if (target != null && target.item == null && target.CanStoreItem())
                     {
-                        return node;
+                        return target;
                     }
                 }
             }
         }
-        else if (LevelLoader.Instance.fromToDict.ContainsKey(vector))
+        else if (LevelLoader.Instance.fromToDict.ContainsKey(cell))
         {
-            Vector2 zero2 = Vector2.zero;
-            LevelLoader.Instance.fromToDict.TryGetValue(vector, out zero2);
-            Node node2 = Board.GetNode((int)zero2.x, (int)zero2.y);
-            if (node2 != null && node2.item == null && node2.CanStoreItem())
+            Vector2 destination = Vector2.zero;
+            LevelLoader.Instance.fromToDict.TryGetValue(cell, out destination);
+            Node target = Board.GetNode((int)destination.x, (int)destination.y);
+            if (target != null && target.item == null && target.CanStoreItem())
             {
-                return node2;
+                return target;
             }
         }
-        Node node3 = node.BottomNeighbor();
-        Node node4 = node.BottomLeftNeighbor();
-        Node node5 = node.BottomRightNeighbor();
-        if (node3 != null && node3.CanFillDown(node) && !node3.topBar)
+        Node bottom = node.BottomNeighbor();
+        Node bottomLeft = node.BottomLeftNeighbor();
+        Node bottomRight = node.BottomRightNeighbor();
+        if (bottom != null && bottom.CanFillDown(node) && !bottom.topBar)
         {
-            return node3;
+            return bottom;
         }
         // A diagonal slide is blocked by bars along its path. Without a bottom bar, either this
         // node's side bar or the neighbour's facing bar must be open. With a bottom bar, the item
         // must go sideways and then down, so this node's side bar and the neighbour's top bar must
         // both be open.
-        if (node4 != null && ((!node.bottomBar && (!node.leftBar || !node4.rightBar)) || (node.bottomBar && !node.leftBar && !node4.topBar)) && node4.CanFillDown(node) && (!node4.topBar || !node4.rightBar))
+        if (bottomLeft != null && ((!node.bottomBar && (!node.leftBar || !bottomLeft.rightBar)) || (node.bottomBar && !node.leftBar && !bottomLeft.topBar)) && bottomLeft.CanFillDown(node) && (!bottomLeft.topBar || !bottomLeft.rightBar))
         {
-            return node4;
+            return bottomLeft;
         }
-        if (node5 != null && ((!node.bottomBar && (!node.rightBar || !node5.leftBar)) || (node.bottomBar && !node.rightBar && !node5.topBar)) && node5.CanFillDown(node) && (!node5.topBar || !node5.leftBar))
+        if (bottomRight != null && ((!node.bottomBar && (!node.rightBar || !bottomRight.leftBar)) || (node.bottomBar && !node.rightBar && !bottomRight.topBar)) && bottomRight.CanFillDown(node) && (!bottomRight.topBar || !bottomRight.leftBar))
         {
-            return node5;
+            return bottomRight;
         }
         return null;
     }
@@ -799,50 +798,49 @@ public class Item : MonoBehaviour
     /// </summary>
     public void GenerateColor()
     {
-        List<int> list = new List<int>();
+        List<int> candidates = new List<int>();
         for (int i = 1; i < 6; i++)
         {
-            bool flag = true;
-            int num = i;
-            Node node = null;
-            node = this.node.TopNeighbor();
-            if (node != null && node.item != null && node.item.color == num)
+            bool allowed = true;
+            Node neighbor = null;
+            neighbor = this.node.TopNeighbor();
+            if (neighbor != null && neighbor.item != null && neighbor.item.color == i)
             {
-                flag = false;
+                allowed = false;
             }
             else
             {
-                node = this.node.leftNeighbor();
-                if (node != null && node.item != null && node.item.color == num)
+                neighbor = this.node.leftNeighbor();
+                if (neighbor != null && neighbor.item != null && neighbor.item.color == i)
                 {
-                    flag = false;
+                    allowed = false;
                 }
                 else
                 {
-                    node = this.node.RightNeighbor();
-                    if (node != null && node.item != null && node.item.color == num)
+                    neighbor = this.node.RightNeighbor();
+                    if (neighbor != null && neighbor.item != null && neighbor.item.color == i)
                     {
-                        flag = false;
+                        allowed = false;
                     }
                     else
                     {
-                        node = this.node.BottomNeighbor();
-                        if (node != null && node.item != null && node.item.color == num)
+                        neighbor = this.node.BottomNeighbor();
+                        if (neighbor != null && neighbor.item != null && neighbor.item.color == i)
                         {
-                            flag = false;
+                            allowed = false;
                         }
-                        else if (flag)
+                        else if (allowed)
                         {
-                            list.Add(num);
+                            candidates.Add(i);
                         }
                     }
                 }
             }
         }
-        int index = UnityEngine.Random.Range(0, list.Count);
-        int num2 = list[index];
-        color = num2;
-        ChangeSprite(num2);
+        int index = UnityEngine.Random.Range(0, candidates.Count);
+        int newColor = candidates[index];
+        color = newColor;
+        ChangeSprite(newColor);
     }
 
     private void ChangeToNormalCookie()
