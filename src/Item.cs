@@ -851,12 +851,12 @@ public class Item : MonoBehaviour
 
     public void ChangeType(ItemType typeTo)
     {
-        GameObject gameObject = UnityEngine.Resources.Load(Configure.TypeResourcePathDict[typeTo]) as GameObject;
-        if (gameObject == null)
+        GameObject prefab = UnityEngine.Resources.Load(Configure.TypeResourcePathDict[typeTo]) as GameObject;
+        if (prefab == null)
         {
-            gameObject = ResourceManager.CreateSprite(Configure.TypeResourcePathDict[typeTo]);
+            prefab = ResourceManager.CreateSprite(Configure.TypeResourcePathDict[typeTo]);
         }
-        if (gameObject != null)
+        if (prefab != null)
         {
             SpriteRenderer spriteRenderer = null;
             if (goSprite != null)
@@ -870,9 +870,9 @@ public class Item : MonoBehaviour
             }
             try
             {
-                if ((bool)gameObject.GetComponent<SpriteRenderer>() && spriteRenderer != null)
+                if ((bool)prefab.GetComponent<SpriteRenderer>() && spriteRenderer != null)
                 {
-                    spriteRenderer.sprite = gameObject.GetComponent<SpriteRenderer>().sprite;
+                    spriteRenderer.sprite = prefab.GetComponent<SpriteRenderer>().sprite;
                     type = typeTo;
                 }
             }
@@ -890,29 +890,29 @@ public class Item : MonoBehaviour
     /// </summary>
     public void ChangeSprite(int itemColor)
     {
-        GameObject gameObject = null;
-        string text = string.Empty;
+        GameObject prefab = null;
+        string path = string.Empty;
         if (IsEgg())
         {
-            text = "Prefabs/Items/egg" + (itemColor - 1);
+            path = "Prefabs/Items/egg" + (itemColor - 1);
         }
         else if (IsCookie())
         {
-            text = "Prefabs/Cookies/f" + (itemColor - 1);
+            path = "Prefabs/Cookies/f" + (itemColor - 1);
             type = (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + itemColor);
         }
         else
         {
             try
             {
-                text = Configure.typePrefixDict[type] + (itemColor - 1);
+                path = Configure.typePrefixDict[type] + (itemColor - 1);
                 if (this.IsButterfly())
                 {
                     type = (ItemType)Enum.Parse(typeof(ItemType), "Butterfly" + itemColor);
                 }
                 else if (IsColumnBreaker())
                 {
-                    text = Configure.typePrefixDict[type];
+                    path = Configure.typePrefixDict[type];
                     type = (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + itemColor + "ColumnBreaker");
                     if (goSpineSprite != null)
                     {
@@ -922,7 +922,7 @@ public class Item : MonoBehaviour
                 }
                 if (IsRowBreaker())
                 {
-                    text = Configure.typePrefixDict[type];
+                    path = Configure.typePrefixDict[type];
                     type = (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + itemColor + "RowBreaker");
                     if (goSpineSprite != null)
                     {
@@ -932,7 +932,7 @@ public class Item : MonoBehaviour
                 }
                 if (IsBombBreaker())
                 {
-                    text = Configure.typePrefixDict[type];
+                    path = Configure.typePrefixDict[type];
                     type = (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + itemColor + "BombBreaker");
                     if (goSpineSprite != null)
                     {
@@ -947,16 +947,16 @@ public class Item : MonoBehaviour
                 throw;
             }
         }
-        gameObject = UnityEngine.Resources.Load(text) as GameObject;
-        if ((bool)gameObject)
+        prefab = UnityEngine.Resources.Load(path) as GameObject;
+        if ((bool)prefab)
         {
             if (IsTimebomb())
             {
-                GetComponentInChildren<SpriteRenderer>().sprite = gameObject.GetComponentInChildren<SpriteRenderer>().sprite;
+                GetComponentInChildren<SpriteRenderer>().sprite = prefab.GetComponentInChildren<SpriteRenderer>().sprite;
             }
             else
             {
-                GetComponent<SpriteRenderer>().sprite = gameObject.GetComponent<SpriteRenderer>().sprite;
+                GetComponent<SpriteRenderer>().sprite = prefab.GetComponent<SpriteRenderer>().sprite;
             }
         }
     }
@@ -969,13 +969,13 @@ public class Item : MonoBehaviour
     public void ChangeColor(int colorChange)
     {
         color = colorChange;
-        GameObject gameObject = null;
-        gameObject = UnityEngine.Resources.Load("Prefabs/Cookies/f" + (colorChange - 1)) as GameObject;
-        if ((bool)gameObject)
+        GameObject prefab = null;
+        prefab = UnityEngine.Resources.Load("Prefabs/Cookies/f" + (colorChange - 1)) as GameObject;
+        if ((bool)prefab)
         {
             if (goSprite != null)
             {
-                goSprite.GetComponent<SpriteRenderer>().sprite = gameObject.GetComponent<SpriteRenderer>().sprite;
+                goSprite.GetComponent<SpriteRenderer>().sprite = prefab.GetComponent<SpriteRenderer>().sprite;
             }
             type = (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + colorChange);
         }
@@ -983,31 +983,31 @@ public class Item : MonoBehaviour
 
     public void ChangeSpriteAndType(int itemColor)
     {
-        GameObject gameObject = null;
+        GameObject prefab = null;
         switch (itemColor)
         {
             case 1:
-                gameObject = UnityEngine.Resources.Load("Prefabs/Cookies/f0") as GameObject;
+                prefab = UnityEngine.Resources.Load("Prefabs/Cookies/f0") as GameObject;
                 break;
             case 2:
-                gameObject = UnityEngine.Resources.Load("Prefabs/Cookies/f1") as GameObject;
+                prefab = UnityEngine.Resources.Load("Prefabs/Cookies/f1") as GameObject;
                 break;
             case 3:
-                gameObject = UnityEngine.Resources.Load("Prefabs/Cookies/f2") as GameObject;
+                prefab = UnityEngine.Resources.Load("Prefabs/Cookies/f2") as GameObject;
                 break;
             case 4:
-                gameObject = UnityEngine.Resources.Load("Prefabs/Cookies/f3") as GameObject;
+                prefab = UnityEngine.Resources.Load("Prefabs/Cookies/f3") as GameObject;
                 break;
             case 5:
-                gameObject = UnityEngine.Resources.Load("Prefabs/Cookies/f4") as GameObject;
+                prefab = UnityEngine.Resources.Load("Prefabs/Cookies/f4") as GameObject;
                 break;
             case 6:
-                gameObject = UnityEngine.Resources.Load("Prefabs/Cookies/f5") as GameObject;
+                prefab = UnityEngine.Resources.Load("Prefabs/Cookies/f5") as GameObject;
                 break;
         }
-        if (gameObject != null)
+        if (prefab != null)
         {
-            GetComponent<SpriteRenderer>().sprite = gameObject.GetComponent<SpriteRenderer>().sprite;
+            GetComponent<SpriteRenderer>().sprite = prefab.GetComponent<SpriteRenderer>().sprite;
         }
     }
 
@@ -1033,8 +1033,8 @@ public class Item : MonoBehaviour
         string name = Enum.GetName(typeof(ItemType), check);
         if (name.Contains("Egg"))
         {
-            int num = int.Parse(name[name.Length - 1].ToString());
-            return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + num + "ColumnBreaker");
+            int eggColor = int.Parse(name[name.Length - 1].ToString());
+            return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + eggColor + "ColumnBreaker");
         }
         return ItemType.None;
     }
@@ -1103,13 +1103,12 @@ public class Item : MonoBehaviour
         string name = Enum.GetName(typeof(ItemType), type);
         if (name.Contains("Egg"))
         {
-            int num = int.Parse(name[name.Length - 1].ToString());
-            return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + num + "BombBreaker");
+            int eggColor = int.Parse(name[name.Length - 1].ToString());
+            return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + eggColor + "BombBreaker");
         }
         if (name.Contains("Timebomb"))
         {
-            int num2 = color;
-            return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + num2 + "BombBreaker");
+            return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + color + "BombBreaker");
         }
         return ItemType.None;
     }
@@ -1144,20 +1143,19 @@ public class Item : MonoBehaviour
             }
             if (name.Contains("Egg"))
             {
-                int num = int.Parse(name[name.Length - 1].ToString());
-                return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + num + "RowBreaker");
+                int eggColor = int.Parse(name[name.Length - 1].ToString());
+                return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + eggColor + "RowBreaker");
             }
             if (name.Contains("Timebomb"))
             {
-                int num2 = color;
-                return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + num2 + "RowBreaker");
+                return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + color + "RowBreaker");
             }
             if (name.Contains("Breaker"))
             {
                 // Breaker names start with "Cookie", which is six characters, so index 6 holds the
                 // colour digit. "Cookie4BombBreaker" gives 4.
-                int num3 = int.Parse(name[6].ToString());
-                return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + num3 + "RowBreaker");
+                int breakerColor = int.Parse(name[6].ToString());
+                return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + breakerColor + "RowBreaker");
             }
         }
         else
@@ -1185,18 +1183,17 @@ public class Item : MonoBehaviour
             }
             if (name.Contains("Egg"))
             {
-                int num4 = int.Parse(name[name.Length - 1].ToString());
-                return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + num4 + "ColumnBreaker");
+                int eggColor = int.Parse(name[name.Length - 1].ToString());
+                return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + eggColor + "ColumnBreaker");
             }
             if (name.Contains("Timebomb"))
             {
-                int num5 = color;
-                return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + num5 + "ColumnBreaker");
+                return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + color + "ColumnBreaker");
             }
             if (name.Contains("Breaker"))
             {
-                int num6 = int.Parse(name[6].ToString());
-                return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + num6 + "ColumnBreaker");
+                int breakerColor = int.Parse(name[6].ToString());
+                return (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + breakerColor + "ColumnBreaker");
             }
         }
         return ItemType.None;
@@ -1348,10 +1345,10 @@ public class Item : MonoBehaviour
         {
             swapItem.gameObject.GetComponent<Animator>().CrossFade("Idle", 0f);
         }
-        Vector3 position = swapItem.transform.position;
-        Vector3 position2 = base.transform.position;
-        base.gameObject.transform.DOMove(position, swapTime).SetEase(Ease.InOutSine).OnStart(OnStartSwap).OnComplete(OnCompleteSwap);
-        swapItem.transform.DOMove(position2, swapTime).SetEase(Ease.InOutSine);
+        Vector3 thisTarget = swapItem.transform.position;
+        Vector3 swapTarget = base.transform.position;
+        base.gameObject.transform.DOMove(thisTarget, swapTime).SetEase(Ease.InOutSine).OnStart(OnStartSwap).OnComplete(OnCompleteSwap);
+        swapItem.transform.DOMove(swapTarget, swapTime).SetEase(Ease.InOutSine);
     }
 
     public void OnStartSwap()
@@ -1372,41 +1369,41 @@ public class Item : MonoBehaviour
         listOnCompleteSwapMatchesNeighbor?.Clear();
         listOnCompleteSwapMatchesHere = node.FindMatches(FindDirection.None, 3);
         listOnCompleteSwapMatchesNeighbor = swapItem.node.FindMatches(FindDirection.None, 3);
-        int num = listOnCompleteSwapMatchesHere?.Count ?? 0;
-        int num2 = listOnCompleteSwapMatchesNeighbor?.Count ?? 0;
-        bool flag = false;
+        int matchesHere = listOnCompleteSwapMatchesHere?.Count ?? 0;
+        int matchesNeighbor = listOnCompleteSwapMatchesNeighbor?.Count ?? 0;
+        bool specialSwap = false;
         if (type == ItemType.CookieRainbow || swapItem.type == ItemType.CookieRainbow)
         {
-            flag = true;
+            specialSwap = true;
         }
         else if (IsColOrRomBreaker(type) || swapItem.IsColOrRowBreaker())
         {
-            flag = true;
+            specialSwap = true;
         }
         else if (IsBombBreaker(type) || IsBombBreaker(swapItem.type))
         {
-            flag = true;
+            specialSwap = true;
         }
         // These exclusions cancel the special-piece rule, so such swaps only count if they form a
         // normal match. The excluded cases are movable oil on the other item, monsters, rainbow
         // with coconut, and rainbow with collectables.
-        if (flag && swapItem.movableOil != null)
+        if (specialSwap && swapItem.movableOil != null)
         {
-            flag = false;
+            specialSwap = false;
         }
-        if (flag && (IsMonster() || swapItem.IsMonster()))
+        if (specialSwap && (IsMonster() || swapItem.IsMonster()))
         {
-            flag = false;
+            specialSwap = false;
         }
-        if (flag && ((IsCoconut() && swapItem.IsRainbowBreaker()) || (swapItem.IsCoconut() && IsRainbowBreaker())))
+        if (specialSwap && ((IsCoconut() && swapItem.IsRainbowBreaker()) || (swapItem.IsCoconut() && IsRainbowBreaker())))
         {
-            flag = false;
+            specialSwap = false;
         }
-        if (flag && ((IsRainbowBreaker() && swapItem.IsCollectable()) || (swapItem.IsRainbowBreaker() && IsCollectable())))
+        if (specialSwap && ((IsRainbowBreaker() && swapItem.IsCollectable()) || (swapItem.IsRainbowBreaker() && IsCollectable())))
         {
-            flag = false;
+            specialSwap = false;
         }
-        if (num <= 0 && num2 <= 0 && !flag)
+        if (matchesHere <= 0 && matchesNeighbor <= 0 && !specialSwap)
         {
             AudioManager.Instance.PlaySoundNoSwap();
             if (m_Animator != null)
@@ -1417,10 +1414,10 @@ public class Item : MonoBehaviour
             {
                 swapItem.m_Animator.StopPlayback();
             }
-            Vector3 position = swapItem.node.transform.position;
-            Vector3 position2 = node.transform.position;
-            base.gameObject.transform.DOMove(position, swapTime).SetEase(Ease.InOutSine).OnComplete(OnCompleteSwapBack);
-            swapItem.transform.DOMove(position2, swapTime).SetEase(Ease.InOutSine);
+            Vector3 thisTarget = swapItem.node.transform.position;
+            Vector3 swapTarget = node.transform.position;
+            base.gameObject.transform.DOMove(thisTarget, swapTime).SetEase(Ease.InOutSine).OnComplete(OnCompleteSwapBack);
+            swapItem.transform.DOMove(swapTarget, swapTime).SetEase(Ease.InOutSine);
             return;
         }
         // A move is spent only on an accepted swap. A rejected swap goes back without touching
@@ -1436,7 +1433,7 @@ public class Item : MonoBehaviour
         swapItem.node.SetCombineType(combineType);
         // Each combo routine checks its own pair of types and does nothing otherwise, so calling
         // all of them is safe. Reset must still run afterwards to clear the swap state.
-        if (flag)
+        if (specialSwap)
         {
             node.board.FindMatchesAfterSwitch();
             RainbowDestroy(this, swapItem);
@@ -1487,11 +1484,11 @@ public class Item : MonoBehaviour
         {
             if (swapItem.node.footcloth != null || node.footcloth != null)
             {
-                Node node = ((!(this.node.footcloth == null)) ? swapItem.node : this.node);
-                GameObject gameObject = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Items/footcloth"), node.transform) as GameObject;
-                gameObject.transform.localPosition = Vector3.zero;
-                gameObject.GetComponent<SpriteRenderer>().sortingOrder = 1;
-                node.footcloth = gameObject.AddComponent<Footcloth>();
+                Node target = ((!(this.node.footcloth == null)) ? swapItem.node : this.node);
+                GameObject footclothGo = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Items/footcloth"), target.transform) as GameObject;
+                footclothGo.transform.localPosition = Vector3.zero;
+                footclothGo.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                target.footcloth = footclothGo.AddComponent<Footcloth>();
                 GameTarget gameTarget = LevelLoader.Instance.gameTargetData.Find((GameTarget a) => a.type == TargetType.Footcloth);
                 if (gameTarget.amount > 0)
                 {
@@ -1510,13 +1507,13 @@ public class Item : MonoBehaviour
     {
         if (swapItem != null)
         {
-            Node node = this.node;
+            Node oldNode = this.node;
             this.node.item = swapItem;
             neighborNode.item = this;
             this.node = neighborNode;
-            swapItem.node = node;
+            swapItem.node = oldNode;
             base.transform.SetParent(neighborNode.gameObject.transform);
-            swapItem.transform.SetParent(node.gameObject.transform);
+            swapItem.transform.SetParent(oldNode.gameObject.transform);
         }
     }
 
@@ -1538,19 +1535,19 @@ public class Item : MonoBehaviour
         }
     }
 
-    private void RainbowAndColOrRowCombinedestroy(Item item1, Item item2)
+    private void RainbowAndColOrRowCombinedestroy(Item thisItem, Item otherItem)
     {
-        if (item1 == null || item2 == null)
+        if (thisItem == null || otherItem == null)
         {
             return;
         }
-        if (item1.IsRainbowBreaker() && item2.IsColOrRowBreaker())
+        if (thisItem.IsRainbowBreaker() && otherItem.IsColOrRowBreaker())
         {
-            Board.RainbowWithBreaker(this, item2.type, item2.color, item2);
+            Board.RainbowWithBreaker(this, otherItem.type, otherItem.color, otherItem);
         }
-        else if (item1.IsColOrRowBreaker() && item2.IsRainbowBreaker())
+        else if (thisItem.IsColOrRowBreaker() && otherItem.IsRainbowBreaker())
         {
-            Board.RainbowWithBreaker(item2, item1.type, item1.color, item1);
+            Board.RainbowWithBreaker(otherItem, thisItem.type, thisItem.color, thisItem);
         }
     }
 
