@@ -1695,26 +1695,26 @@ public class Item : MonoBehaviour
                 if (!effectedItems.Contains(item) && item != null && !(effectRaidus <= Vector3.Distance(item.transform.position, startPos)))
                 {
                     effectedItems.Add(item);
-                    Node node = item.node;
-                    if (!(node == null) && !(node.item == null))
+                    Node itemNode = item.node;
+                    if (!(itemNode == null) && !(itemNode.item == null))
                     {
                         item.Destroy(false, true);
                         if (!item.Movable())
                         {
                             continue;
                         }
-                        Vector3 vector = item.transform.position - base.transform.position;
-                        vector = vector.normalized;
-                        float d = Board.bombPower / Mathf.Sqrt(Vector3.Distance(item.transform.position, base.transform.position));
-                        vector *= d;
+                        Vector3 push = item.transform.position - base.transform.position;
+                        push = push.normalized;
+                        float strength = Board.bombPower / Mathf.Sqrt(Vector3.Distance(item.transform.position, base.transform.position));
+                        push *= strength;
                         Transform child = item.transform.GetChild(0);
                         child.transform.localPosition = Vector3.zero;
                         DOTween.Kill(child);
-                        item.transform.GetChild(0).transform.DOPunchPosition(vector, Board.bombPunch.duration, Board.bombPunch.vibrato).onComplete = delegate
+                        item.transform.GetChild(0).transform.DOPunchPosition(push, Board.bombPunch.duration, Board.bombPunch.vibrato).onComplete = delegate
                         {
                             child.transform.localPosition = Vector3.zero;
                         };
-                        item.transform.GetChild(0).transform.DOPunchScale(vector * 0.1f, Board.bombPunch.duration, Board.bombPunch.vibrato).onComplete = delegate
+                        item.transform.GetChild(0).transform.DOPunchScale(push * 0.1f, Board.bombPunch.duration, Board.bombPunch.vibrato).onComplete = delegate
                         {
                             child.transform.localScale = Vector3.one;
                         };
@@ -1871,21 +1871,21 @@ public class Item : MonoBehaviour
             {
                 node.board.DroppingItemList.Add(this);
             }
-            int num = 0;
-            int num2 = 0;
+            int diagonalSteps = 0;
+            int straightSteps = 0;
             for (int i = 0; i < dropPath.Count - 1; i++)
             {
                 if (dropPath[i].x != dropPath[i + 1].x)
                 {
-                    num++;
+                    diagonalSteps++;
                 }
                 else
                 {
-                    num2++;
+                    straightSteps++;
                 }
             }
             _ = base.transform.position.y - dropPath[dropPath.Count - 1].y;
-            for (float num3 = base.transform.position.y - dropPath[0].y; num3 > 0.1f; num3 -= node.board.NodeSize())
+            for (float heightAbove = base.transform.position.y - dropPath[0].y; heightAbove > 0.1f; heightAbove -= node.board.NodeSize())
             {
                 dropPath.Insert(0, dropPath[0] + new Vector3(0f, node.board.NodeSize(), 0f));
             }
@@ -1894,14 +1894,14 @@ public class Item : MonoBehaviour
         {
             // With no path the drop counts only if the item is more than 0.1 units away from its
             // node position. Otherwise dropping is cleared at once.
-            Vector3 vector = node.board.NodeLocalPosition(node.i, node.j);
-            if (Mathf.Abs(base.transform.position.x - vector.x) > 0.1f || Mathf.Abs(base.transform.position.y - vector.y) > 0.1f)
+            Vector3 nodePosition = node.board.NodeLocalPosition(node.i, node.j);
+            if (Mathf.Abs(base.transform.position.x - nodePosition.x) > 0.1f || Mathf.Abs(base.transform.position.y - nodePosition.y) > 0.1f)
             {
                 if (!node.board.DroppingItemList.Contains(this))
                 {
                     node.board.DroppingItemList.Add(this);
                 }
-                float num4 = (base.transform.position.y - vector.y) / node.board.nodeSize;
+                float num4 = (base.transform.position.y - nodePosition.y) / node.board.nodeSize;
             }
             else
             {
@@ -1960,14 +1960,14 @@ public class Item : MonoBehaviour
 
     public void PlayDestroyAnim()
     {
-        GameObject gameObject = UnityEngine.Object.Instantiate((GameObject)ResMgr.GetInstance().LoadAssetSync("Prefabs/Anim/movieAnim", null));
-        gameObject.transform.localScale = Vector3.one * 2.2f;
-        gameObject.layer = LayerMask.NameToLayer("FX");
-        gameObject.transform.position = base.transform.position;
-        Animator component = gameObject.GetComponent<Animator>();
-        component.speed = 1.15f;
-        component.Play("movieAnimf" + (color - 1));
-        UnityEngine.Object.Destroy(gameObject, 0.65f);
+        GameObject anim = UnityEngine.Object.Instantiate((GameObject)ResMgr.GetInstance().LoadAssetSync("Prefabs/Anim/movieAnim", null));
+        anim.transform.localScale = Vector3.one * 2.2f;
+        anim.layer = LayerMask.NameToLayer("FX");
+        anim.transform.position = base.transform.position;
+        Animator animator = anim.GetComponent<Animator>();
+        animator.speed = 1.15f;
+        animator.Play("movieAnimf" + (color - 1));
+        UnityEngine.Object.Destroy(anim, 0.65f);
     }
 
     /// <summary>
@@ -2103,34 +2103,34 @@ public class Item : MonoBehaviour
         // last layer empties the node.
         if (type == ItemType.Stone2Layer)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_stone" + 2)) as GameObject;
-            gameObject.transform.position = base.transform.position;
-            gameObject.layer = LayerMask.NameToLayer("FX");
-            UnityEngine.Object.Destroy(gameObject, 3f);
+            GameObject fx = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_stone" + 2)) as GameObject;
+            fx.transform.position = base.transform.position;
+            fx.layer = LayerMask.NameToLayer("FX");
+            UnityEngine.Object.Destroy(fx, 3f);
             node.GenerateItem(ItemType.Stone1Layer);
         }
         else if (type == ItemType.Stone3Layer)
         {
-            GameObject gameObject2 = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_stone" + 3)) as GameObject;
-            gameObject2.transform.position = base.transform.position;
-            gameObject2.layer = LayerMask.NameToLayer("FX");
-            UnityEngine.Object.Destroy(gameObject2, 3f);
+            GameObject fx = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_stone" + 3)) as GameObject;
+            fx.transform.position = base.transform.position;
+            fx.layer = LayerMask.NameToLayer("FX");
+            UnityEngine.Object.Destroy(fx, 3f);
             node.GenerateItem(ItemType.Stone2Layer);
         }
         else if (type == ItemType.Stone4Layer)
         {
-            GameObject gameObject3 = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_stone" + 4)) as GameObject;
-            gameObject3.transform.position = base.transform.position;
-            gameObject3.layer = LayerMask.NameToLayer("FX");
-            UnityEngine.Object.Destroy(gameObject3, 3f);
+            GameObject fx = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_stone" + 4)) as GameObject;
+            fx.transform.position = base.transform.position;
+            fx.layer = LayerMask.NameToLayer("FX");
+            UnityEngine.Object.Destroy(fx, 3f);
             node.GenerateItem(ItemType.Stone3Layer);
         }
         else if (type == ItemType.Stone5Layer)
         {
-            GameObject gameObject4 = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_stone" + 5)) as GameObject;
-            gameObject4.transform.position = base.transform.position;
-            gameObject4.layer = LayerMask.NameToLayer("FX");
-            UnityEngine.Object.Destroy(gameObject4, 3f);
+            GameObject fx = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_stone" + 5)) as GameObject;
+            fx.transform.position = base.transform.position;
+            fx.layer = LayerMask.NameToLayer("FX");
+            UnityEngine.Object.Destroy(fx, 3f);
             node.GenerateItem(ItemType.Stone4Layer);
         }
         else if (type == ItemType.Stone1Layer)
@@ -2141,10 +2141,10 @@ public class Item : MonoBehaviour
         }
         else if (type == ItemType.StoneOil)
         {
-            GameObject gameObject5 = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_stone_oil")) as GameObject;
-            gameObject5.transform.position = base.transform.position;
-            gameObject5.layer = LayerMask.NameToLayer("FX");
-            UnityEngine.Object.Destroy(gameObject5, 3f);
+            GameObject fx = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_stone_oil")) as GameObject;
+            fx.transform.position = base.transform.position;
+            fx.layer = LayerMask.NameToLayer("FX");
+            UnityEngine.Object.Destroy(fx, 3f);
             node.item = null;
         }
         if (IsMoveStaticStone(type))
@@ -2152,11 +2152,11 @@ public class Item : MonoBehaviour
             string name = Enum.GetName(typeof(ItemType), type);
             // The layer count is the last character of the enum name, so MoveStaticStone3 gives 3.
             // This only works for single-digit layer counts.
-            int num = int.Parse(name[name.Length - 1].ToString());
-            if (num > 1)
+            int layers = int.Parse(name[name.Length - 1].ToString());
+            if (layers > 1)
             {
-                num--;
-                node.GenerateItem((ItemType)Enum.Parse(typeof(ItemType), "MoveStaticStone" + num));
+                layers--;
+                node.GenerateItem((ItemType)Enum.Parse(typeof(ItemType), "MoveStaticStone" + layers));
             }
             else
             {
@@ -2169,50 +2169,50 @@ public class Item : MonoBehaviour
         }
         if (type == ItemType.Coconut2Layer)
         {
-            GameObject gameObject6 = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_move_stone" + 2)) as GameObject;
-            gameObject6.transform.position = base.transform.position;
-            gameObject6.layer = LayerMask.NameToLayer("FX");
-            UnityEngine.Object.Destroy(gameObject6, 3f);
+            GameObject fx = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_move_stone" + 2)) as GameObject;
+            fx.transform.position = base.transform.position;
+            fx.layer = LayerMask.NameToLayer("FX");
+            UnityEngine.Object.Destroy(fx, 3f);
             node.GenerateItem(ItemType.Coconut1Layer);
         }
         else if (type == ItemType.Coconut3Layer)
         {
-            GameObject gameObject7 = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_move_stone" + 2)) as GameObject;
-            gameObject7.transform.position = base.transform.position;
-            gameObject7.layer = LayerMask.NameToLayer("FX");
-            UnityEngine.Object.Destroy(gameObject7, 3f);
+            GameObject fx = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_move_stone" + 2)) as GameObject;
+            fx.transform.position = base.transform.position;
+            fx.layer = LayerMask.NameToLayer("FX");
+            UnityEngine.Object.Destroy(fx, 3f);
             node.GenerateItem(ItemType.Coconut2Layer);
         }
         else if (type == ItemType.Coconut4Layer)
         {
-            GameObject gameObject8 = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_move_stone" + 2)) as GameObject;
-            gameObject8.transform.position = base.transform.position;
-            gameObject8.layer = LayerMask.NameToLayer("FX");
-            UnityEngine.Object.Destroy(gameObject8, 3f);
+            GameObject fx = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_move_stone" + 2)) as GameObject;
+            fx.transform.position = base.transform.position;
+            fx.layer = LayerMask.NameToLayer("FX");
+            UnityEngine.Object.Destroy(fx, 3f);
             node.GenerateItem(ItemType.Coconut3Layer);
         }
         else if (type == ItemType.Coconut5Layer)
         {
-            GameObject gameObject9 = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_move_stone" + 2)) as GameObject;
-            gameObject9.transform.position = base.transform.position;
-            gameObject9.layer = LayerMask.NameToLayer("FX");
-            UnityEngine.Object.Destroy(gameObject9, 3f);
+            GameObject fx = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_move_stone" + 2)) as GameObject;
+            fx.transform.position = base.transform.position;
+            fx.layer = LayerMask.NameToLayer("FX");
+            UnityEngine.Object.Destroy(fx, 3f);
             node.GenerateItem(ItemType.Coconut4Layer);
         }
         else if (type == ItemType.Coconut1Layer)
         {
-            GameObject gameObject10 = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_move_stone" + 1)) as GameObject;
-            gameObject10.transform.position = base.transform.position;
-            gameObject10.layer = LayerMask.NameToLayer("FX");
-            UnityEngine.Object.Destroy(gameObject10, 3f);
+            GameObject fx = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_move_stone" + 1)) as GameObject;
+            fx.transform.position = base.transform.position;
+            fx.layer = LayerMask.NameToLayer("FX");
+            UnityEngine.Object.Destroy(fx, 3f);
             node.item = null;
         }
         if (type == ItemType.Chocolate)
         {
-            GameObject gameObject11 = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_chocolate")) as GameObject;
-            gameObject11.transform.position = base.transform.position;
-            gameObject11.layer = LayerMask.NameToLayer("FX");
-            UnityEngine.Object.Destroy(gameObject11, 3f);
+            GameObject fx = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_chocolate")) as GameObject;
+            fx.transform.position = base.transform.position;
+            fx.layer = LayerMask.NameToLayer("FX");
+            UnityEngine.Object.Destroy(fx, 3f);
             // A two-layer chocolate respawns with one layer. Any other chocolate clears the node
             // and may reveal a hidden item.
             if (layerNumber == 2)
@@ -2246,10 +2246,10 @@ public class Item : MonoBehaviour
         }
         if (IsCake())
         {
-            GameObject gameObject12 = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("FX/FXExplosionCake" + layerNumber)) as GameObject;
-            gameObject12.transform.position = base.transform.position;
-            gameObject12.layer = LayerMask.NameToLayer("FX");
-            UnityEngine.Object.Destroy(gameObject12, 3f);
+            GameObject fx = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("FX/FXExplosionCake" + layerNumber)) as GameObject;
+            fx.transform.position = base.transform.position;
+            fx.layer = LayerMask.NameToLayer("FX");
+            UnityEngine.Object.Destroy(fx, 3f);
             // The cake respawns with one layer fewer. Once it reaches layer 1 the board is told to
             // run the cake's own clear.
             if (layerNumber > 1)
@@ -2269,10 +2269,10 @@ public class Item : MonoBehaviour
         }
         if (IsHardStone())
         {
-            GameObject gameObject13 = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("FX/FXExplosionHardStone" + layerNumber)) as GameObject;
-            gameObject13.transform.position = base.transform.position;
-            gameObject13.layer = LayerMask.NameToLayer("FX");
-            UnityEngine.Object.Destroy(gameObject13, 3f);
+            GameObject fx = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("FX/FXExplosionHardStone" + layerNumber)) as GameObject;
+            fx.transform.position = base.transform.position;
+            fx.layer = LayerMask.NameToLayer("FX");
+            UnityEngine.Object.Destroy(fx, 3f);
             if (layerNumber > 1)
             {
                 layerNumber--;
@@ -2393,13 +2393,13 @@ public class Item : MonoBehaviour
             return;
         }
         destroying = true;
-        float num = 0.1f;
+        float timeOffset = 0.1f;
         if (next != ItemType.None)
         {
             // With a queued next type the slide finishes 0.1 s earlier than destroyTime, otherwise
             // 0.1 s later.
-            num = -0.1f;
-            DOTween.Sequence().AppendInterval(destroyTime + num).OnComplete(delegate
+            timeOffset = -0.1f;
+            DOTween.Sequence().AppendInterval(destroyTime + timeOffset).OnComplete(delegate
             {
             });
             ParticleManager.Instance.SpawnParticle("Effects/Common/effect_collect", base.transform.position, null, -1f);
@@ -2458,7 +2458,7 @@ public class Item : MonoBehaviour
             Board.CollectItem(this);
             collected = true;
         }
-        base.transform.DOMove(combinePos, destroyTime + num).SetEase(Ease.OutQuint).OnStart(delegate
+        base.transform.DOMove(combinePos, destroyTime + timeOffset).SetEase(Ease.OutQuint).OnStart(delegate
         {
             OnStartDestroy();
         })
@@ -2476,10 +2476,10 @@ public class Item : MonoBehaviour
 
     private void MovableOilExplode()
     {
-        GameObject gameObject = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_move_oil")) as GameObject;
-        gameObject.transform.position = base.transform.position;
-        gameObject.layer = LayerMask.NameToLayer("FX");
-        UnityEngine.Object.Destroy(gameObject, 3f);
+        GameObject fx = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Effects/Common/effect_xiaochu_move_oil")) as GameObject;
+        fx.transform.position = base.transform.position;
+        fx.layer = LayerMask.NameToLayer("FX");
+        UnityEngine.Object.Destroy(fx, 3f);
         // The last layer of movable oil removes the oil object. Otherwise the oil sprite is
         // swapped for the next lower layer.
         if (movableOil.layerNumber == 1)
@@ -2490,9 +2490,9 @@ public class Item : MonoBehaviour
         else
         {
             movableOil.layerNumber--;
-            GameObject gameObject2 = UnityEngine.Resources.Load("Prefabs/Items/moveoil" + movableOil.layerNumber) as GameObject;
+            GameObject layerPrefab = UnityEngine.Resources.Load("Prefabs/Items/moveoil" + movableOil.layerNumber) as GameObject;
             movableOil.GetComponent<SpriteRenderer>().sortingOrder = 9;
-            movableOil.GetComponent<SpriteRenderer>().sprite = gameObject2.GetComponent<SpriteRenderer>().sprite;
+            movableOil.GetComponent<SpriteRenderer>().sprite = layerPrefab.GetComponent<SpriteRenderer>().sprite;
         }
         Invoke("ResetDestroying", 0.25f);
     }
@@ -2753,30 +2753,30 @@ public class Item : MonoBehaviour
     {
         List<Node> list = new List<Node>();
         list = node.board.GetRowNodes(row);
-        int num = -1;
-        int num2 = -1;
-        for (int num3 = column; num3 >= 0; num3--)
+        int leftStart = -1;
+        int rightStart = -1;
+        for (int c = column; c >= 0; c--)
         {
-            Node node = Board.GetNode(row, num3);
-            if (num != -1)
+            Node cell = Board.GetNode(row, c);
+            if (leftStart != -1)
             {
-                node.FootclothSpread();
+                cell.FootclothSpread();
             }
-            else if (node != null && node.footcloth != null)
+            else if (cell != null && cell.footcloth != null)
             {
-                num = num3;
+                leftStart = c;
             }
         }
         for (int i = column; i < LevelLoader.Instance.column; i++)
         {
-            Node node2 = Board.GetNode(row, i);
-            if (num2 != -1)
+            Node cell = Board.GetNode(row, i);
+            if (rightStart != -1)
             {
-                node2.FootclothSpread();
+                cell.FootclothSpread();
             }
-            else if (node2 != null && node2.footcloth != null)
+            else if (cell != null && cell.footcloth != null)
             {
-                num2 = i;
+                rightStart = i;
             }
         }
     }
@@ -2785,30 +2785,30 @@ public class Item : MonoBehaviour
     {
         List<Node> list = new List<Node>();
         list = node.board.GetColumnNodes(column);
-        int num = -1;
-        int num2 = -1;
-        for (int num3 = row; num3 >= 0; num3--)
+        int lowerStart = -1;
+        int upperStart = -1;
+        for (int r = row; r >= 0; r--)
         {
-            Node node = Board.GetNode(num3, column);
-            if (num != -1)
+            Node cell = Board.GetNode(r, column);
+            if (lowerStart != -1)
             {
-                node.FootclothSpread();
+                cell.FootclothSpread();
             }
-            else if (node != null && node.footcloth != null)
+            else if (cell != null && cell.footcloth != null)
             {
-                num = num3;
+                lowerStart = r;
             }
         }
         for (int i = row; i < LevelLoader.Instance.row; i++)
         {
-            Node node2 = Board.GetNode(i, column);
-            if (num2 != -1)
+            Node cell = Board.GetNode(i, column);
+            if (upperStart != -1)
             {
-                node2.FootclothSpread();
+                cell.FootclothSpread();
             }
-            else if (node2 != null && node2.footcloth != null)
+            else if (cell != null && cell.footcloth != null)
             {
-                num2 = i;
+                upperStart = i;
             }
         }
     }
@@ -2818,34 +2818,34 @@ public class Item : MonoBehaviour
         List<Node> aroundNodes = Board.GetAroundNodes(node);
         if (Board.GetNode(node.i - 2, node.j) != null)
         {
-            Node node1 = Board.GetNode(node.i - 2, node.j);
-            if (node1 != null)
+            Node farNode = Board.GetNode(node.i - 2, node.j);
+            if (farNode != null)
             {
-                aroundNodes.Add(node1);
+                aroundNodes.Add(farNode);
             }
         }
         if (Board.GetNode(node.i, node.j + 2) != null)
         {
-            Node node2 = Board.GetNode(node.i, node.j + 2);
-            if (node2 != null)
+            Node farNode = Board.GetNode(node.i, node.j + 2);
+            if (farNode != null)
             {
-                aroundNodes.Add(node2);
+                aroundNodes.Add(farNode);
             }
         }
         if (Board.GetNode(node.i + 2, node.j) != null)
         {
-            Node node3 = Board.GetNode(node.i + 2, node.j);
-            if (node3 != null)
+            Node farNode = Board.GetNode(node.i + 2, node.j);
+            if (farNode != null)
             {
-                aroundNodes.Add(node3);
+                aroundNodes.Add(farNode);
             }
         }
         if (Board.GetNode(node.i, node.j - 2) != null)
         {
-            Node node4 = Board.GetNode(node.i, node.j - 2);
-            if (node4 != null)
+            Node farNode = Board.GetNode(node.i, node.j - 2);
+            if (farNode != null)
             {
-                aroundNodes.Add(node4);
+                aroundNodes.Add(farNode);
             }
         }
         if (Board.GetNode(row, column).footcloth != null)
@@ -2883,15 +2883,15 @@ public class Item : MonoBehaviour
     {
         try
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate((GameObject)ResMgr.GetInstance().LoadAssetSync(path, null));
-            gameObject.gameObject.SetActive(true);
-            gameObject.transform.position = base.transform.position;
-            ParticleSystem[] componentsInChildren = gameObject.GetComponentsInChildren<ParticleSystem>();
-            foreach (ParticleSystem particleSystem in componentsInChildren)
+            GameObject fx = UnityEngine.Object.Instantiate((GameObject)ResMgr.GetInstance().LoadAssetSync(path, null));
+            fx.gameObject.SetActive(true);
+            fx.transform.position = base.transform.position;
+            ParticleSystem[] particleSystems = fx.GetComponentsInChildren<ParticleSystem>();
+            foreach (ParticleSystem particleSystem in particleSystems)
             {
                 particleSystem.Play();
             }
-            UnityEngine.Object.Destroy(gameObject, 5f);
+            UnityEngine.Object.Destroy(fx, 5f);
         }
         catch (Exception)
         {
@@ -2907,42 +2907,42 @@ public class Item : MonoBehaviour
     public IEnumerator BombDestroyCoroutine()
     {
         yield return Yielders.GetWaitForSeconds(Board.breakerDestroyBeforeTime);
-        List<Node> list = Board.GetDiamondNodes(node, bombRange);
+        List<Node> targets = Board.GetDiamondNodes(node, bombRange);
         FootclothSpreadByBomb(node.i, node.j, bombRange);
         if (node != null)
         {
             node.Blur();
         }
-        foreach (Node targetNode in list)
+        foreach (Node targetNode in targets)
         {
-            Item item2 = targetNode.item;
+            Item item = targetNode.item;
             if (Board.state == GameState.BonusTime)
             {
-                if (item2 != null && !item2.IsBreaker())
+                if (item != null && !item.IsBreaker())
                 {
-                    item2.Destroy(false, true);
-                    item2.OnHit();
+                    item.Destroy(false, true);
+                    item.OnHit();
                 }
                 else
                 {
                     targetNode.JellyExplode();
                 }
             }
-            else if (item2 != null)
+            else if (item != null)
             {
-                if (targetNode.oil != null || item2.movableOil != null)
+                if (targetNode.oil != null || item.movableOil != null)
                 {
-                    item2.Destroy(false, true);
+                    item.Destroy(false, true);
                 }
                 else
                 {
-                    if (item2.IsBombBreaker() && item2 != this)
+                    if (item.IsBombBreaker() && item != this)
                     {
-                        item2.SetToSecondBomb();
+                        item.SetToSecondBomb();
                     }
-                    item2.Destroy(false, false);
+                    item.Destroy(false, false);
                 }
-                item2.OnHit();
+                item.OnHit();
             }
             else
             {
@@ -2997,18 +2997,18 @@ public class Item : MonoBehaviour
                 hitTimer = UnityEngine.Time.time + 0.2f;
                 Transform child = base.transform.GetChild(0);
                 UnityEngine.SpriteRenderer spriteRenderer = child.GetComponent<UnityEngine.SpriteRenderer>();
-                int num = int.Parse(((UnityEngine.Object)spriteRenderer.sprite).name[((UnityEngine.Object)spriteRenderer.sprite).name.Length - 1].ToString());
-                if (num == 1)
+                int count = int.Parse(((UnityEngine.Object)spriteRenderer.sprite).name[((UnityEngine.Object)spriteRenderer.sprite).name.Length - 1].ToString());
+                if (count == 1)
                 {
                     Board.FlyingItem++;
                     StartCoroutine(StartFactoryProduce());
-                    num = 3;
+                    count = 3;
                 }
                 else
                 {
-                    num--;
+                    count--;
                 }
-                Sprite sprite = Resources.Load<GameObject>("Sprites/basket" + (color - 1) + "_" + num).GetComponent<SpriteRenderer>().sprite;
+                Sprite sprite = Resources.Load<GameObject>("Sprites/basket" + (color - 1) + "_" + count).GetComponent<SpriteRenderer>().sprite;
                 spriteRenderer.sprite = sprite;
             }
         }
@@ -3233,12 +3233,12 @@ public class Item : MonoBehaviour
     /// </summary>
     public void SetRandomCookieBreakerNextType()
     {
-        int num = UnityEngine.Random.Range(0, 3);
-        if (num == 0)
+        int kind = UnityEngine.Random.Range(0, 3);
+        if (kind == 0)
         {
             Next = (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + color + "ColumnBreaker");
         }
-        else if (num == 1)
+        else if (kind == 1)
         {
             Next = (ItemType)Enum.Parse(typeof(ItemType), "Cookie" + color + "RowBreaker");
         }
