@@ -870,7 +870,7 @@ public class Item : MonoBehaviour
             }
             try
             {
-                if ((bool)prefab.GetComponent<SpriteRenderer>() && spriteRenderer != null)
+                if (prefab.GetComponent<SpriteRenderer>() && spriteRenderer != null)
                 {
                     spriteRenderer.sprite = prefab.GetComponent<SpriteRenderer>().sprite;
                     type = typeTo;
@@ -948,7 +948,7 @@ public class Item : MonoBehaviour
             }
         }
         prefab = UnityEngine.Resources.Load(path) as GameObject;
-        if ((bool)prefab)
+        if (prefab)
         {
             if (IsTimebomb())
             {
@@ -971,7 +971,7 @@ public class Item : MonoBehaviour
         color = colorChange;
         GameObject prefab = null;
         prefab = UnityEngine.Resources.Load("Prefabs/Cookies/f" + (colorChange - 1)) as GameObject;
-        if ((bool)prefab)
+        if (prefab)
         {
             if (goSprite != null)
             {
@@ -1221,7 +1221,7 @@ public class Item : MonoBehaviour
         toBeDestroy = false;
         dontDestroyNeighbor = false;
         destroyingRainbow = false;
-        if ((bool)node && node.board.dictEffectItem.ContainsKey(this))
+        if (node && node.board.dictEffectItem.ContainsKey(this))
         {
             node.board.dictEffectItem.Remove(this);
         }
@@ -2997,7 +2997,7 @@ public class Item : MonoBehaviour
                 hitTimer = UnityEngine.Time.time + 0.2f;
                 Transform child = base.transform.GetChild(0);
                 UnityEngine.SpriteRenderer spriteRenderer = child.GetComponent<UnityEngine.SpriteRenderer>();
-                int count = int.Parse(((UnityEngine.Object)spriteRenderer.sprite).name[((UnityEngine.Object)spriteRenderer.sprite).name.Length - 1].ToString());
+                int count = int.Parse(spriteRenderer.sprite.name[spriteRenderer.sprite.name.Length - 1].ToString());
                 if (count == 1)
                 {
                     Board.FlyingItem++;
