@@ -3107,12 +3107,12 @@ public class Item : MonoBehaviour
         {
             return false;
         }
-        // A lock or oil of nonzero type pins the item in place.
-        if (node.lockScript != null && node.lockScript.type != 0)
+        // A lock or oil of any type but None pins the item in place.
+        if (node.lockScript != null && node.lockScript.type != LockType.None)
         {
             return false;
         }
-        if (node.oil != null && node.oil.type != 0)
+        if (node.oil != null && node.oil.type != OilType.None)
         {
             return false;
         }
