@@ -42,9 +42,9 @@ public class Booster : MonoBehaviour
     /// Clicking the open booster closes it; clicking another opens it, or opens the purchase prompt
     /// when none are owned.
     /// </summary>
-    public void OnBoosterClick(UIBoosterItem uIBoosterItem)
+    public void OnBoosterClick(UIBoosterItem boosterItem)
     {
-        if (currentOpenBooster == uIBoosterItem)
+        if (currentOpenBooster == boosterItem)
         {
             currentOpenBooster = null;
             boosterType = BoosterType.None;
@@ -61,17 +61,17 @@ public class Booster : MonoBehaviour
                 uiNewbieHelp.NextHelpStep();
             }
 
-            if (GameDataManager.Instance.GetBoosterItemAmount(uIBoosterItem.boosterType) <= 0)
+            if (GameDataManager.Instance.GetBoosterItemAmount(boosterItem.boosterType) <= 0)
             {
-                buyPropsUI.Show(uIBoosterItem.boosterType);
+                buyPropsUI.Show(boosterItem.boosterType);
             }
             else
             {
                 // Selection changes only when the player owns at least one of this booster.
-                currentOpenBooster = uIBoosterItem;
-                boosterType = uIBoosterItem.boosterType;
+                currentOpenBooster = boosterItem;
+                boosterType = boosterItem.boosterType;
                 DeselectAllBooster();
-                uIBoosterItem.Select();
+                boosterItem.Select();
             }         
         }
     }
