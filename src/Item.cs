@@ -518,9 +518,6 @@ public class Item : MonoBehaviour
                     {
                         if (dictMultipleNodeFromTo.Value.Find((Node a) => a == node) != null)
                         {
-                            Node orignNode = dictMultipleNodeFromTo.Key;
-                            Vector3 vector3 = node.WorldPosition();
-                            vector3.z = targetPosition.z;
                             // Passing through a linked pair of nodes. The item has just gone one
                             // cell below the source node, so it is teleported to one cell above
                             // its new node and continues falling into it. canLand false skips the
@@ -545,11 +542,6 @@ public class Item : MonoBehaviour
                 }
                 else if (Board.fromToNodeDict.ContainsValue(node))
                 {
-                    Node orignNode2 = null;
-                    Node node = Board.fromToNodeDict.FirstOrDefault((KeyValuePair<Node, Node> a) => a.Value == this.node).Key;
-                    Board.fromToNodeDict.TryGetValue(this.node, out orignNode2);
-                    Vector3 vector5 = this.node.WorldPosition();
-                    vector5.z = targetPosition.z;
                     if (exitTheFromNode)
                     {
                         exitTheFromNode = false;
@@ -1884,7 +1876,6 @@ public class Item : MonoBehaviour
                     straightSteps++;
                 }
             }
-            _ = base.transform.position.y - dropPath[dropPath.Count - 1].y;
             for (float heightAbove = base.transform.position.y - dropPath[0].y; heightAbove > 0.1f; heightAbove -= node.board.NodeSize())
             {
                 dropPath.Insert(0, dropPath[0] + new Vector3(0f, node.board.NodeSize(), 0f));
@@ -1901,7 +1892,6 @@ public class Item : MonoBehaviour
                 {
                     node.board.DroppingItemList.Add(this);
                 }
-                float num4 = (base.transform.position.y - nodePosition.y) / node.board.nodeSize;
             }
             else
             {
@@ -2527,11 +2517,6 @@ public class Item : MonoBehaviour
     public IEnumerator ColumnDestroyCoroutine(int column = -1, int row = -1)
     {
         yield return Yielders.GetWaitForSeconds(Board.breakerDestroyBeforeTime);
-        List<Node> list = new List<Node>();
-        if (column == -1)
-        {
-            list = node.board.GetColumnNodes(node.j);
-        }
         if (column == -1)
         {
             FootclothSpreadByColumn(node.i, node.j);
@@ -2644,11 +2629,6 @@ public class Item : MonoBehaviour
     public IEnumerator RowDestroyCoroutine(int row = -1, int column = -1)
     {
         yield return Yielders.GetWaitForSeconds(Board.breakerDestroyBeforeTime);
-        List<Node> list = new List<Node>();
-        if (row == -1)
-        {
-            list = node.board.GetRowNodes(node.i);
-        }
         if (row == -1)
         {
             FootclothSpreadByRow(node.i, node.j);
@@ -2751,8 +2731,6 @@ public class Item : MonoBehaviour
     /// </summary>
     private void FootclothSpreadByRow(int row, int column)
     {
-        List<Node> list = new List<Node>();
-        list = node.board.GetRowNodes(row);
         int leftStart = -1;
         int rightStart = -1;
         for (int c = column; c >= 0; c--)
@@ -2783,8 +2761,6 @@ public class Item : MonoBehaviour
 
     private void FootclothSpreadByColumn(int row, int column)
     {
-        List<Node> list = new List<Node>();
-        list = node.board.GetColumnNodes(column);
         int lowerStart = -1;
         int upperStart = -1;
         for (int r = row; r >= 0; r--)
