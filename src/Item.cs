@@ -470,7 +470,7 @@ public class Item : MonoBehaviour
         goSpineSprite = SpriteSpineManager.Instance.GetSpine("Prefabs/SpineAnim/SpineSymbol", Configure.GetSpineSymbolSkinName(type), "normal");
         goSpineSprite.transform.SetParent(base.transform);
         goSpineSprite.transform.localPosition = Vector3.zero;
-        goSpineSprite.GetComponent<MeshRenderer>().sortingOrder = 3;
+        goSpineSprite.GetComponent<MeshRenderer>().sortingOrder = Configure.orderItem;
         goSpineSprite.layer = LayerMask.NameToLayer("Default");
     }
 
