@@ -1517,12 +1517,12 @@ public class Item : MonoBehaviour
     {
         if (swapItem != null)
         {
-            Node nodeRose = swapItem.node;
+            Node oldNode = swapItem.node;
             node.item = swapItem;
-            nodeRose.item = this;
+            oldNode.item = this;
             node = swapItem.node;
             swapItem.node = neighborNode;
-            base.transform.SetParent(nodeRose.transform);
+            base.transform.SetParent(oldNode.transform);
             swapItem.transform.SetParent(neighborNode.transform);
         }
     }
