@@ -493,6 +493,7 @@ public partial class Board : MonoBehaviour
             // item's state.
             changeItemsList.Remove(item);
 
+            dictEffectItem.Remove(item);
             item.Destroy(item, true);
             if (item.node != null)
             {

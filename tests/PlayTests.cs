@@ -51,6 +51,26 @@ public class PlayTests
     }
 
     [Fact]
+    public void ARainbowSwapThatMeetsTheGoal_StillEndsOnTheWinPanel_WhenTheGoalCheckRunsWhileItsTrailsFly()
+    {
+        using (GameHarness h = new GameHarness())
+        {
+            // The rainbow swapped up makes a line of three of the goal's colour below it, and its
+            // trails fly to the other two pieces of that colour.
+            Board board = PlayLevel.Start(h, 15, fixtures: "Play");
+            PlayLevel.Swipe(h, 22, 17);
+            h.Run("wait 0.7");
+            Assert.Equal(0, LevelLoader.Instance.gameTargetData[0].amount);
+            Assert.NotEmpty(board.dictEffectItem);
+            board.checkMissionResultTimer = 2;
+
+            PlayLevel.WaitFor(h, () => h.Find("Canvas/PanelWin/Content/ButtonQuit") != null, 15);
+            Assert.DoesNotContain(board.GetListItem(), i => i != null && i.destroyingRainbow);
+            Assert.Equal(500 + board.topUI.CointCount, GameDataManager.Instance.CoinCount);
+        }
+    }
+
+    [Fact]
     public void ShortcutKeys_AddFiveMoves_Shuffle_AndFillTheEnergyBar()
     {
         using (GameHarness h = new GameHarness())
